@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IndexedRock : MonoBehaviourEx
+{
+    [SerializeField]
+    private int m_index;
+
+    public int Index { get { return m_index; } }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class G5Logo : LogoScreen
+{
+	// Use this for initialization
+	public override void Awake()
+	{
+		base.Awake();		
+	}
+}

@@ -1,0 +1,5 @@
+public enum CancelMovieAction {
+    NoneCancel = 0,
+    CancelOnTap,
+    CancelOnDoubleTap,
+}

@@ -1,0 +1,4 @@
+using System;
+
+public delegate void MovieEventHandler<TEventArgs>(Movie sender, TEventArgs e)
+    where TEventArgs : EventArgs;
