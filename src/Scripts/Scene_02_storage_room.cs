@@ -208,9 +208,9 @@ public class Scene_02_storage_room : QuestScene
 
   private void PrepareInfoForTutorial()
   {
-    Tutorial.AddTutorialStep(6, "02_return", "02_return_click", App.isPhone ? new Vector2(708f, 321f) : new Vector2(738f, 321f), App.isPhone ? new Vector2(854f, 135f) : new Vector2(886f, 121f), App.isPhone ? 340 : 320, (GameElement) m_portalBack);
-    Tutorial.AddTutorialStep(7, "02_hint", "02_hint_click", App.isPhone ? new Vector2(704f, 298f) : new Vector2(715f, 295f), App.isPhone ? new Vector2(920f, 98f) : new Vector2(931f, 95f), 310f, (GameElement) null);
-    Tutorial.AddTutorialStep(8, "02_zoom", "02_zoom_click", new Vector2(510f, 595f), new Vector2(775f, 630f), 340f, (GameElement) m_zoneBoard);
+    Tutorial.AddTutorialStep(6, "02_return", "02_return_click", App.isPhone ? new Vector2(708f, 321f) : new Vector2(738f, 321f), App.isPhone ? new Vector2(854f, 135f) : new Vector2(886f, 121f), App.isPhone ? 340 : 320, m_portalBack);
+    Tutorial.AddTutorialStep(7, "02_hint", "02_hint_click", App.isPhone ? new Vector2(704f, 298f) : new Vector2(715f, 295f), App.isPhone ? new Vector2(920f, 98f) : new Vector2(931f, 95f), 310f, null);
+    Tutorial.AddTutorialStep(8, "02_zoom", "02_zoom_click", new Vector2(510f, 595f), new Vector2(775f, 630f), 340f, m_zoneBoard);
     m_portalBack.onMouseClick += new Action<MouseResponder>(OnPortalBackClick);
   }
 

@@ -129,8 +129,8 @@ public class Scene_02_zoom_board : ZoomScene
 
   private void PrepareInfoForTutorial()
   {
-    Tutorial.AddTutorialStep(9, "02_tools", "02_tools_click", new Vector2(670f, 450f), new Vector2(425f, 265f), 225f, (GameElement) m_zoneTakeHammer);
-    Tutorial.AddTutorialStep(10, "02_tool_help", "02_tool_help_click", new Vector2(555f, 285f), new Vector2(285f, 110f), 225f, (GameElement) null);
+    Tutorial.AddTutorialStep(9, "02_tools", "02_tools_click", new Vector2(670f, 450f), new Vector2(425f, 265f), 225f, m_zoneTakeHammer);
+    Tutorial.AddTutorialStep(10, "02_tool_help", "02_tool_help_click", new Vector2(555f, 285f), new Vector2(285f, 110f), 225f, null);
     m_zoneTakeHammer.onMouseClick += (Action<MouseResponder>) (a =>
     {
       if (Tutorial.GetCurrentStep() != 9)

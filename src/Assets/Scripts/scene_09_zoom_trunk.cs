@@ -1,4 +1,3 @@
-using UI;
 using UnityEngine;
 
 public class Scene_09_zoom_trunk : ZoomScene

@@ -63,7 +63,7 @@ public class Scene_30_zoom_corner : ZoomScene
 					m_animationApplySecateurs.Rewind(true);
 					m_zoneTakeWedge.Show();
 				}
-			}, applyItem: false
+			}, false
 		);
 
 		AddFindToolTask("30_wedge", m_layerWedge.gameObject, m_zoneTakeWedge,

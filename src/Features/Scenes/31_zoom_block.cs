@@ -61,7 +61,7 @@ public class Scene_31_zoom_block : ZoomScene
 					m_zoneTakeBolt.Show();
 				}
 			},
-			applyItem: false
+			false
 		);
 		AddFindToolTask("31_bolt", m_layerBolt.gameObject, m_zoneTakeBolt,
 			(task) =>

@@ -1,3 +1,4 @@
+using Actions;
 using UnityEngine;
 using System.Collections.Generic;
 

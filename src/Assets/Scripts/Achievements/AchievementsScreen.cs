@@ -433,7 +433,7 @@ public class AchievementsScreen : Screen
         }
     }
 
-    static public void FindNewAchievementPart(int number, float wait)
+    static public void FindNewAchievementPart(int number, float wait = 0f)
     {
         if (GameState.Has("find_achievements_part_" + number)) return;
         GameState.Set("find_achievements_part_" + number, true);

@@ -86,6 +86,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 
         m_extraSlot = this.GetObject<InventorySlot>("item_slot_ex");
         m_extraSlot.onMouseClick += OnSlotClick;
+        m_extraSlot.onMouseDown += PrepareSlotClick;
         m_extraSlot.onRightMouseDown += OnSlotRightDown;
 
         m_buttonScrollLeft.onMouseClick += ScrollRight;
@@ -614,6 +615,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
         foreach (var slot in m_slots)
         {
             slot.onMouseClick += OnSlotClick;
+            slot.onMouseDown += PrepareSlotClick;
             slot.onRightMouseDown += OnSlotRightDown;
         }
     }
@@ -818,7 +820,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
             m_activeToolIcon = null;
             m_activeToolSlot = null;
             m_toolTakedByClick = false;
-            App.OverrideCursor();
+            App.OverrideCursor(null);
 
             return true;
         }

@@ -7,6 +7,7 @@ public class xpromo : MonoBehaviour
 {
     public enum STATE
     {
+        Hidden      = -1,
         Minimized   = 0,
         Maximized   = 100,
     };

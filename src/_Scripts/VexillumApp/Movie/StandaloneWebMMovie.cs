@@ -139,6 +139,7 @@ public class StandaloneWebMMovie : Movie
         StandaloneWebMMovie movie = video.gameObject.AddComponent<StandaloneWebMMovie>();
 		movie.m_videoMovie = video;
         movie.m_player = video_player;
+        movie.m_subtitleFont = Resources.Load("gui/font/nrkis") as Font;
         if (onFinish != null)
         {
             movie.m_onFinish = onFinish;

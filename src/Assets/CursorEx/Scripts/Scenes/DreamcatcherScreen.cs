@@ -199,7 +199,7 @@ public class DreamcatcherScreen : Scene
             CheckCollect(1.5f);
 
             return true;
-        });
+        }, null);
     }
 
     private void CheckCollect(float time)

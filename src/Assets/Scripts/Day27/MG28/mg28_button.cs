@@ -10,6 +10,7 @@ public class mg28_button : GameElement
 		MouseDown = 2,
 		MouseUp = 3,
 		none = 4,
+		Mouse0 = MouseEnter,
 	}
 	[SerializeField] private bool m_use_external_collider;
 	public bool m_underMouse;

@@ -47,7 +47,7 @@ public class Scene_12_zoom_board : ZoomScene
                     Disable();
                 });
             }
-        }, showToolbarOnClick: false);
+        }, false);
 
         RecalcTasksFlag();
     }

@@ -112,7 +112,7 @@ public class Scene_12_zoom_door : QuestScene
             {
                 m_zoneOpenDoor.Show();
             }
-        }, showToolbarOnClick: false);
+        }, false);
 
         AddTriggerTask(m_zoneOpenDoor, delegate(Task task)
         {

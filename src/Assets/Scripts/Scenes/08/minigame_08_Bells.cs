@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Actions = Cutscene.Actions;
 using Object = UnityEngine.Object;
 
 public class minigame_08_Bells : MinigameScene

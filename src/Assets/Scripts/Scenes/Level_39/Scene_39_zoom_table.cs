@@ -172,7 +172,7 @@ public class Scene_39_zoom_table : QuestScene
             if (!task.complete)
             {
                 GameState.Set("39_water_applied", true);
-                GenericPanel<InventoryPanel>.instance.DropActiveTool(spawn: true, destroyIfNotSpawned: true);
+                GenericPanel<InventoryPanel>.instance.DropActiveTool(true, true);
                 PlaySound("39/load_water");
                 m_animationWater.Play();
                 m_animationWater.onFinish = a =>
@@ -470,7 +470,7 @@ public class Scene_39_zoom_table : QuestScene
         {
             if (GenericPanel<InventoryPanel>.instance.activeTool.name == "35_pulverizer")
             {
-                GenericPanel<InventoryPanel>.instance.DropActiveTool(spawn: false);
+                GenericPanel<InventoryPanel>.instance.DropActiveTool(false);
 
                 Tools.Get("35_pulverizer").state = 0;
                 InventoryPanel.Reload();
@@ -496,7 +496,7 @@ public class Scene_39_zoom_table : QuestScene
         {
             if (task.trigger == m_zoneApplyFunnel || task.trigger == m_zoneApplyWater)
             {
-                GenericPanel<InventoryPanel>.instance.DropActiveTool(spawn: false);
+                GenericPanel<InventoryPanel>.instance.DropActiveTool(false);
 
                 Tools.Get(toolName).state = 0;
                 InventoryPanel.Reload();

@@ -53,7 +53,7 @@ public class InventorySlot : Sprite {
 		m_toolIcon.hotSpot = new Vector2(m_toolIcon.texture.width/2,m_toolIcon.texture.height/2);
 		m_toolIcon.Resize();
 		
-		GameObject.Destroy(m_toolRep.GetComponent<MeshCollider>());
+		GameObject.Destroy(m_toolRep.GetComponent<Collider>());
 		m_toolRep.transform.parent = transform;
 		m_toolRep.transform.localPosition = new Vector3(0,0,-25);
 		
@@ -102,6 +102,17 @@ public class InventorySlot : Sprite {
 	
 	public override void Awake() {
 		OnAwake();
+	}
+	
+	Vector2? m_destination;
+	
+	public Vector2? destination {
+		get { return m_destination; }
+	}
+	
+	public void MoveTo(Vector2 to, float delay, float time) {
+		m_destination = to;
+		gameObject.AddComponent<LocalPositionChanger>().Change(new Vector3(to.x, to.y, z), delay, time).onFinish += () => m_destination = null;
 	}
 	
 	public Sprite toolIcon {

@@ -25,6 +25,10 @@ public class ToolFoundScreen : Screen
 		
 	}
 	
+	public static void FlyToPanel(GameElement obj) {
+		FlyToPanel(obj, null, null);
+	}
+	
 	public static void FlyToPanel(GameElement obj, Action<ToolFoundScreen> onFinishCallback) {
 		FlyToPanel(obj, null, onFinishCallback);
 	}

@@ -1446,7 +1446,7 @@ public class IngamePanel : MouseResponder
         ScaleTo scaleUp = ScaleTo.Create(.3f, 1.2f);
         ScaleTo scaleDown = ScaleTo.Create(.3f, 1.0f);
 			
-        Actions.SingleAction sequence = Actions.Sequence.Create(new []{scaleUp, scaleDown, Actions.CallFunc.Create(()=>
+        Actions.SingleAction sequence = Actions.Sequence.Create(new Actions.SingleAction[]{scaleUp, scaleDown, Actions.CallFunc.Create(()=>
         {
             if (ge && ge != null)
             {
@@ -1466,7 +1466,7 @@ public class IngamePanel : MouseResponder
         ScaleTo scaleUp = ScaleTo.Create(.3f, 1.2f);
         ScaleTo scaleDown = ScaleTo.Create(.3f, 1.0f);
 			
-        Actions.SingleAction sequence = Actions.Sequence.Create(new []{scaleUp, scaleDown, Actions.CallFunc.Create(()=>
+        Actions.SingleAction sequence = Actions.Sequence.Create(new Actions.SingleAction[]{scaleUp, scaleDown, Actions.CallFunc.Create(()=>
         {
             if (cycle && !m.ignoreMouse)
             {

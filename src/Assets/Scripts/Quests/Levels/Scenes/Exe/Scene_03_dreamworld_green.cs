@@ -256,7 +256,7 @@ public class Scene_03_dreamworld_green : QuestScene
 				ToolFoundScreen.FlyToPanel(m_layerButterfly, delegate
 				{
 					Tools.Add("03_butterfly");
-					InventoryPanel.Reload(animated: true);
+					InventoryPanel.Reload(true);
 				});
 			}
 		}, forbiddenHide: false);

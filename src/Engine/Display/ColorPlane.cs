@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class ColorPlane : Sprite
+{
+    public static ColorPlane Create(string name, Vector2 size)
+    {
+        ColorPlane plane = new GameObject(name).AddComponent<ColorPlane>();
+        plane.Init(size);
+        return plane;
+    }
+
+    public void Init(Vector2 size)
+    {
+        width = size.x;
+        height = size.y;
+        Build(null);
+    }
+}

@@ -1,0 +1,5 @@
+public static class UI
+{
+    public static Point viewSize;
+    public static bool wide;
+}

@@ -1,0 +1,11 @@
+using System;
+
+public class TouchEventArgs : EventArgs
+{
+    public readonly int touchCount;
+
+    public TouchEventArgs(int touchCount)
+    {
+        this.touchCount = touchCount;
+    }
+}

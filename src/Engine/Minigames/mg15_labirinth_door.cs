@@ -1,0 +1,48 @@
+using UnityEngine;
+
+// The labyrinth's exit: opened while both switches are on; won when the ball reaches it open.
+public class mg15_labirinth_door : Sprite
+{
+    bool m_open;
+    Bounds m_doorway;
+
+    public void Open()
+    {
+        if (!m_open)
+        {
+            m_open = true;
+            m_doorway = collider.bounds;
+            collider.isTrigger = true;
+            FadeOutAndHide();
+        }
+    }
+
+    public void Close()
+    {
+        if (m_open)
+        {
+            m_open = false;
+            collider.isTrigger = false;
+            ShowAndFadeIn();
+        }
+    }
+
+    public bool isWin
+    {
+        get
+        {
+            if (!m_open)
+            {
+                return false;
+            }
+            foreach (Rigidbody body in transform.root.GetComponentsInChildren<Rigidbody>())
+            {
+                if (body.GetComponent<mg15_labirinth_block>() == null && body.GetComponent<Collider>().bounds.Intersects(m_doorway))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
+{
+    public override void Awake()
+    {
+        base.Awake();
+        s_instance = this;
+    }
+}

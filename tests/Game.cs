@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game once per test process the way the start does (App's statics live for the whole process),
+// leaves the link check's message unanswered, and makes a profile through Profiles' own calls.
+static class Game
+{
+    static bool s_started;
+
+    public static void Start()
+    {
+        if (s_started)
+            return;
+        s_started = true;
+        string home = Path.Combine(Path.GetTempPath(), "dreamscapes-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(home);
+        Environment.SetEnvironmentVariable("HOME", home);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+        Program.Boot(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../data"));
+        Profiles.AddProfile("tester", true);
+        Profiles.Save();
+    }
+
+    public static void Play()
+    {
+        Start();
+        App.StartPlaying("300_empty");
+        Program.RunFrames(10);
+    }
+
+    public static void Load(string level)
+    {
+        App.LoadLevel(level);
+        Program.RunFrames(10);
+    }
+
+    public static void Screen(string name)
+    {
+        App.LoadScreen(name);
+        Program.RunFrames(10);
+    }
+
+    public static void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+            Program.Execute(command);
+    }
+
+    public static GameObject Find(string name)
+    {
+        return Program.Find(name);
+    }
+
+    public static bool Shown(string name)
+    {
+        return Host.IsShown(Program.Find(name));
+    }
+}
