@@ -101,8 +101,13 @@ public static class Program
         Host.MouseMove(Host.ScreenPointOf(from));
         RunFrames(2);
         Host.MouseDown(0);
-        RunFrames(2);
-        Host.MouseMove(Host.ScreenPointOf(to));
+        RunFrames(15);
+        Vector2 start = Host.ScreenPointOf(from), end = Host.ScreenPointOf(to);
+        for (int step = 1; step <= 10; step++)
+        {
+            Host.MouseMove(Vector2.Lerp(start, end, step / 10f));
+            RunFrames(1);
+        }
         RunFrames(2);
         Host.MouseUp(0);
         RunFrames(2);

@@ -10,6 +10,7 @@ using Xunit;
 static class Game
 {
     static bool s_started;
+    static bool s_playing;
 
     public static void Start()
     {
@@ -25,21 +26,27 @@ static class Game
         Profiles.Save();
     }
 
+    // As the mode select's OK does: the in-game and inventory panels, then a level.
     public static void Play()
     {
         Start();
+        if (s_playing)
+            return;
+        s_playing = true;
         App.StartPlaying("300_empty");
         Program.RunFrames(10);
     }
 
     public static void Load(string level)
     {
+        Play();
         App.LoadLevel(level);
         Program.RunFrames(10);
     }
 
     public static void Screen(string name)
     {
+        Start();
         App.LoadScreen(name);
         Program.RunFrames(10);
     }

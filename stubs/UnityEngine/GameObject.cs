@@ -66,7 +66,11 @@ namespace UnityEngine
         {
             if (type == typeof(TextMesh) && renderer == null)
             {
-                AddComponent(typeof(MeshRenderer));
+                AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            }
+            if (type.IsInstanceOfType(renderer)) // one renderer per object: adding one after a TextMesh gives the text's
+            {
+                return renderer;
             }
             var c = (Component)FormatterServices.GetUninitializedObject(type);
             c.m_gameObject = this;

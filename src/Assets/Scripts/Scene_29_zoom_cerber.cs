@@ -25,7 +25,7 @@ public class Scene_29_zoom_cerber : ZoomScene {
 
 		PlaySound("29/cerber", true);
 
-		AddApplyToolTask("29_bone", m_zoneApplyBone, task=>{
+		AddApplyToolTask("29_bone", (GameElement)m_zoneApplyBone, task=>{
 			m_zoneApplyBone.Hide();
 			m_animationApplyBone.Show();
 

@@ -49,7 +49,7 @@ public class Scene_29_zoom_dracula : QuestScene {
 			}
 		});
 
-		AddApplyToolTask("28_bat_ornament", m_zoneApplyBatOrnament, task=>{
+		AddApplyToolTask("28_bat_ornament", (GameElement)m_zoneApplyBatOrnament, task=>{
 			m_zoneApplyBatOrnament.Hide();
 			if(!task.complete) {
 				PlaySound("29/bat_ornament", false);

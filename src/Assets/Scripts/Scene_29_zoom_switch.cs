@@ -24,7 +24,7 @@ public class Scene_29_zoom_switch : ZoomScene {
 	{
 		base.Start();
 
-		AddApplyToolTask("26_switch", m_zoneApplyLever, task=>{
+		AddApplyToolTask("26_switch", (GameElement)m_zoneApplyLever, task=>{
 			m_zoneApplyLever.Hide();
 			m_zonePushSwitch.Show();
 			m_animationSwitchOn.Show();

@@ -22,7 +22,7 @@ public class Scene_29_zoom_wall : ZoomScene {
 	{
 		base.Start();
 
-		AddApplyToolTask("29_arrow", m_zoneApplyArrow, task=>{
+		AddApplyToolTask("29_arrow", (GameElement)m_zoneApplyArrow, task=>{
 			m_zoneApplyArrow.Hide();
 			m_zonePushArrow.Show();
 			m_layerArrow.Show();

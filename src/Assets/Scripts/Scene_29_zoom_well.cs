@@ -43,7 +43,7 @@ public class Scene_29_zoom_well : ZoomScene {
 			m_zoneApplyRope.Show();
 		}
 		
-		AddApplyToolTask("29_rope", m_zoneApplyRope, task=>{
+		AddApplyToolTask("29_rope", (GameElement)m_zoneApplyRope, task=>{
 			m_zoneApplyRope.Hide();
 			m_animationApplyRope.Show();
 

@@ -22,7 +22,7 @@ public class Scene_29_zoom_winch : ZoomScene {
 	{
 		base.Start();
 		
-		AddApplyToolTask("28_winch_handle", m_zoneApplyWinchHandle, task=>{
+		AddApplyToolTask("28_winch_handle", (GameElement)m_zoneApplyWinchHandle, task=>{
 			m_zoneApplyWinchHandle.Hide();
 			m_zonePushWinchHandle.Show();
 			m_animationWinchHandle.Show();

@@ -68,7 +68,7 @@ public class GameElement : MouseResponder
         }
     }
 
-    public bool visible
+    public virtual bool visible
     {
         get { return renderer == null || renderer.enabled; }
         set

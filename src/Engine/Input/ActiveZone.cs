@@ -1,55 +1,26 @@
 using UnityEngine;
 
-public class ActiveZone : MouseResponder
+public class ActiveZone : GameElement
 {
     bool m_visible = true;
 
-    protected virtual void Start()
+    protected new virtual void Start()
     {
+        base.Start();
     }
 
-    public bool visible
+    public override bool visible
     {
         get { return m_visible; }
-        set { m_visible = value; }
     }
 
-    public void Show()
+    protected override void SetShown(bool shown)
     {
-        m_visible = true;
-    }
-
-    public void Hide()
-    {
-        m_visible = false;
+        m_visible = shown;
     }
 
     public override bool HitTest(RaycastHit hit)
     {
         return m_visible;
-    }
-
-    public Vector2 pos
-    {
-        get { return transform.localPosition; }
-        set { transform.localPosition = new Vector3(value.x, value.y, transform.localPosition.z); }
-    }
-
-    public float z
-    {
-        get { return transform.localPosition.z; }
-        set { transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, value); }
-    }
-
-    public Vector2 globalPos
-    {
-        get { return transform.position; }
-        set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-    }
-
-    public Vector2 scale
-    {
-        get { return transform.localScale; }
-        set { transform.localScale = new Vector3(value.x, value.y, transform.localScale.z); }
     }
 }

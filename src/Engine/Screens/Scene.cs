@@ -11,6 +11,11 @@ public partial class Scene : Screen
         get { return App.screenStack.TopScene(); }
     }
 
+    public static Scene scene
+    {
+        get { return CurrentScene; }
+    }
+
     public bool scrolled { get; set; }
 
     public float scrollLeftDistance

@@ -26,7 +26,9 @@ public partial class Screen : GameElement
     public override void Awake()
     {
         base.Awake();
-        m_inputBlocker = ColorPlane.Create("input_blocker", new Vector2(App.ScreenWidth, App.ScreenHeight));
+        m_inputBlocker = new GameObject("input_blocker").AddComponent<ColorPlane>();
+        m_inputBlocker.gameObject.AddComponent<BoxCollider>();
+        m_inputBlocker.Init(new Vector2(App.ScreenWidth, App.ScreenHeight));
         m_inputBlocker.transform.parent = transform;
         m_inputBlocker.transform.localPosition = new Vector3(0f, 0f, -50f);
         m_inputBlocker.opacity = 0f;

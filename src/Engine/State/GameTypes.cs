@@ -5,7 +5,7 @@ public static class GameType
     public const int Expert = 1;
 }
 
-public class GameEvent
+public struct GameEvent
 {
     public object author;
     public bool processed;

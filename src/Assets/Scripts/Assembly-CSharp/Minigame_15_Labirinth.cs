@@ -111,8 +111,8 @@ public class Minigame_15_Labirinth
     GenericPanel<MinigamePanel>.Hide();
     foreach (Rigidbody componentsInChild in this.GetObjects<Rigidbody>(true))
       componentsInChild.isKinematic = true;
-    this.ShowTipOnClick(this.m_zone_apply_octopus, "15_empty_octopus");
-    this.AddApplyToolTask("14_octopus", this.m_zone_apply_octopus, (System.Action<Task>) (task =>
+    this.ShowTipOnClick((GameElement) this.m_zone_apply_octopus, "15_empty_octopus");
+    this.AddApplyToolTask("14_octopus", (GameElement) this.m_zone_apply_octopus, (System.Action<Task>) (task =>
     {
       this.m_activate = true;
       this.m_zone_apply_octopus.Hide();

@@ -23,8 +23,8 @@ public class Scene_14_zoom_mast
   public override void Awake()
   {
     base.Awake();
-    this.ShowTipOnClick(this.m_zoneTipMast, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
-    this.ShowTipOnClick(this.m_zoneApplyGasolineSaw, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
+    this.ShowTipOnClick((GameElement) this.m_zoneTipMast, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
+    this.ShowTipOnClick((GameElement) this.m_zoneApplyGasolineSaw, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
     this.m_animationApplyGasolineSaw.Stop();
     this.m_animationApplyGasolineSaw.Hide();
     this.m_zoneApplyGasolineSaw.Hide();
@@ -47,7 +47,7 @@ public class Scene_14_zoom_mast
         return;
       GameState.Set("14_take_octopus_part", true);
     }));
-    this.AddApplyToolTask("15_gasoline_saw", this.m_zoneApplyGasolineSaw, (System.Action<Task>) (task =>
+    this.AddApplyToolTask("15_gasoline_saw", (GameElement) this.m_zoneApplyGasolineSaw, (System.Action<Task>) (task =>
     {
       this.m_zoneApplyGasolineSaw.Hide();
       this.m_layerMastPart1.Hide();

@@ -32,7 +32,7 @@ public class Scene_15_zoom_control_panel
   public override void Start()
   {
     base.Start();
-    this.ShowTipOnClick(this.m_zoneApplyButton, "15_zoom_control_panel_empty_button", "15_zoom_control_panel_empty_button1");
+    this.ShowTipOnClick((GameElement) this.m_zoneApplyButton, "15_zoom_control_panel_empty_button", "15_zoom_control_panel_empty_button1");
     this.AddFindToolTask("15_paper_cat", this.m_layerCat.gameObject, this.m_zoneTakeCat, (System.Action<Task>) (task =>
     {
       this.m_zoneTakeCat.Hide();
@@ -41,7 +41,7 @@ public class Scene_15_zoom_control_panel
         return;
       GameState.Set("15_take_paper_cat", true);
     }));
-    this.AddApplyToolTask("15_button", this.m_zoneApplyButton, (System.Action<Task>) (task =>
+    this.AddApplyToolTask("15_button", (GameElement) this.m_zoneApplyButton, (System.Action<Task>) (task =>
     {
       this.m_zoneApplyButton.Hide();
       this.m_zonePushButton.Show();

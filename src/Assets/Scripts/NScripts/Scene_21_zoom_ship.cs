@@ -81,7 +81,7 @@ public class Scene_21_zoom_ship : ZoomScene
             m_animationShipFloats.ShowAndPlay();
             m_layerCaneHandleFloats.Hide();
             m_animationShipFloats.onFinish = delegate(CompositionSequence a) {
-                Close((MouseResponder)null);
+                Close(null);
             };
         } else
             base.OnWrongTool(task);

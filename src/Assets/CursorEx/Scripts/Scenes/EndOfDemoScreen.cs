@@ -15,7 +15,7 @@ public class EndOfDemoScreen : Screen
         };
 
         var animatedLogo = AnimatedLogo.Create();
-        animatedLogo.AttachTo(gameObject);
+        animatedLogo.AttachTo(this);
         animatedLogo.transform.localPosition = new Vector3(475, 650, 0);
     }
 }

@@ -53,7 +53,7 @@ public class InventorySlot : Sprite {
 		m_toolIcon.hotSpot = new Vector2(m_toolIcon.texture.width/2,m_toolIcon.texture.height/2);
 		m_toolIcon.Resize();
 		
-		GameObject.Destroy(m_toolRep.GetComponent<Collider>());
+		GameObject.Destroy(m_toolRep.GetComponent<MeshCollider>());
 		m_toolRep.transform.parent = transform;
 		m_toolRep.transform.localPosition = new Vector3(0,0,-25);
 		

@@ -39,9 +39,9 @@ public class Scene_112_ufo_inside : QuestScene
         base.Awake();
         m_returnLocationID = "111_ufo_street";
         CreateLevelLink("portal_back", "111_ufo_street", Cursor.Type.MoveDown);
-        CreateZoomLink(m_zoneZoomTumbaCenter, "112_zoom_tumba_center");
-        CreateZoomLink(m_zoneZoomTumbaRight, "112_zoom_tumba_right");
-        CreateZoomLink(m_zoneZoomTumbaLeft, "112_zoom_tumba_left");
+        CreateZoomLink(m_zoneZoomTumbaCenter, "112_tumba_center");
+        CreateZoomLink(m_zoneZoomTumbaRight, "112_tumba_right");
+        CreateZoomLink(m_zoneZoomTumbaLeft, "112_tumba_left");
         m_animationFlash1.Stop();
         m_animationFlash2.Stop();
         m_animationFlash3.Stop();

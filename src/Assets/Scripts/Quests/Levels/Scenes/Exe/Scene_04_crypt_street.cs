@@ -109,7 +109,7 @@ public class Scene_04_crypt_street : QuestScene
 					AddTimer(1f, delegate
 					{
 						m_portalForward.Show();
-						PublisherLib.instance.ActivateRating(name);
+						PublisherLib.instance.ActivateRating(scene.name);
 					});
 				});
 			}
