@@ -1,6 +1,27 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
+// The start's test sees the link message only before any other test leaves it: it runs first.
+[assembly: TestCollectionOrderer("StartFirst", "Tests")]
+
+public class StartFirst : ITestCollectionOrderer, ITestCaseOrderer
+{
+    public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+    {
+        return collections.OrderBy(c => c.DisplayName.EndsWith(" ShellTests") ? 0 : 1);
+    }
+
+    public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase
+    {
+        return cases.OrderBy(c => c.TestMethod.Method.Name.StartsWith("StartShows") ? 0 : 1);
+    }
+}
+
+[TestCaseOrderer("StartFirst", "Tests")]
 public class ShellTests
 {
     [Fact]
@@ -14,5 +35,184 @@ public class ShellTests
 
         Assert.True(Host.quitRequested);
         Host.quitRequested = false;
+    }
+
+    static string Top()
+    {
+        return App.screenStack.Top().name;
+    }
+
+    [Fact]
+    public void LogosEndInTheMainMenuWithItsAnimatedLogo()
+    {
+        Game.Screen("publisher_logo");
+        Game.Do("seconds 1");
+        Assert.Equal("main_menu", Top());
+        Assert.True(Game.Shown("main_menu/animated_logo"));
+
+        Game.Screen("shaman_logo");
+        Game.Do("seconds 2");
+        Assert.Equal("shaman_logo", Top());
+        Game.Do("seconds 2");
+        Assert.Equal("main_menu", Top());
+    }
+
+    [Fact]
+    public void PlayerGoesFromThePublisherLogoToTheFirstLevelByClicks()
+    {
+        Game.Screen("publisher_logo");
+        Profiles.current.options.gameType = -1;
+        Profiles.current.lastLevel = string.Empty;
+        GameState.Remove("01_laboratory_m_zoneFinalTakeHelmet_done");
+        Game.Do("seconds 1", "click m_playButton", "frames 10");
+        Assert.Equal("mode_select", Top());
+
+        Game.Do("click m_checkBoxExpert", "click m_buttonOK", "frames 30");
+
+        Assert.Equal((int)GameType.Expert, Profiles.current.options.gameType);
+        Assert.Equal("01_laboratory", Scene.CurrentScene.name);
+        Assert.True(Game.Shown("ingame_panel/m_menuButton") && Game.Shown("inventory_panel/item_slot1"));
+    }
+
+    [Fact]
+    public void PlayGoesOnAtTheProfilesLastLevel()
+    {
+        Game.Screen("main_menu");
+        Profiles.current.options.gameType = (int)GameType.Regular;
+        Profiles.current.lastLevel = "101_zoom_bed";
+        Game.Do("click m_playButton", "frames 10");
+        Assert.Equal("101_zoom_bed", Scene.CurrentScene.name);
+    }
+
+    [Fact]
+    public void MainMenuButtonsOpenTheirScreensAndExitAsksFirst()
+    {
+        foreach (string[] pair in new[] { new[] { "m_optionsButton", "options" }, new[] { "m_creditsButton", "credits" },
+            new[] { "m_btnProfile", "profiles" }, new[] { "m_achievementsButton", "achievements_screen" } })
+        {
+            Game.Screen("main_menu");
+            Game.Do("click main_menu/" + pair[0], "frames 10");
+            Assert.Equal(pair[1], Top());
+        }
+        Game.Screen("main_menu");
+        Assert.False(Game.Shown("m_solvelixGamesButton") || Game.Shown("m_extrasButton") || Game.Shown("m_solvelixExtrasButton"));
+
+        Game.Do("click main_menu/m_exitButton", "frames 10", "click m_btnNo", "frames 10");
+        Assert.Equal("main_menu", Top());
+        Assert.False(Host.quitRequested);
+        Game.Do("click main_menu/m_exitButton", "frames 10", "click m_btnYes");
+        Assert.True(Host.quitRequested);
+        Host.quitRequested = false;
+    }
+
+    [Fact]
+    public void ProfilesAreCreatedChosenDeletedAndSaved()
+    {
+        Game.Screen("main_menu");
+        Game.Do("click main_menu/m_btnProfile", "frames 10", "click profiles/m_btnNew", "frames 10");
+        Game.Do("click newProfile/m_btnOk", "key Return", "frames 10");
+        Assert.Equal("newProfile", Top());
+
+        Game.Do("type Ann", "key Return", "frames 10", "click textZone2", "click profiles/m_btnOk", "frames 10");
+        Assert.Equal("ANN", Game.Find("main_menu/m_playerName").GetComponent<TextMesh>().text);
+        Profiles.Load();
+        Assert.Equal(new[] { "tester", "Ann" }, Profiles.GetProfileNames());
+        Assert.Equal("Ann", Profiles.current.name);
+
+        Game.Do("click main_menu/m_btnProfile", "frames 10", "click textZone2", "click profiles/m_btnDelete", "frames 10", "click m_btnYes", "frames 10");
+        Game.Do("click profiles/m_btnOk", "frames 10");
+        Profiles.Load();
+        Assert.Equal(new[] { "tester" }, Profiles.GetProfileNames());
+        Assert.Equal("tester", Profiles.current.name);
+    }
+
+    [Fact]
+    public void OptionsAreAppliedAtOnceSavedByOkAndUndoneByCancel()
+    {
+        float sound = AudioSystem.SoundVolume;
+        Game.Screen("main_menu");
+        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderMusicVolume", "click m_fullScreenCheckBox", "click m_customCursorCheckBox");
+        Assert.Equal(0.5f, AudioSystem.MusicVolume);
+        Assert.False(UnityEngine.Screen.fullScreen);
+        Assert.True(App.useSystemCursor);
+
+        Game.Do("click m_buttonOK", "frames 10");
+        var saved = new Profile(Profiles.current.name);
+        saved.Load();
+        Assert.Equal(0.5f, saved.options.musicVolume);
+        Assert.False(saved.options.fullScreen || saved.options.customCursor);
+
+        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_fullScreenCheckBox", "click m_customCursorCheckBox", "click m_buttonOK", "frames 10");
+        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderSoundVolume", "click m_fullScreenCheckBox", "key Escape", "frames 10");
+        Assert.True(UnityEngine.Screen.fullScreen && !App.useSystemCursor);
+        Assert.Equal(sound, AudioSystem.SoundVolume);
+        Assert.Equal("main_menu", Top());
+    }
+
+    [Fact]
+    public void PauseAndTheInGamePanelsMenuHintAndDiary()
+    {
+        Game.Load("101_zoom_bed");
+        IngamePanel.SetHintButtonIgnoreMouse(false);
+        Host.Focus(false);
+        Game.Do("frames 10", "click m_zoneTakeTestTube");
+        Assert.Equal("pause_screen", Top());
+        Assert.False(Tools.Have("101_test_tube#3"));
+        Host.Focus(true);
+        Game.Do("frames 10");
+        Assert.Equal("101_zoom_bed", Top());
+
+        Game.Do("click m_hintButton", "frames 5");
+        Assert.True(Game.Shown("m_hintCircle"));
+        Assert.Equal((Vector2)Game.Find("m_zoneTakeTestTube").transform.position, (Vector2)Game.Find("m_hintCircle").transform.position);
+
+        IngamePanel.instance.ActivateDiary();
+        Game.Do("frames 60", "click m_buttonDiary", "seconds 1.5");
+        Assert.Equal("diary_screen", Top());
+
+        Game.Load("101_zoom_bed");
+        Game.Do("click ingame_panel/m_menuButton", "frames 10");
+        Assert.Equal("main_menu", Top());
+    }
+
+    [Fact]
+    public void CreditsCloseOrScrollToTheirEndIntoTheMainMenu()
+    {
+        Game.Screen("credits");
+        Game.Do("click m_btnClose", "frames 10");
+        Assert.Equal("main_menu", Top());
+
+        Game.Screen("credits");
+        Game.Do("frames 30");
+        Assert.True(Game.Shown("ScrolledArea/thanks"));
+        Game.Do("seconds 60");
+        Assert.Equal("main_menu", Top());
+    }
+
+    [Fact]
+    public void TrialCountsPlayedMinutesAndIsNotPassedWhenTheyAreUsedUp()
+    {
+        AppState.Set("solvelix_trial_time", 0f);
+        Game.Screen("solvelix_trial_screen");
+        Assert.False(UnityEngine.Screen.fullScreen);
+        Game.Do("click m_buttonPlay", "frames 10");
+        Assert.Equal("publisher_logo", Top());
+        Game.Do("seconds 61");
+        Assert.Equal(60f, (float)AppState.Get("solvelix_trial_time", 0f));
+
+        AppState.Set("solvelix_trial_time", 3600f);
+        Game.Screen("solvelix_trial_screen");
+        Assert.Equal("0 " + Localization.GetString("time_of", "mpx") + " 60 " + Localization.GetString("time_minutes", "mpx"),
+            Game.Find("m_progressText").GetComponent<TextMesh>().text);
+        Game.Do("click m_buttonPlay", "frames 10");
+        Assert.Equal("solvelix_trial_screen", Top());
+        Game.Do("click m_buttonBuy");
+        Assert.True(Host.quitRequested);
+        Host.quitRequested = false;
+
+        Game.Screen("end_of_demo");
+        Game.Do("click m_buttonBack", "frames 10");
+        Assert.Equal("main_menu", Top());
+        Assert.Equal(Profiles.current.options.fullScreen, UnityEngine.Screen.fullScreen);
     }
 }

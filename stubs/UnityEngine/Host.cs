@@ -111,6 +111,10 @@ namespace UnityEngine
         {
             Input.s_keys.Add(key);
             Input.s_keysDown.Add(key);
+            if (key == KeyCode.Return || key == KeyCode.Backspace)
+            {
+                Input.inputString += key == KeyCode.Backspace ? "\b" : "\n";
+            }
         }
 
         public static void KeyUp(KeyCode key)
@@ -120,6 +124,15 @@ namespace UnityEngine
         }
 
         public static void TypeText(string text) { Input.inputString += text; }
+
+        // The player's window losing or regaining the focus.
+        public static void Focus(bool focus)
+        {
+            foreach (MonoBehaviour b in s_objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components).OfType<MonoBehaviour>().ToArray())
+            {
+                Call(b, "OnApplicationFocus", focus);
+            }
+        }
 
         public static bool IsShown(GameObject go)
         {

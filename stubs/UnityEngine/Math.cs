@@ -125,11 +125,11 @@ namespace UnityEngine
         {
             get
             {
-                float sx = 2f * (w * x - y * z);
-                float ex = Mathf.Abs(sx) >= 1f ? 90f * Mathf.Sign(sx) : Mathf.Asin(sx) * Mathf.Rad2Deg;
-                float ey = Mathf.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
-                float ez = Mathf.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
-                return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+                double sx = 2.0 * ((double)w * x - (double)y * z);
+                double ex = System.Math.Abs(sx) >= 1.0 ? 90.0 * System.Math.Sign(sx) : System.Math.Asin(sx) * (180.0 / System.Math.PI);
+                double ey = System.Math.Atan2(2.0 * ((double)w * y + (double)x * z), 1.0 - 2.0 * ((double)x * x + (double)y * y)) * (180.0 / System.Math.PI);
+                double ez = System.Math.Atan2(2.0 * ((double)w * z + (double)x * y), 1.0 - 2.0 * ((double)x * x + (double)z * z)) * (180.0 / System.Math.PI);
+                return new Vector3(Mathf.Repeat((float)ex, 360f), Mathf.Repeat((float)ey, 360f), Mathf.Repeat((float)ez, 360f));
             }
             set { this = Euler(value); }
         }

@@ -215,7 +215,8 @@ namespace UnityEngine
 
     public class TextMesh : Component
     {
-        public string text { get; set; } = "";
+        string m_text = "";
+        public string text { get { return m_text; } set { m_text = value ?? ""; } }
         public Font font { get; set; }
         public int fontSize { get; set; }
         public Color color { get; set; } = Color.white;

@@ -14,9 +14,11 @@ public class ActiveZone : GameElement
         get { return m_visible; }
     }
 
+    // A hidden zone is out of play: ZoomScene's hint and IngamePanel's portal cursors skip zones by ignoreMouse.
     protected override void SetShown(bool shown)
     {
         m_visible = shown;
+        ignoreMouse = !shown;
     }
 
     public override bool HitTest(RaycastHit hit)

@@ -21,7 +21,7 @@ public class TextButton : Button
         if (m_text == null)
         {
             GameObject text = new GameObject("text");
-            text.AddComponent<MeshRenderer>();
+            text.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find(c_defaultShader));
             m_text = text.AddComponent<TextMesh>();
             m_text.anchor = TextAnchor.MiddleCenter;
             m_text.transform.parent = transform;

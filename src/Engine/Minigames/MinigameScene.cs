@@ -14,6 +14,14 @@ public class MinigameScene : Scene
         MinigamePanel.skipCooldown = MinigamePanel.s_skipCooldownTime;
     }
 
+    // A minigame starts with its panel instead of the inventory; those that need a tool first swap them back.
+    public override void Start()
+    {
+        base.Start();
+        GenericPanel<InventoryPanel>.Hide();
+        GenericPanel<MinigamePanel>.Show();
+    }
+
     public virtual void OnComplete()
     {
         m_complete = true;

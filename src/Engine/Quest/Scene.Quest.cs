@@ -45,6 +45,8 @@ public partial class Scene
     public override void Start()
     {
         base.Start();
+        IngamePanel.ShowDynamically();
+        GenericPanel<InventoryPanel>.Show();
         ZoomScene zoom = this as ZoomScene;
         if (zoom != null && s_zoomOpener != null)
         {

@@ -1,0 +1,148 @@
+using System.IO;
+using System.Linq;
+using Microsoft.Win32;
+using UnityEngine;
+using Xunit;
+
+public class ExtrasTests
+{
+    const string Desktop = @"HKEY_CURRENT_USER\Control Panel\Desktop";
+
+    static string Text(string name)
+    {
+        return Game.Find(name).GetComponent<TextMesh>().text;
+    }
+
+    // Chapter titles share one object name: the one with the given text is clicked.
+    static void ClickText(string text)
+    {
+        GameObject go = Host.AllObjects.First(o => Host.IsShown(o) && o.GetComponent<TextMesh>() != null && o.GetComponent<TextMesh>().text == text);
+        Host.MouseMove(Host.ScreenPointOf(go));
+        Program.RunFrames(2);
+        Host.MouseDown(0);
+        Program.RunFrames(1);
+        Host.MouseUp(0);
+        Program.RunFrames(2);
+    }
+
+    [Fact]
+    public void AnAchievementPartEarnedInPlayIsShownAndThenPlacedOnTheAchievementsScreen()
+    {
+        Game.Play();
+        foreach (string state in new[] { "35_first_in", "find_achievements_part_11", "part_in_right_pos_11", "achievements_main_index" })
+            GameState.Remove(state);
+        Game.Load("35_desert");
+        Game.Do("seconds 6");
+        Assert.True(GameState.Has("find_achievements_part_11"));
+        Assert.Equal(Localization.GetString("newpart_11", "achievements"), Text("achievements_panel/panel/text"));
+        Game.Do("seconds 5");
+
+        // The panel shows in its middle the found, unplaced part at achievements_main_index in their order: put part 11 there.
+        GameState.Set("achievements_main_index", (float)Enumerable.Range(0, 11).Count(i => GameState.Has("find_achievements_part_" + i) && !GameState.Has("part_in_right_pos_" + i)));
+        Game.Load("achievements_screen");
+        Game.Do("move m_layerPanelLeft", "seconds 1", "click m_layersBenny_11", "click m_zonesBenny_11");
+
+        Assert.True(GameState.Has("part_in_right_pos_11"));
+    }
+
+    [Fact]
+    public void TheDreamcatchersLastPartPutInPlaceGivesTheDreamcatcher()
+    {
+        Game.Play();
+        for (int i = 1; i <= 14; i++)
+            GameState.Set("dreamcatcher_part" + i, 2f);
+        GameState.Set("dreamcatcher_part15", 1f);
+        GameState.Set("DreamCatcher_found", 15f);
+        GameState.Remove("get_dreamcatcher_tool");
+        App.StartPlaying("06_cemetry");
+        Game.Do("frames 10");
+        string location = Scene.CurrentScene.name;
+        Game.Do("click m_zoneCatcher", "frames 10");
+        var part = Game.Find("dreamcatcher_screen/dreamcatcher_part15").GetComponent<DreamcatcherItem>();
+        Assert.False(part.inRightPos);
+
+        Host.MouseMove(Host.ScreenPointOf(part.gameObject));
+        Program.RunFrames(2);
+        Host.MouseDown(0);
+        Program.RunFrames(3);
+        Host.MouseMove((Vector2)part.getWinPos - InventoryPanel.iconSeek);
+        Program.RunFrames(3);
+        Host.MouseUp(0);
+        Game.Do("seconds 12");
+
+        Assert.Equal(2f, GameState.Get("dreamcatcher_part15"));
+        Assert.True(Tools.Have("40_dreamcatcher"));
+        Assert.Equal(location, Scene.CurrentScene.name);
+    }
+
+    [Fact]
+    public void WallpaperAndScreensaverAreSetAndSaySo()
+    {
+        Game.Load("wallpaper_screen");
+        Game.Do("click wallpaper_screen/m_btnSet");
+        Assert.Equal(Localization.GetString("WALLPAPER_SET", "common"), Text("message_dialog/m_text"));
+        Assert.Equal("2", Registry.GetValue(Desktop, "WallpaperStyle", null));
+        Game.Do("click message_dialog/m_btnOk", "frames 30", "click m_buttonScreensaver");
+
+        Game.Do("click screensaver_screen/m_btnSet");
+
+        Assert.Equal(Localization.GetString("SCREENSAVER_SET", "common"), Text("message_dialog/m_text"));
+        Assert.Equal(Application.dataPath + "/extra_data/screensaver/Dreamscapes_TheSandman.scr", Registry.GetValue(Desktop, "SCRNSAVE.EXE", null));
+        Assert.Equal("1", Registry.GetValue(Desktop, "ScreenSaveActive", null));
+        var config = new StringTable();
+        config.Load(Path.Combine(Profiles.GetSavePath(), "app.config"));
+        Assert.EndsWith(".ogv", config.GetString("current_scr"));
+    }
+
+    [Fact]
+    public void BonusChapterWaitsForTheMainStoryAndItsReplayKeepsTheAchievements()
+    {
+        Game.Play();
+        GameState.Remove("STANDART_GAME_HAS_COMPLETE");
+        Game.Load("bonus_gameplay_screen");
+        Game.Do("click m_buttonPlay");
+        Assert.Equal(Localization.GetString("extra_se_complete", "common"), Text("message_dialog/m_text"));
+        Game.Do("click message_dialog/m_btnOk", "frames 30");
+
+        foreach (string state in new[] { "STANDART_GAME_HAS_COMPLETE", "COLLECTORS_GAME_HAS_COMPLETE", "find_achievements_part_7", "101_laura_first_dialog" })
+            GameState.Set(state, true);
+        Game.Do("click m_buttonPlay", "click yesno_dialog/m_btnYes", "frames 20");
+
+        Assert.Equal("101_laboratory", Scene.CurrentScene.name);
+        Assert.True(GameState.Has("find_achievements_part_7") && GameState.Has("COLLECTORS_GAME_FIRST_IN"));
+        Assert.False(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE") || GameState.Has("101_laura_first_dialog"));
+        Assert.True(ExtrasPanel.instance == null);
+        GameState.Remove("STANDART_GAME_HAS_COMPLETE");
+        GameState.Remove("COLLECTORS_GAME_FIRST_IN");
+    }
+
+    [Fact]
+    public void StrategyGuideOpensAChaptersPageAndClosesBackToTheLevel()
+    {
+        Game.Load("101_laboratory");
+        StrategyGuideScreen.Load();
+        Program.RunFrames(10);
+        Assert.False(Game.Find("strategy_guide/m_pageIndexText").GetComponent<Renderer>().enabled);
+
+        ClickText("The storage room");
+
+        Assert.Equal("2", Text("strategy_guide/m_pageIndexText"));
+        Assert.Contains(Host.AllObjects, o => Host.IsShown(o) && o.GetComponent<TextMesh>() != null && o.GetComponent<TextMesh>().text.Contains("Find the blue and the red fuses."));
+        Game.Do("click strategy_guide/m_btnClose", "frames 20");
+        Assert.Equal("101_laboratory", Scene.CurrentScene.name);
+    }
+
+    [Fact]
+    public void MoreGamesDescribesTheGameUnderTheMouseAndCloses()
+    {
+        Game.Load("main_menu");
+        App.LoadScreen("more_solvelix_games");
+        Game.Do("frames 10", "move m_zonesGames_1");
+        Assert.True(Game.Shown("more_solvelix_games/m_gameDescription"));
+        Assert.Equal(Localization.GetString("game1title", "mpx"), Text("more_solvelix_games/m_gameTitle"));
+
+        Game.Do("click more_solvelix_games/m_buttonClose", "frames 30");
+
+        Assert.Equal("main_menu", App.screenStack.Top().name);
+    }
+}

@@ -1,0 +1,572 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class Levels101Tests
+{
+    [Fact]
+    public void Laboratory101()
+    {
+        Game.Load("101_laboratory");
+        Game.Do("click 101_laboratory/m_zoneLauraFirst", "seconds 2");
+        Assert.True(GameState.Has("101_laura_first_dialog"));
+        Assert.True(Open("101_laboratory/m_zoneZoomShelf"));
+
+        Game.Do("click 101_laboratory/m_zoneZoomBed", "frames 20");
+        Assert.Equal((Vector2)Game.Find("101_zoom_bed/m_zoneTakeTestTube").transform.position, Scene.CurrentScene.HintCandidate().Value);
+        int pieces = Pieces("101_test_tube");
+        Game.Do("click 101_zoom_bed/m_zoneTakeTestTube", "seconds 2");
+        Assert.Equal(pieces + 1, Pieces("101_test_tube"));
+        Assert.True(Gone("101_zoom_bed/m_layerTestTube"));
+        Game.Do("click 101_zoom_bed/zoom_border/close_zone", "seconds 1");
+
+        Tools.Add("102_small_key");
+        Game.Do("click 101_laboratory/m_zoneZoomShelf", "frames 20", "click 101_zoom_shelf/m_zoneTakeTube", "seconds 2");
+        Apply("102_small_key", "101_zoom_shelf/m_zoneApplyKey", true);
+        Game.Do("seconds 2", "click 101_zoom_shelf/m_zoneTakeObjective", "seconds 3");
+        Assert.True(GameState.Has("101_zoom_shelf_unused"));
+        Assert.True(Tools.HaveAlive("101_objective"));
+        Assert.False(Tools.HaveAlive("102_small_key"));
+        Game.Do("seconds 2");
+
+        Tools.Add("102_drug");
+        Game.Do("click 101_laboratory/m_zoneZoomDropCounter", "frames 20");
+        Apply("102_drug", "101_zoom_drop_counter/m_zoneApplyDrug");
+        Game.Do("seconds 3");
+        Assert.True(GameState.Has("101_laura_slept"));
+        Assert.True(Game.Shown("101_laboratory/m_layerLauraSlept"));
+
+        Game.Do("click 101_laboratory/m_zoneZoomProfessor", "seconds 1");
+        Assert.Equal("101_zoom_professor", Top());
+        Game.Do("click 101_zoom_professor/m_zoneClickHand", "seconds 1", "click 101_zoom_professor/m_zoneTakeMicrochip", "seconds 3");
+        Assert.True(GameState.Has("101_take_broken_microsheme"));
+        Assert.True(Tools.HaveAlive("101_broken_microscheme"));
+        Assert.Equal("101_laboratory", Top());
+
+        Game.Do("click 101_laboratory/m_portalMgOscillograph", "seconds 1");
+        Assert.Equal("101_mg_oscillograph", Top());
+        GameState.Set("101_mg_oscillograph_complete", true);
+        Game.Load("101_laboratory");
+        Game.Do("seconds 3");
+        Assert.Equal("103_dreamworld", Top());
+        GameState.Remove("101_mg_oscillograph_complete");
+    }
+
+    [Fact]
+    public void StorageRoom102()
+    {
+        Game.Load("102_storage_room");
+        Game.Do("click 102_storage_room/m_zoneZoomShelf", "frames 20", "click 102_zoom_shelf/m_zoneTakeDiary", "seconds 2");
+        Assert.Contains("CE_chapter_12", Profiles.current.journal.pages);
+        int pieces = Pieces("101_test_tube");
+        Game.Do("click 102_zoom_shelf/m_zoneTakeTube", "seconds 3");
+        Assert.Equal(pieces + 1, Pieces("101_test_tube"));
+        Assert.True(GameState.Has("102_zoom_shelf_disabled"));
+
+        Tools.Add("101_objective");
+        Game.Do("click 102_storage_room/m_zoneZoomMicroscope", "frames 20");
+        Apply("101_objective", "102_zoom_microscope/m_zoneApplyObjective");
+        Assert.True(Game.Shown("102_zoom_microscope/m_layerObjective"));
+        Game.Do("click 102_zoom_microscope/m_portalMgMicrocircuit", "seconds 1");
+        Assert.Equal("102_mg_microcircuit", Top());
+
+        Game.Load("102_storage_room");
+        Game.Do("click 102_storage_room/m_portalMgFluids", "seconds 1");
+        Assert.Equal("102_mg_fluids", Top());
+        Game.Load("102_storage_room");
+        Game.Do("click 102_storage_room/portal_back", "seconds 1");
+        Assert.Equal("101_laboratory", Top());
+    }
+
+    [Fact]
+    public void Dreamworld103()
+    {
+        Game.Load("103_dreamworld");
+        Game.Do("seconds 2", "click 103_dreamworld/m_zoneDoorLeft", "seconds 2", "click 103_dreamworld/m_zoneTakeDiaryPage", "seconds 2");
+        Game.Do("click postcard_CE_chapter_02", "seconds 2");
+        Assert.Contains("CE_chapter_02", Profiles.current.journal.pages);
+        Assert.True(Open("103_dreamworld/m_zoneZoomLockRed"));
+        Game.Do("click 103_dreamworld/m_zoneTakeStep1", "seconds 2", "click 103_dreamworld/m_zoneTakeStep2", "seconds 2");
+        Assert.True(GameState.Has("103_take_step_1") && GameState.Has("103_take_step_2"));
+        Assert.True(Gone("103_dreamworld/m_layerStep2"));
+
+        AllPieces("103_steps");
+        Game.Do("click 103_dreamworld/m_zoneZoomLadder", "frames 20");
+        Apply("103_steps", "103_zoom_ladder/m_zoneApplyLadder");
+        Game.Do("seconds 2");
+        Assert.True(GameState.Has("103_stairs_set"));
+        Game.Do("click 103_dreamworld/m_portalMgMagnets", "seconds 1");
+        Assert.Equal("103_mg_magnets", Top());
+
+        GameState.Set("103_mg_magnets_complete", true);
+        Game.Load("103_dreamworld");
+        Game.Do("seconds 3", "click 103_dreamworld/m_portalForwardShaft", "seconds 1");
+        Assert.Equal("105_shaft", Top());
+        GameState.Remove("103_mg_magnets_complete");
+        Game.Load("103_dreamworld");
+        Game.Do("click 103_dreamworld/m_portalForwardSandglass", "seconds 1");
+        Assert.Equal("104_sandglass", Top());
+        Game.Load("103_dreamworld");
+
+        Tools.Add("108_key_red");
+        Tools.Add("109_key_green");
+        Game.Do("click 103_dreamworld/m_zoneZoomLockGreen", "frames 20");
+        Apply("108_key_red", "103_zoom_lock_green/m_zoneApplyKey");
+        Assert.Equal(Localization.GetString("103_on_wrong_key", "tips"), Tip());
+        Assert.True(Tools.HaveAlive("108_key_red"));
+        Apply("109_key_green", "103_zoom_lock_green/m_zoneApplyKey");
+        Game.Do("seconds 2", "click 103_zoom_lock_green/m_zoneTakeMatches", "seconds 3");
+        Assert.True(Tools.HaveAlive("103_matches"));
+
+        Tools.Add("108_key_yellow");
+        Game.Do("click 103_dreamworld/m_zoneZoomLockYellow", "frames 20");
+        Apply("108_key_yellow", "103_zoom_lock_yellow/m_zoneApplyKey");
+        Game.Do("seconds 2", "click 103_zoom_lock_yellow/m_zoneTakeDiamond", "seconds 3");
+        Assert.True(Tools.HaveAlive("103_diamond_sign"));
+
+        Game.Do("click 103_dreamworld/m_zoneZoomLockRed", "frames 20");
+        Apply("108_key_red", "103_zoom_lock_red/m_zoneApplyKey");
+        Game.Do("seconds 3");
+        Assert.True(GameState.Has("103_professor_released") && GameState.Has("104_professor_saved"));
+        Game.Do("click 103_dreamworld/m_zoneLauraAfterProfessorSave", "seconds 2");
+        Tools.Add("106_sign");
+        Apply("106_sign", "103_dreamworld/m_zoneApplySign");
+        // the fade, the outro (a movie of no frames here), then the credits
+        Game.Do("seconds 3");
+        Assert.Equal("credits", Top());
+        // undone, so that the places leading back here (other tests) are not sent on to the outro
+        GameState.Remove("103_dreamworld_m_zoneApplySign_106_sign_done");
+    }
+
+    [Fact]
+    public void Sandglass104()
+    {
+        GameState.Remove("103_professor_released");
+        Game.Load("104_sandglass");
+        Game.Do("click 104_sandglass/m_zoneProfessorDialog", "seconds 2");
+        Assert.Equal(Localization.GetString("104_after_professor_1", "tips"), Tip());
+        Assert.True(Open("104_sandglass/m_zoneProfessorDialogFirst"));
+        int pieces = Pieces("103_steps");
+        Game.Do("click 104_sandglass/m_zoneTakeStep", "seconds 2", "click 104_sandglass/m_zoneTakeMagnet", "seconds 2");
+        Assert.Equal(pieces + 1, Pieces("103_steps"));
+        Assert.True(Tools.HaveAlive("104_magnet"));
+
+        Tools.Add("107_rune_1");
+        Game.Do("click 104_sandglass/m_zoneZoomRune1", "frames 20");
+        Apply("107_rune_1", "104_zoom_rune_1/m_zoneApplyRune");
+        Game.Do("seconds 2", "click 104_zoom_rune_1/m_zoneTakeTape", "seconds 3");
+        Assert.True(GameState.Has("104_run1_set") && Tools.HaveAlive("104_tape"));
+        Assert.True(Game.Shown("104_sandglass/m_layerRuneTape"));
+
+        Tools.Add("110_rune_2");
+        Game.Do("click 104_sandglass/m_zoneZoomRune2", "frames 20", "click 104_zoom_rune_2/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_06", "seconds 2");
+        Assert.Contains("CE_chapter_06", Profiles.current.journal.pages);
+        Apply("110_rune_2", "104_zoom_rune_2/m_zoneApplyRune");
+        Game.Do("seconds 2", "click 104_zoom_rune_2/m_zoneTakeKnife", "seconds 3");
+        Assert.True(GameState.Has("104_run2_set") && Tools.HaveAlive("104_knife"));
+
+        Tools.Add("105_rune_3");
+        Game.Do("click 104_sandglass/m_zoneZoomRune3", "frames 20");
+        Apply("105_rune_3", "104_zoom_rune_3/m_zoneApplyRune");
+        Game.Do("seconds 2", "click 104_zoom_rune_3/m_zoneTakeSlingshot", "seconds 3");
+        Assert.True(GameState.Has("104_run3_set") && Tools.HaveAlive("104_slingshot_gum"));
+
+        GameState.Set("103_professor_released", true);
+        GameState.Set("104_professor_saved", true);
+        Game.Load("104_sandglass");
+        Assert.Equal((Vector2)Game.Find("104_sandglass/m_zoneProfessorDialogSecond").transform.position, Scene.CurrentScene.HintCandidate().Value);
+        Game.Do("click 104_sandglass/m_zoneProfessorDialogSecond", "seconds 2");
+        Assert.True(GameState.Has("104_professor_dialog_second"));
+        Game.Do("click 104_sandglass/m_zoneZoomSand", "frames 20", "click 104_zoom_sand/m_zoneTakeBenny1", "seconds 2",
+            "click 104_zoom_sand/m_zoneTakeArrow", "seconds 2", "click 104_zoom_sand/m_zoneTakeMedalPart", "seconds 2",
+            "click 104_zoom_sand/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_11", "seconds 3");
+        Assert.True(GameState.Has("104_take_all_tools") && Tools.HaveAlive("104_arrow"));
+        Assert.True(GameState.Has("104_zoom_sand_disabled"));
+        Assert.False(Open("104_sandglass/m_zoneZoomSand"));
+        Game.Do("click 104_sandglass/portal_back", "seconds 1");
+        Assert.Equal("103_dreamworld", Top());
+    }
+
+    [Fact]
+    public void Shaft105()
+    {
+        Game.Load("105_shaft");
+        Game.Do("click 105_shaft/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_08", "seconds 2");
+        Assert.Contains("CE_chapter_08", Profiles.current.journal.pages);
+        Game.Do("click 105_shaft/m_portalMgSlingshot", "seconds 1");
+        Assert.Equal("105_mg_slingshot", Top());
+
+        Game.Load("105_shaft");
+        Tools.Add("109_ring_bell");
+        Game.Do("click 105_shaft/m_zoneZoomAlarmClock", "frames 20", "click 105_zoom_alarm_clock/m_zoneTakeRune3", "seconds 2");
+        Assert.True(Tools.HaveAlive("105_rune_3"));
+        Apply("109_ring_bell", "105_zoom_alarm_clock/m_zoneApplyRingBell");
+        Game.Do("seconds 2");
+        Assert.True(GameState.Has("105_ring_bell_applied"));
+        // the minute hand past twelve backwards (an hour back, to four) and on to ten to five
+        DragPath("105_zoom_alarm_clock/m_layerArrowMinutes", new Vector2(501.5f, 484f), new Vector2(522.5f, 484f), new Vector2(685.2f, 484f));
+        Assert.True(GameState.Has("105_bell_is_ringing"));
+        Game.Do("seconds 5", "click 105_shaft/m_portalForwardClockRoom", "seconds 1");
+        Assert.Equal("108_clock_room", Top());
+
+        GameState.Set("105_mg_slingshot_complete", true);
+        Game.Load("105_shaft");
+        Game.Do("seconds 3", "click 105_shaft/m_portalForwardTree", "seconds 1");
+        Assert.Equal("109_tree", Top());
+        GameState.Remove("105_mg_slingshot_complete");
+
+        Game.Load("105_shaft");
+        Game.Do("click 105_shaft/m_zoneZoomPanel", "frames 20", "click 105_zoom_panel/m_zoneTakeRune", "seconds 2");
+        Assert.True(GameState.Has("105_take_rune"));
+        Tools.Add("108_lift_button");
+        Apply("108_lift_button", "105_zoom_panel/m_zoneApplyButton");
+        Game.Do("click 105_zoom_panel/m_zoneClickButton", "seconds 5");
+        Assert.True(GameState.Has("105_lift_rose"));
+        Game.Do("click 105_shaft/m_portalForwardLiftBottom", "seconds 1");
+        Assert.Equal("106_lift_bottom", Top());
+    }
+
+    [Fact]
+    public void LiftBottom106()
+    {
+        Game.Load("106_lift_bottom");
+        Assert.True(Open("106_lift_bottom/m_portalForwardShaft"));
+        Tools.Add("107_handle");
+        Game.Do("click 106_lift_bottom/m_zoneZoomHandle", "frames 20", "click 106_zoom_handle/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_10", "seconds 2");
+        Assert.Contains("CE_chapter_10", Profiles.current.journal.pages);
+        Apply("107_handle", "106_zoom_handle/m_zoneApplyHandle");
+        Game.Do("click 106_zoom_handle/m_zonePushHandle", "seconds 3");
+        Assert.True(GameState.Has("106_handle_pushed"));
+
+        Tools.Add("104_arrow");
+        int pieces = Pieces("106_planets");
+        Game.Do("click 106_lift_bottom/m_zoneZoomArrow", "frames 20", "click 106_zoom_arrow/m_zoneTakePlanet", "seconds 2");
+        Assert.Equal(pieces + 1, Pieces("106_planets"));
+        Apply("104_arrow", "106_zoom_arrow/m_zoneApplyArrow");
+        Assert.True(GameState.Has("106_can_lift"));
+        DragPath("106_zoom_arrow/m_layerArrow", new Vector2(300f, 360f));
+        Game.Do("seconds 15");
+        Assert.Equal(0f, (float)GameState.Get("106_current_level", 1f));
+
+        Tools.Add("107_weed_spray");
+        Apply("107_weed_spray", "106_lift_bottom/m_zoneApplySpray");
+        Game.Do("seconds 5");
+        Assert.True(GameState.Has("106_spray_applied"));
+        Tools.Add("112_rock_breaker");
+        AllPieces("104_medal_parts");
+        Game.Do("click 106_lift_bottom/m_zoneZoomCrystal", "frames 20", "click 106_zoom_crystal/m_zoneTakeBenny2", "seconds 2", "click 106_zoom_crystal/m_zoneTakeSun", "seconds 2");
+        Apply("112_rock_breaker", "106_zoom_crystal/m_zoneApplyRockBreaker");
+        Game.Do("seconds 2");
+        Apply("104_medal_parts", "106_zoom_crystal/m_zoneApplyMedalParts");
+        Game.Do("seconds 5");
+        Assert.True(Tools.HaveAlive("106_sign") && Tools.HaveAlive("106_sun") && Tools.HaveAlive("106_benny_silent"));
+        Assert.True(GameState.Has("106_zoom_crystal_disabled"));
+
+        Game.Do("seconds 8", "click 106_lift_bottom/m_zoneZoomArrow", "frames 20");
+        DragPath("106_zoom_arrow/m_layerArrow", new Vector2(750f, 360f));
+        Game.Do("seconds 20", "click 106_lift_bottom/m_portalForwardRoof", "seconds 1");
+        Assert.Equal("107_roof", Top());
+    }
+
+    [Fact]
+    public void Roof107()
+    {
+        Game.Load("107_roof");
+        int pieces = Pieces("105_rune_parts");
+        Game.Do("click 107_roof/m_zoneZoomLamp", "frames 20", "click 107_zoom_lamp/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_09", "seconds 2",
+            "click 107_zoom_lamp/m_zoneTakeOffLamp", "frames 10", "click 107_zoom_lamp/m_zoneTakeRune", "seconds 3");
+        Assert.Contains("CE_chapter_09", Profiles.current.journal.pages);
+        Assert.Equal(pieces + 1, Pieces("105_rune_parts"));
+        Assert.True(GameState.Has("107_takeoff_plafond") && GameState.Has("107_zoom_lamp_disabled"));
+        Assert.False(Game.Shown("107_roof/m_layerRuneLamp"));
+
+        Game.Do("click 107_roof/m_zoneZoomCradle", "seconds 1");
+        Assert.Equal("107_zoom_cradle", Top());
+        Tools.Add("104_tape");
+        Game.Do("click 107_zoom_cradle/m_zoneZoomWires", "frames 20", "click 107_zoom_wires/m_zoneTakeHandle", "seconds 2");
+        Assert.True(Tools.HaveAlive("107_handle"));
+        Apply("104_tape", "107_zoom_wires/m_zoneApplyTape");
+        Game.Do("seconds 5", "click 107_zoom_cradle/m_zoneTakeBenny3", "seconds 2", "click 107_zoom_cradle/m_zoneTakeWeedSpray", "seconds 2", "click 107_zoom_cradle/m_zoneTakeWater", "seconds 2");
+        Assert.True(GameState.Has("107_cradle_lifted") && Tools.HaveAlive("107_weed_spray") && Tools.HaveAlive("107_water") && Tools.HaveAlive("107_benny_deaf"));
+        Game.Do("click 107_zoom_cradle/portal_back", "seconds 1");
+        Assert.True(Game.Shown("107_roof/m_layerBasket"));
+
+        AllPieces("105_rune_parts");
+        Tools.Add("110_brush");
+        Game.Do("click 107_roof/m_zoneZoomPoster", "frames 20");
+        Apply("105_rune_parts", "107_zoom_poster/m_zoneApplyRunes");
+        Apply("110_brush", "107_zoom_poster/m_zoneApplyBrush");
+        Game.Do("seconds 3", "click 107_zoom_poster/m_zoneCollectRune", "seconds 3", "click 107_zoom_poster/m_zoneTakeRune1", "seconds 3");
+        Assert.True(GameState.Has("107_brush_applied") && Tools.HaveAlive("107_rune_1"));
+        Assert.True(Game.Shown("107_roof/m_layerBrush"));
+        Game.Do("click 107_roof/m_portalForward", "seconds 1");
+        Assert.Equal("111_ufo_street", Top());
+    }
+
+    [Fact]
+    public void ClockRoom108()
+    {
+        Game.Load("108_clock_room");
+        Tools.Add("109_wheel");
+        Game.Do("click 108_clock_room/m_zoneZoomMachine", "frames 20", "click 108_zoom_machine/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_07", "seconds 2",
+            "click 108_zoom_machine/m_zoneTakeKeyYellow", "seconds 2");
+        Assert.Contains("CE_chapter_07", Profiles.current.journal.pages);
+        Assert.True(Tools.HaveAlive("108_key_yellow") && Open("108_zoom_machine/m_zoneApplyWheel"));
+        Apply("109_wheel", "108_zoom_machine/m_zoneApplyWheel");
+        Game.Do("seconds 5");
+        Assert.True(GameState.Has("108_wheel_applied") && Open("108_clock_room/m_zoneZoomClock"));
+
+        Tools.Add("110_key");
+        Game.Do("click 108_clock_room/m_zoneZoomClock", "frames 20", "click 108_zoom_clock/m_zoneTakeCrowbar", "seconds 2");
+        Apply("110_key", "108_zoom_clock/m_zoneApplyKey");
+        Game.Do("seconds 2", "click 108_zoom_clock/m_zoneTakeSpadeSign", "seconds 3");
+        Assert.True(GameState.Has("108_key_applied") && Tools.HaveAlive("108_spade_sign") && Tools.HaveAlive("108_crowbar"));
+        Assert.True(Game.Shown("108_clock_room/m_layerCuckoo"));
+
+        Tools.Add("103_diamond_sign");
+        Tools.Add("109_heart_sign");
+        Tools.Add("110_club_sign");
+        string[,] signs = { { "103_diamond_sign", "m_zoneApplyDiamondSign" }, { "109_heart_sign", "m_zoneApplyHeartSign" },
+            { "110_club_sign", "m_zoneApplyClubSign" }, { "108_spade_sign", "m_zoneApplySpadeSign" } };
+        for (int i = 0; i < 4; i++)
+        {
+            Game.Do("click 108_clock_room/m_zoneZoomSafe", "frames 20");
+            Apply(signs[i, 0], "108_zoom_safe/" + signs[i, 1]);
+            Game.Do("seconds 4");
+            Assert.False(Tools.HaveAlive(signs[i, 0]));
+        }
+        Assert.True(GameState.Has("108_safe_open"));
+        Game.Do("click 108_clock_room/m_zoneZoomSafe", "frames 20", "click 108_zoom_safe/m_zoneTakeKeyRed", "seconds 2",
+            "click 108_zoom_safe/m_zoneTakeLiftButton", "seconds 2", "click 108_zoom_safe/m_zoneTakeNut", "seconds 3");
+        Assert.True(Tools.HaveAlive("108_key_red") && Tools.HaveAlive("108_lift_button") && Tools.HaveAlive("108_nut"));
+        Assert.True(GameState.Has("108_zoom_safe_disabled"));
+        Game.Do("click 108_clock_room/portal_back", "seconds 1");
+        Assert.Equal("105_shaft", Top());
+    }
+
+    [Fact]
+    public void Tree109()
+    {
+        Game.Load("109_tree");
+        Tools.Add("104_knife");
+        Game.Do("click 109_tree/m_zoneZoomWheel", "frames 20", "click 109_zoom_wheel/m_zoneTakeKeyGreen", "seconds 2");
+        Assert.True(Tools.HaveAlive("109_key_green"));
+        Apply("104_knife", "109_zoom_wheel/m_zoneApplyKnife");
+        Game.Do("seconds 5");
+        Assert.True(GameState.Has("109_knife_applied") && Tools.HaveAlive("109_wheel") && GameState.Has("109_zoom_wheel_disabled"));
+        Assert.False(Game.Shown("109_tree/m_layerWheel"));
+
+        Tools.Add("110_screwdriver");
+        Game.Do("seconds 8", "click 109_tree/m_zoneZoomBicycle", "frames 20");
+        Apply("110_screwdriver", "109_zoom_bicycle/m_zoneApplyScrewdriver");
+        Game.Do("seconds 5");
+        Assert.True(Tools.HaveAlive("109_ring_bell") && GameState.Has("109_zoom_bicycle_disabled"));
+
+        Tools.Add("110_shovel");
+        Tools.Add("103_matches");
+        Game.Do("seconds 8", "click 109_tree/m_zoneZoomSandbox", "frames 20", "click 109_zoom_sandbox/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_04", "seconds 2");
+        Assert.Contains("CE_chapter_04", Profiles.current.journal.pages);
+        Apply("110_shovel", "109_zoom_sandbox/m_zoneApplyShovel");
+        Game.Do("seconds 3", "click 109_zoom_sandbox/m_zoneTakeHeart", "seconds 2");
+        Assert.True(Tools.HaveAlive("109_heart_sign"));
+        Apply("103_matches", "109_zoom_sandbox/m_zoneApplyMatches");
+        Game.Do("seconds 5");
+        Assert.True(GameState.Has("109_rocket_launched") && GameState.Has("109_zoom_sandbox_disabled"));
+        Game.Do("click 109_tree/m_portalForward", "seconds 1");
+        Assert.Equal("110_house_inside", Top());
+    }
+
+    [Fact]
+    public void HouseInside110()
+    {
+        Game.Load("110_house_inside");
+        Tools.Add("104_knife");
+        Game.Do("click 110_house_inside/m_zoneZoomBed", "frames 20");
+        Apply("104_knife", "110_zoom_bed/m_zoneApplyKnife");
+        Game.Do("seconds 2", "click 110_zoom_bed/m_zoneTakePlanet", "seconds 2", "click 110_zoom_bed/m_zoneTakeScrewdriver", "seconds 2", "click 110_zoom_bed/m_zoneTakeRune", "seconds 3");
+        Assert.True(GameState.Has("110_knife_applied") && Tools.HaveAlive("110_screwdriver") && Tools.HaveAlive("110_rune_2"));
+        Assert.True(GameState.Has("110_zoom_bed_disabled"));
+
+        Tools.Add("108_crowbar");
+        Game.Do("click 110_house_inside/m_zoneZoomBox", "frames 20");
+        Apply("108_crowbar", "110_zoom_box/m_zoneApplyCrowbar");
+        Game.Do("seconds 2", "click 110_zoom_box/m_zoneTakeShovel", "seconds 2", "click 110_zoom_box/m_zoneTakeBrush", "seconds 3");
+        Assert.True(Tools.HaveAlive("110_shovel") && Tools.HaveAlive("110_brush"));
+        Assert.True(Game.Shown("110_house_inside/m_layerBoxOpen"));
+
+        Game.Do("click 110_house_inside/m_zoneZoomPoster", "frames 20", "click 110_zoom_poster/m_zonePushCalendar", "frames 10", "click 110_zoom_poster/m_zoneTakeClubSign", "seconds 2");
+        Assert.True(GameState.Has("110_time_looked") && Tools.HaveAlive("110_club_sign"));
+        Game.Do("click 110_zoom_poster/zoom_border/close_zone", "seconds 1");
+
+        Tools.Add("108_nut");
+        Game.Do("click 110_house_inside/m_zoneZoomWindow", "frames 20", "click 110_zoom_window/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_05", "seconds 2");
+        Assert.Contains("CE_chapter_05", Profiles.current.journal.pages);
+        Apply("108_nut", "110_zoom_window/m_zoneTipSquirrel");
+        Assert.Equal(Localization.GetString("110_squirrel_by_nut", "tips"), Tip());
+        Assert.True(Tools.HaveAlive("108_nut"));
+        Apply("108_nut", "110_zoom_window/m_zoneApplyNut");
+        Game.Do("seconds 4");
+        Assert.True(GameState.Has("110_squirrel_take_away_nut"));
+        Game.Do("click 110_house_inside/m_zoneZoomWindow", "frames 20");
+        Assert.Equal((Vector2)Game.Find("110_zoom_window/m_zoneTakeKey").transform.position, Scene.CurrentScene.GlobalHintCandidate().Value);
+        Game.Do("click 110_zoom_window/m_zoneTakeKey", "seconds 3");
+        Assert.True(Tools.HaveAlive("110_key") && GameState.Has("110_zoom_window_disabled"));
+        Game.Do("click 110_house_inside/portal_back", "seconds 1");
+        Assert.Equal("109_tree", Top());
+    }
+
+    [Fact]
+    public void UfoStreet111()
+    {
+        Game.Load("111_ufo_street");
+        Game.Do("click 111_ufo_street/m_portalMgPlanets", "seconds 1");
+        Assert.Equal("111_mg_planets", Top());
+
+        Game.Load("111_ufo_street");
+        Tools.Add("107_water");
+        int pieces = Pieces("106_planets");
+        Game.Do("click 111_ufo_street/m_zoneZoomHole", "frames 20");
+        Apply("107_water", "111_zoom_hole/m_zoneApplyWater");
+        Game.Do("seconds 2", "click 111_zoom_hole/m_zoneTakePlanet", "seconds 3");
+        Assert.Equal(pieces + 1, Pieces("106_planets"));
+        Assert.True(GameState.Has("111_water_applied") && GameState.Has("111_zoom_hole_disabled"));
+        Assert.True(Game.Shown("111_ufo_street/m_layerWater"));
+
+        GameState.Set("111_mg_planets_complete", true);
+        Game.Load("111_ufo_street");
+        Game.Do("seconds 3", "click 111_ufo_street/m_portalMgVertex", "seconds 1");
+        Assert.Equal("111_mg_vertex", Top());
+        GameState.Set("111_mg_vertex_complete", true);
+        Game.Load("111_ufo_street");
+        Game.Do("seconds 4", "click 111_ufo_street/m_portalForward", "seconds 1");
+        Assert.Equal("112_ufo_inside", Top());
+        GameState.Remove("111_mg_planets_complete");
+        GameState.Remove("111_mg_vertex_complete");
+    }
+
+    [Fact]
+    public void UfoInside112()
+    {
+        Game.Load("112_ufo_inside");
+        Game.Do("click 112_ufo_inside/m_zonePushMedalPart", "frames 10");
+        Assert.Equal(Localization.GetString("112_push_medal", "tips"), Tip());
+
+        Tools.Add("107_benny_deaf");
+        Tools.Add("106_benny_silent");
+        Tools.Add("104_benny_blind");
+        Game.Do("click 112_ufo_inside/m_zoneZoomTumbaLeft", "frames 20");
+        Apply("106_benny_silent", "112_tumba_left/m_zoneApplyBenny");
+        Assert.Contains(Tip(), new[] { 1, 2, 3 }.Select(i => Localization.GetString("wrong_tool_" + i, "tips")));
+        Assert.True(Tools.HaveAlive("106_benny_silent"));
+        Apply("104_benny_blind", "112_tumba_left/m_zoneApplyBenny");
+        Game.Do("seconds 3", "click 112_ufo_inside/m_zoneZoomTumbaCenter", "frames 20");
+        Apply("106_benny_silent", "112_tumba_center/m_zoneApplyBenny");
+        Game.Do("seconds 3", "click 112_ufo_inside/m_zoneZoomTumbaRight", "frames 20", "click 112_tumba_right/m_zoneTakeBreaker", "seconds 2");
+        Assert.True(Tools.HaveAlive("112_rock_breaker"));
+        Apply("107_benny_deaf", "112_tumba_right/m_zoneApplyBenny");
+        Game.Do("seconds 3");
+        Assert.True(GameState.Has("104_benny_blind_took") && GameState.Has("106_benny_silent_took") && GameState.Has("107_benny_deaf_took"));
+        Assert.True(Game.Shown("112_ufo_inside/m_layerBennySilent"));
+        int pieces = Pieces("104_medal_parts");
+        Game.Do("click 112_ufo_inside/m_zoneTakeMedalPart", "seconds 2");
+        Assert.Equal(pieces + 1, Pieces("104_medal_parts"));
+        Game.Do("click 112_ufo_inside/portal_back", "seconds 1");
+        Assert.Equal("111_ufo_street", Top());
+    }
+
+    static void DragPath(string name, params Vector2[] points)
+    {
+        Host.MouseMove(Host.ScreenPointOf(Game.Find(name)));
+        Program.RunFrames(2);
+        Host.MouseDown(0);
+        Program.RunFrames(3);
+        foreach (Vector2 point in points)
+        {
+            Host.MouseMove(point);
+            Program.RunFrames(3);
+        }
+        Host.MouseUp(0);
+        Program.RunFrames(3);
+    }
+
+    static string Top()
+    {
+        return App.screenStack.Top().name;
+    }
+
+    static string Tip()
+    {
+        return Game.Find("m_tipText").GetComponent<TextMesh>().text.Replace("\n", " ");
+    }
+
+    // The pieces that other places give.
+    static void AllPieces(string tool)
+    {
+        Tool found = Tools.Add(tool);
+        while (found.piecesFound < found.pieces)
+            Tools.Add(tool + "#" + (found.piecesFound + 1));
+    }
+
+    static int Pieces(string tool)
+    {
+        return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0;
+    }
+
+    // A zone that takes clicks.
+    static bool Open(string zone)
+    {
+        return Game.Find(zone).GetComponent<ActiveZone>().visible;
+    }
+
+    // Hidden, or flown away and destroyed.
+    static bool Gone(string name)
+    {
+        try
+        {
+            return !Game.Shown(name);
+        }
+        catch (System.ArgumentException)
+        {
+            return true;
+        }
+    }
+
+    static bool OnScreen(Vector2 point)
+    {
+        return point.x >= 0f && point.x <= 1024f && point.y >= 0f && point.y <= 768f;
+    }
+
+    // As the player does: the inventory scrolled until the tool shows, the tool taken by a click on its slot and
+    // applied by a click on the zone (or dragged onto it). A tool that no scrolling brings on the screen (the
+    // placeholder inventory's slots overlap or stay off screen) is put in the first slot and taken by the panel's
+    // own slot click.
+    static void Apply(string tool, string zone, bool drag = false)
+    {
+        InventoryPanel.Reload();
+        Game.Do("frames 30");
+        for (int i = 0; i < 20 && !Reachable(tool); i++)
+            Game.Do("click m_buttonScrollRight", "seconds 1");
+        if (Reachable(tool))
+        {
+            Game.Do(drag ? "drag tool_" + tool + " " + zone : "click tool_" + tool);
+            if (!drag)
+                Game.Do("click " + zone);
+            return;
+        }
+        InventorySlot slot = Game.Find("item_slot1").GetComponent<InventorySlot>();
+        slot.tool = Tools.Get(tool);
+        InventoryPanel.instance.OnSlotSingleClick(slot);
+        Game.Do("click " + zone);
+    }
+
+    // Shown on the screen, and its own slot is what the mouse finds there.
+    static bool Reachable(string tool)
+    {
+        GameObject icon = Host.AllObjects.FirstOrDefault(go => go.name == "tool_" + tool && Host.IsShown(go) && OnScreen(Host.ScreenPointOf(go)));
+        if (icon == null)
+            return false;
+        Host.MouseMove(Host.ScreenPointOf(icon));
+        Program.RunFrames(2);
+        return App.objectUnderMouse == icon.transform.parent.GetComponent<InventorySlot>();
+    }
+}
