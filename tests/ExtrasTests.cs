@@ -8,11 +8,6 @@ public class ExtrasTests
 {
     const string Desktop = @"HKEY_CURRENT_USER\Control Panel\Desktop";
 
-    static string Text(string name)
-    {
-        return Game.Find(name).GetComponent<TextMesh>().text;
-    }
-
     // Chapter titles share one object name: the one with the given text is clicked.
     static void ClickText(string text)
     {
@@ -34,7 +29,7 @@ public class ExtrasTests
         Game.Load("35_desert");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("find_achievements_part_11"));
-        Assert.Equal(Localization.GetString("newpart_11", "achievements"), Text("achievements_panel/panel/text"));
+        Assert.Equal(Localization.GetString("newpart_11", "achievements"), Game.Text("achievements_panel/panel/text"));
         Game.Do("seconds 5");
 
         // The panel shows in its middle the found, unplaced part at achievements_main_index in their order: put part 11 there.
@@ -80,13 +75,13 @@ public class ExtrasTests
     {
         Game.Load("wallpaper_screen");
         Game.Do("click wallpaper_screen/m_btnSet");
-        Assert.Equal(Localization.GetString("WALLPAPER_SET", "common"), Text("message_dialog/m_text"));
+        Assert.Equal(Localization.GetString("WALLPAPER_SET", "common"), Game.Text("message_dialog/m_text"));
         Assert.Equal("2", Registry.GetValue(Desktop, "WallpaperStyle", null));
         Game.Do("click message_dialog/m_btnOk", "frames 30", "click m_buttonScreensaver");
 
         Game.Do("click screensaver_screen/m_btnSet");
 
-        Assert.Equal(Localization.GetString("SCREENSAVER_SET", "common"), Text("message_dialog/m_text"));
+        Assert.Equal(Localization.GetString("SCREENSAVER_SET", "common"), Game.Text("message_dialog/m_text"));
         Assert.Equal(Application.dataPath + "/extra_data/screensaver/Dreamscapes_TheSandman.scr", Registry.GetValue(Desktop, "SCRNSAVE.EXE", null));
         Assert.Equal("1", Registry.GetValue(Desktop, "ScreenSaveActive", null));
         var config = new StringTable();
@@ -101,7 +96,7 @@ public class ExtrasTests
         GameState.Remove("STANDART_GAME_HAS_COMPLETE");
         Game.Load("bonus_gameplay_screen");
         Game.Do("click m_buttonPlay");
-        Assert.Equal(Localization.GetString("extra_se_complete", "common"), Text("message_dialog/m_text"));
+        Assert.Equal(Localization.GetString("extra_se_complete", "common"), Game.Text("message_dialog/m_text"));
         Game.Do("click message_dialog/m_btnOk", "frames 30");
 
         foreach (string state in new[] { "STANDART_GAME_HAS_COMPLETE", "COLLECTORS_GAME_HAS_COMPLETE", "find_achievements_part_7", "101_laura_first_dialog" })
@@ -126,7 +121,7 @@ public class ExtrasTests
 
         ClickText("The storage room");
 
-        Assert.Equal("2", Text("strategy_guide/m_pageIndexText"));
+        Assert.Equal("2", Game.Text("strategy_guide/m_pageIndexText"));
         Assert.Contains(Host.AllObjects, o => Host.IsShown(o) && o.GetComponent<TextMesh>() != null && o.GetComponent<TextMesh>().text.Contains("Find the blue and the red fuses."));
         Game.Do("click strategy_guide/m_btnClose", "frames 20");
         Assert.Equal("101_laboratory", Scene.CurrentScene.name);
@@ -139,7 +134,7 @@ public class ExtrasTests
         App.LoadScreen("more_solvelix_games");
         Game.Do("frames 10", "move m_zonesGames_1");
         Assert.True(Game.Shown("more_solvelix_games/m_gameDescription"));
-        Assert.Equal(Localization.GetString("game1title", "mpx"), Text("more_solvelix_games/m_gameTitle"));
+        Assert.Equal(Localization.GetString("game1title", "mpx"), Game.Text("more_solvelix_games/m_gameTitle"));
 
         Game.Do("click more_solvelix_games/m_buttonClose", "frames 30");
 

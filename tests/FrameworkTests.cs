@@ -4,11 +4,6 @@ using Xunit;
 
 public class FrameworkTests
 {
-    static T Get<T>(string name) where T : Component
-    {
-        return Game.Find(name).GetComponent<T>();
-    }
-
     static void Press(string name)
     {
         Host.MouseMove(Host.ScreenPointOf(Game.Find(name)));
@@ -25,11 +20,6 @@ public class FrameworkTests
         Game.Do("frames 10");
     }
 
-    static string Top()
-    {
-        return App.screenStack.Top().name;
-    }
-
     [Fact]
     public void AClickIsAPressAndReleaseOnTheSameShownZone()
     {
@@ -37,18 +27,18 @@ public class FrameworkTests
         Game.Load("101_laboratory");
         Press("m_zoneZoomBed");
         Release("m_layerDarkFocus");
-        Assert.Equal("101_laboratory", Top());
+        Assert.Equal("101_laboratory", Game.Top());
 
-        Get<ActiveZone>("m_zoneZoomBed").ignoreMouse = true;
+        Game.Get<ActiveZone>("m_zoneZoomBed").ignoreMouse = true;
         Game.Do("click m_zoneZoomBed");
-        Assert.Equal("101_laboratory", Top());
-        Get<ActiveZone>("m_zoneZoomBed").ignoreMouse = false;
+        Assert.Equal("101_laboratory", Game.Top());
+        Game.Get<ActiveZone>("m_zoneZoomBed").ignoreMouse = false;
         Game.Do("click m_portalForward");
-        Assert.Equal("101_laboratory", Top());
+        Assert.Equal("101_laboratory", Game.Top());
 
         Press("m_zoneZoomBed");
         Release("m_zoneZoomBed");
-        Assert.Equal("101_zoom_bed", Top());
+        Assert.Equal("101_zoom_bed", Game.Top());
     }
 
     [Fact]
@@ -70,7 +60,7 @@ public class FrameworkTests
     {
         Game.Load("101_laboratory");
         Game.Do("seconds 1");
-        Sprite focus = Get<Sprite>("m_layerDarkFocus");
+        Sprite focus = Game.Get<Sprite>("m_layerDarkFocus");
         float? opacityAtCall = null;
         focus.RunAction(Actions.Sequence.Create(Actions.FadeOut.Create(0.5f), Actions.CallFunc.Create(() => opacityAtCall = focus.opacity)));
         Game.Do("frames 20");
@@ -89,7 +79,7 @@ public class FrameworkTests
     public void CompositionSequencePlayedToItsEndCallsItsFinishHandler()
     {
         Game.Load("101_laboratory");
-        CompositionSequence bubbles = Get<CompositionSequence>("m_animationBubbles");
+        CompositionSequence bubbles = Game.Get<CompositionSequence>("m_animationBubbles");
         int finished = 0;
         bubbles.duration = 1f;
         bubbles.onFinish = s => finished++;
@@ -108,7 +98,7 @@ public class FrameworkTests
         Profiles.Save();
         Game.Screen("profiles");
         Game.Do("click profiles/m_btnNew", "frames 10", "type P1Bob");
-        Assert.Equal("P1Bob", Get<TextEdit>("newProfile/m_textEdit").Text);
+        Assert.Equal("P1Bob", Game.Get<TextEdit>("newProfile/m_textEdit").Text);
         Game.Do("click newProfile/m_btnOk", "frames 10", "click profiles/m_btnOk", "frames 10");
         try
         {
@@ -138,11 +128,11 @@ public class FrameworkTests
         GameState.Remove("101_first_in");
         Game.Load("101_laboratory");
         Assert.True(GameState.Has("101_first_in"));
-        Assert.True(Get<Sprite>("m_layerDarkFocus").opacity < 1f);
+        Assert.True(Game.Get<Sprite>("m_layerDarkFocus").opacity < 1f);
         Game.Load("102_storage_room");
         Game.Load("101_laboratory");
         Assert.True(GameState.Has("101_first_in"));
-        Assert.Equal(1f, Get<Sprite>("m_layerDarkFocus").opacity);
+        Assert.Equal(1f, Game.Get<Sprite>("m_layerDarkFocus").opacity);
     }
 
     [Fact]

@@ -66,4 +66,32 @@ static class Game
     {
         return Host.IsShown(Program.Find(name));
     }
+
+    // The name of the screen on top of the screen stack.
+    public static string Top()
+    {
+        return App.screenStack.Top().name;
+    }
+
+    public static string Text(string name)
+    {
+        return Find(name).GetComponent<TextMesh>().text;
+    }
+
+    public static T Get<T>(string name) where T : Component
+    {
+        return Find(name).GetComponent<T>();
+    }
+
+    // The pieces of a tool of several pieces found so far (0 if none).
+    public static int Pieces(string tool)
+    {
+        return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0;
+    }
+
+    // A zone draws nothing: whether it is offered (takes clicks) is its ActiveZone's own visible flag.
+    public static bool ZoneVisible(string zone)
+    {
+        return Find(zone).GetComponent<ActiveZone>().visible;
+    }
 }

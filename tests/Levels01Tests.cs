@@ -60,8 +60,8 @@ public class Levels01Tests
     // All the pieces of a tool of several pieces, as the earlier locations give them.
     static void GiveAll(string tool, int pieces)
     {
-        while (Pieces(tool) < pieces)
-            Tools.Add(tool + "#" + (Pieces(tool) + 1));
+        while (Game.Pieces(tool) < pieces)
+            Tools.Add(tool + "#" + (Game.Pieces(tool) + 1));
     }
 
     // The states a test set in place of a minigame or of a later location, or that end a location for good, are taken
@@ -226,11 +226,6 @@ public class Levels01Tests
         Assert.Equal("05_head_street", Current());
     }
 
-    static int Pieces(string tool)
-    {
-        return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0;
-    }
-
     static string Tip()
     {
         return Game.Find("ingame_panel/m_tipText").GetComponent<TextMesh>().text;
@@ -240,12 +235,12 @@ public class Levels01Tests
     public void CryptStreet04()
     {
         Game.Load("04_crypt_street");
-        int medals = Pieces("03_medals");
+        int medals = Game.Pieces("03_medals");
         Game.Do("seconds 1", "click 04_crypt_street/m_zonePushRaven", "seconds 2", "click 04_crypt_street/m_zoneTakeMedal", "seconds 3");
-        Assert.Equal(medals + 1, Pieces("03_medals"));
+        Assert.Equal(medals + 1, Game.Pieces("03_medals"));
         Assert.True(Gone("m_layerMedal"));
         Game.Do("click 04_crypt_street/m_zoneWall", "seconds 1", "click 04_zoom_wall/m_zoneTakeMedal", "seconds 3");
-        Assert.Equal(medals + 2, Pieces("03_medals"));
+        Assert.Equal(medals + 2, Game.Pieces("03_medals"));
         Game.Do("click 04_zoom_wall/zoom_border/close_zone", "seconds 1", "click 04_crypt_street/m_zoneMonument", "seconds 1",
             "click 04_zoom_monument/m_zoneTipMonument", "seconds 1");
         Assert.Equal(Localization.GetString("04_zoom_monument", "tips"), Tip());
@@ -275,14 +270,14 @@ public class Levels01Tests
     public void HeadStreet05()
     {
         Game.Load("05_head_street");
-        int caps = Pieces("06_electric_caps");
+        int caps = Game.Pieces("06_electric_caps");
         Give("04_sieve", "03_butterfly", "23_clown_part");
         Game.Do("seconds 1", "click 05_head_street/m_zoneSand", "seconds 1");
         Apply("04_sieve", "05_zoom_sand/m_zoneApplySieve");
         Game.Do("seconds 6", "click 05_zoom_sand/m_zoneTakeMedal", "seconds 2", "click 05_zoom_sand/m_zoneTakeElectricCap", "seconds 2",
             "click 05_zoom_sand/m_zoneTakeScoopNet", "seconds 3");
         Assert.True(Tools.Have("05_scoop_net"));
-        Assert.Equal(caps + 1, Pieces("06_electric_caps"));
+        Assert.Equal(caps + 1, Game.Pieces("06_electric_caps"));
         Assert.Equal("05_head_street", Current());
 
         GameState.Set("06_finished", true);
@@ -293,7 +288,7 @@ public class Levels01Tests
         Assert.True(GameState.Has("05_benny_get_out"));
         Game.Do("seconds 2", "click 05_zoom_benny/m_zoneTakeElectricCap", "seconds 3");
         Assert.True(GameState.Has("05_zoom_benny_complete"));
-        Assert.Equal(caps + 2, Pieces("06_electric_caps"));
+        Assert.Equal(caps + 2, Game.Pieces("06_electric_caps"));
         Assert.False(Visible("05_head_street/m_zoneBenny"));
 
         Game.Do("click 05_head_street/m_zoneForehead", "seconds 1");
@@ -313,12 +308,12 @@ public class Levels01Tests
     public void Cemetry06()
     {
         Game.Load("06_cemetry");
-        int rings = Pieces("06_ring"), ornaments = Pieces("07_ornament"), caps = Pieces("06_electric_caps");
+        int rings = Game.Pieces("06_ring"), ornaments = Game.Pieces("07_ornament"), caps = Game.Pieces("06_electric_caps");
         Give("08_rust_remover", "08_garden_shears", "08_microphone", "09_towing_cable", "09_iron_bar");
         Game.Do("seconds 3", "click 06_cemetry/m_zonePoster", "seconds 1", "click m_zoneBreakPoster1", "click m_zoneBreakPoster2", "click m_zoneBreakPoster3",
             "seconds 1", "click 06_zoom_poster/m_zoneTakeRing", "seconds 3");
         Assert.True(GameState.Has("06_poster_broken"));
-        Assert.Equal(rings + 1, Pieces("06_ring"));
+        Assert.Equal(rings + 1, Game.Pieces("06_ring"));
         Game.Do("click 06_zoom_poster/zoom_border/close_zone", "seconds 1", "click 06_cemetry/m_zoneDoor", "seconds 1",
             "click 06_zoom_door/m_zoneTakePliers", "seconds 2");
         Assert.True(Tools.Have("06_cutting_pliers"));
@@ -337,7 +332,7 @@ public class Levels01Tests
         Game.Do("seconds 3", "click 06_zoom_gate/m_zoneBenny", "seconds 1", "click 06_zoom_benny/m_zonePushBenny", "seconds 2",
             "click 06_zoom_benny/m_zoneTakeOrnament", "seconds 3");
         Assert.True(GameState.Has("06_remove_ivy") && GameState.Has("06_take_ornament"));
-        Assert.Equal(ornaments + 1, Pieces("07_ornament"));
+        Assert.Equal(ornaments + 1, Game.Pieces("07_ornament"));
         Game.Do("click 06_zoom_gate/m_zoneMicrophone", "seconds 1");
         Apply("08_microphone", "06_zoom_microphone/m_zoneApplyMicrophone");
         Game.Do("seconds 3");
@@ -360,7 +355,7 @@ public class Levels01Tests
         Game.Do("click 06_cemetry/m_zoneFinish", "seconds 1", "click 06_zoom_finish/m_zoneTakeDiaryPage", "seconds 2", "click postcard_chapter_08", "seconds 2");
         Assert.True(GameState.Has("06_take_diary_page"));
         Game.Do("click 06_zoom_finish/m_zoneTakeElectricCap", "seconds 2", "click 06_zoom_finish/m_zoneTakeDreamcatcher", "seconds 4");
-        Assert.Equal(caps + 1, Pieces("06_electric_caps"));
+        Assert.Equal(caps + 1, Game.Pieces("06_electric_caps"));
         Assert.True(GameState.Has("06_finished"));
         Assert.Equal("03_dreamworld_green", Current());
         Forget("06_finished");
@@ -375,7 +370,7 @@ public class Levels01Tests
     public void ChapelStreet07()
     {
         Game.Load("07_chapel_street");
-        int ornaments = Pieces("07_ornament");
+        int ornaments = Game.Pieces("07_ornament");
         Give("06_cutting_pliers", "09_lever", "10_pump_hose");
         Game.Do("seconds 1", "click 07_chapel_street/m_zoneGate", "seconds 1");
         Apply("09_lever", "07_zoom_gate/m_zoneApplyPliers");
@@ -388,7 +383,7 @@ public class Levels01Tests
         Assert.Equal("07_zoom_graves", Current());
         Game.Do("click 07_zoom_graves/m_zoneStone", "seconds 1", "click 07_zoom_stone/m_zoneTakeOrnament", "seconds 3");
         Assert.True(GameState.Has("07_take_ornament"));
-        Assert.Equal(ornaments + 1, Pieces("07_ornament"));
+        Assert.Equal(ornaments + 1, Game.Pieces("07_ornament"));
         Game.Do("click 07_zoom_graves/m_zoneLiftingJack", "seconds 1", "click 07_zoom_lifting_jack/m_zoneTakeNewspaper", "seconds 2",
             "click 07_zoom_lifting_jack/m_layerNewspaperBig", "seconds 2");
         Assert.True(GameState.Has("07_take_newspaper"));
@@ -523,7 +518,7 @@ public class Levels01Tests
     public void Lift11()
     {
         Game.Load("11_lift");
-        int medals = Pieces("03_medals");
+        int medals = Game.Pieces("03_medals");
         Give("12_steel");
         Game.Do("seconds 1", "click 11_lift/m_zonePushPanel", "seconds 2", "click 11_lift/m_zoneZoomPanel", "seconds 1");
         Assert.Equal("11_mg_electric_way", Current());
@@ -532,7 +527,7 @@ public class Levels01Tests
         Game.Do("click 11_lift/m_zoneZoomHole", "seconds 1", "click 11_zoom_hole/m_zoneTakeDiaryPage", "seconds 2", "click postcard_chapter_02", "seconds 2");
         Assert.Contains("chapter_02", Profiles.current.journal.pages);
         Game.Do("click 11_zoom_hole/m_zoneTakeMedal", "seconds 2");
-        Assert.Equal(medals + 1, Pieces("03_medals"));
+        Assert.Equal(medals + 1, Game.Pieces("03_medals"));
         Apply("12_steel", "11_zoom_hole/m_zoneApplySteel");
         Game.Do("seconds 3", "click 11_zoom_hole/m_zoneTakeHotSteel", "seconds 2");
         Assert.True(Tools.Have("11_hot_steel") && GameState.Has("11_hole_take_all"));

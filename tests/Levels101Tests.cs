@@ -10,13 +10,13 @@ public class Levels101Tests
         Game.Load("101_laboratory");
         Game.Do("click 101_laboratory/m_zoneLauraFirst", "seconds 2");
         Assert.True(GameState.Has("101_laura_first_dialog"));
-        Assert.True(Open("101_laboratory/m_zoneZoomShelf"));
+        Assert.True(Game.ZoneVisible("101_laboratory/m_zoneZoomShelf"));
 
         Game.Do("click 101_laboratory/m_zoneZoomBed", "frames 20");
         Assert.Equal((Vector2)Game.Find("101_zoom_bed/m_zoneTakeTestTube").transform.position, Scene.CurrentScene.HintCandidate().Value);
-        int pieces = Pieces("101_test_tube");
+        int pieces = Game.Pieces("101_test_tube");
         Game.Do("click 101_zoom_bed/m_zoneTakeTestTube", "seconds 2");
-        Assert.Equal(pieces + 1, Pieces("101_test_tube"));
+        Assert.Equal(pieces + 1, Game.Pieces("101_test_tube"));
         Assert.True(Gone("101_zoom_bed/m_layerTestTube"));
         Game.Do("click 101_zoom_bed/zoom_border/close_zone", "seconds 1");
 
@@ -37,18 +37,18 @@ public class Levels101Tests
         Assert.True(Game.Shown("101_laboratory/m_layerLauraSlept"));
 
         Game.Do("click 101_laboratory/m_zoneZoomProfessor", "seconds 1");
-        Assert.Equal("101_zoom_professor", Top());
+        Assert.Equal("101_zoom_professor", Game.Top());
         Game.Do("click 101_zoom_professor/m_zoneClickHand", "seconds 1", "click 101_zoom_professor/m_zoneTakeMicrochip", "seconds 3");
         Assert.True(GameState.Has("101_take_broken_microsheme"));
         Assert.True(Tools.HaveAlive("101_broken_microscheme"));
-        Assert.Equal("101_laboratory", Top());
+        Assert.Equal("101_laboratory", Game.Top());
 
         Game.Do("click 101_laboratory/m_portalMgOscillograph", "seconds 1");
-        Assert.Equal("101_mg_oscillograph", Top());
+        Assert.Equal("101_mg_oscillograph", Game.Top());
         GameState.Set("101_mg_oscillograph_complete", true);
         Game.Load("101_laboratory");
         Game.Do("seconds 3");
-        Assert.Equal("103_dreamworld", Top());
+        Assert.Equal("103_dreamworld", Game.Top());
         GameState.Remove("101_mg_oscillograph_complete");
     }
 
@@ -58,9 +58,9 @@ public class Levels101Tests
         Game.Load("102_storage_room");
         Game.Do("click 102_storage_room/m_zoneZoomShelf", "frames 20", "click 102_zoom_shelf/m_zoneTakeDiary", "seconds 2");
         Assert.Contains("CE_chapter_12", Profiles.current.journal.pages);
-        int pieces = Pieces("101_test_tube");
+        int pieces = Game.Pieces("101_test_tube");
         Game.Do("click 102_zoom_shelf/m_zoneTakeTube", "seconds 3");
-        Assert.Equal(pieces + 1, Pieces("101_test_tube"));
+        Assert.Equal(pieces + 1, Game.Pieces("101_test_tube"));
         Assert.True(GameState.Has("102_zoom_shelf_disabled"));
 
         Tools.Add("101_objective");
@@ -68,14 +68,14 @@ public class Levels101Tests
         Apply("101_objective", "102_zoom_microscope/m_zoneApplyObjective");
         Assert.True(Game.Shown("102_zoom_microscope/m_layerObjective"));
         Game.Do("click 102_zoom_microscope/m_portalMgMicrocircuit", "seconds 1");
-        Assert.Equal("102_mg_microcircuit", Top());
+        Assert.Equal("102_mg_microcircuit", Game.Top());
 
         Game.Load("102_storage_room");
         Game.Do("click 102_storage_room/m_portalMgFluids", "seconds 1");
-        Assert.Equal("102_mg_fluids", Top());
+        Assert.Equal("102_mg_fluids", Game.Top());
         Game.Load("102_storage_room");
         Game.Do("click 102_storage_room/portal_back", "seconds 1");
-        Assert.Equal("101_laboratory", Top());
+        Assert.Equal("101_laboratory", Game.Top());
     }
 
     [Fact]
@@ -85,7 +85,7 @@ public class Levels101Tests
         Game.Do("seconds 2", "click 103_dreamworld/m_zoneDoorLeft", "seconds 2", "click 103_dreamworld/m_zoneTakeDiaryPage", "seconds 2");
         Game.Do("click postcard_CE_chapter_02", "seconds 2");
         Assert.Contains("CE_chapter_02", Profiles.current.journal.pages);
-        Assert.True(Open("103_dreamworld/m_zoneZoomLockRed"));
+        Assert.True(Game.ZoneVisible("103_dreamworld/m_zoneZoomLockRed"));
         Game.Do("click 103_dreamworld/m_zoneTakeStep1", "seconds 2", "click 103_dreamworld/m_zoneTakeStep2", "seconds 2");
         Assert.True(GameState.Has("103_take_step_1") && GameState.Has("103_take_step_2"));
         Assert.True(Gone("103_dreamworld/m_layerStep2"));
@@ -96,16 +96,16 @@ public class Levels101Tests
         Game.Do("seconds 2");
         Assert.True(GameState.Has("103_stairs_set"));
         Game.Do("click 103_dreamworld/m_portalMgMagnets", "seconds 1");
-        Assert.Equal("103_mg_magnets", Top());
+        Assert.Equal("103_mg_magnets", Game.Top());
 
         GameState.Set("103_mg_magnets_complete", true);
         Game.Load("103_dreamworld");
         Game.Do("seconds 3", "click 103_dreamworld/m_portalForwardShaft", "seconds 1");
-        Assert.Equal("105_shaft", Top());
+        Assert.Equal("105_shaft", Game.Top());
         GameState.Remove("103_mg_magnets_complete");
         Game.Load("103_dreamworld");
         Game.Do("click 103_dreamworld/m_portalForwardSandglass", "seconds 1");
-        Assert.Equal("104_sandglass", Top());
+        Assert.Equal("104_sandglass", Game.Top());
         Game.Load("103_dreamworld");
 
         Tools.Add("108_key_red");
@@ -133,7 +133,7 @@ public class Levels101Tests
         Apply("106_sign", "103_dreamworld/m_zoneApplySign");
         // the fade, the outro (a movie of no frames here), then the credits
         Game.Do("seconds 3");
-        Assert.Equal("credits", Top());
+        Assert.Equal("credits", Game.Top());
         // undone, so that the places leading back here (other tests) are not sent on to the outro
         GameState.Remove("103_dreamworld_m_zoneApplySign_106_sign_done");
     }
@@ -145,10 +145,10 @@ public class Levels101Tests
         Game.Load("104_sandglass");
         Game.Do("click 104_sandglass/m_zoneProfessorDialog", "seconds 2");
         Assert.Equal(Localization.GetString("104_after_professor_1", "tips"), Tip());
-        Assert.True(Open("104_sandglass/m_zoneProfessorDialogFirst"));
-        int pieces = Pieces("103_steps");
+        Assert.True(Game.ZoneVisible("104_sandglass/m_zoneProfessorDialogFirst"));
+        int pieces = Game.Pieces("103_steps");
         Game.Do("click 104_sandglass/m_zoneTakeStep", "seconds 2", "click 104_sandglass/m_zoneTakeMagnet", "seconds 2");
-        Assert.Equal(pieces + 1, Pieces("103_steps"));
+        Assert.Equal(pieces + 1, Game.Pieces("103_steps"));
         Assert.True(Tools.HaveAlive("104_magnet"));
 
         Tools.Add("107_rune_1");
@@ -182,9 +182,9 @@ public class Levels101Tests
             "click 104_zoom_sand/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_11", "seconds 3");
         Assert.True(GameState.Has("104_take_all_tools") && Tools.HaveAlive("104_arrow"));
         Assert.True(GameState.Has("104_zoom_sand_disabled"));
-        Assert.False(Open("104_sandglass/m_zoneZoomSand"));
+        Assert.False(Game.ZoneVisible("104_sandglass/m_zoneZoomSand"));
         Game.Do("click 104_sandglass/portal_back", "seconds 1");
-        Assert.Equal("103_dreamworld", Top());
+        Assert.Equal("103_dreamworld", Game.Top());
     }
 
     [Fact]
@@ -194,7 +194,7 @@ public class Levels101Tests
         Game.Do("click 105_shaft/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_08", "seconds 2");
         Assert.Contains("CE_chapter_08", Profiles.current.journal.pages);
         Game.Do("click 105_shaft/m_portalMgSlingshot", "seconds 1");
-        Assert.Equal("105_mg_slingshot", Top());
+        Assert.Equal("105_mg_slingshot", Game.Top());
 
         Game.Load("105_shaft");
         Tools.Add("109_ring_bell");
@@ -207,12 +207,12 @@ public class Levels101Tests
         DragPath("105_zoom_alarm_clock/m_layerArrowMinutes", new Vector2(501.5f, 484f), new Vector2(522.5f, 484f), new Vector2(685.2f, 484f));
         Assert.True(GameState.Has("105_bell_is_ringing"));
         Game.Do("seconds 5", "click 105_shaft/m_portalForwardClockRoom", "seconds 1");
-        Assert.Equal("108_clock_room", Top());
+        Assert.Equal("108_clock_room", Game.Top());
 
         GameState.Set("105_mg_slingshot_complete", true);
         Game.Load("105_shaft");
         Game.Do("seconds 3", "click 105_shaft/m_portalForwardTree", "seconds 1");
-        Assert.Equal("109_tree", Top());
+        Assert.Equal("109_tree", Game.Top());
         GameState.Remove("105_mg_slingshot_complete");
 
         Game.Load("105_shaft");
@@ -223,14 +223,14 @@ public class Levels101Tests
         Game.Do("click 105_zoom_panel/m_zoneClickButton", "seconds 5");
         Assert.True(GameState.Has("105_lift_rose"));
         Game.Do("click 105_shaft/m_portalForwardLiftBottom", "seconds 1");
-        Assert.Equal("106_lift_bottom", Top());
+        Assert.Equal("106_lift_bottom", Game.Top());
     }
 
     [Fact]
     public void LiftBottom106()
     {
         Game.Load("106_lift_bottom");
-        Assert.True(Open("106_lift_bottom/m_portalForwardShaft"));
+        Assert.True(Game.ZoneVisible("106_lift_bottom/m_portalForwardShaft"));
         Tools.Add("107_handle");
         Game.Do("click 106_lift_bottom/m_zoneZoomHandle", "frames 20", "click 106_zoom_handle/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_10", "seconds 2");
         Assert.Contains("CE_chapter_10", Profiles.current.journal.pages);
@@ -239,9 +239,9 @@ public class Levels101Tests
         Assert.True(GameState.Has("106_handle_pushed"));
 
         Tools.Add("104_arrow");
-        int pieces = Pieces("106_planets");
+        int pieces = Game.Pieces("106_planets");
         Game.Do("click 106_lift_bottom/m_zoneZoomArrow", "frames 20", "click 106_zoom_arrow/m_zoneTakePlanet", "seconds 2");
-        Assert.Equal(pieces + 1, Pieces("106_planets"));
+        Assert.Equal(pieces + 1, Game.Pieces("106_planets"));
         Apply("104_arrow", "106_zoom_arrow/m_zoneApplyArrow");
         Assert.True(GameState.Has("106_can_lift"));
         DragPath("106_zoom_arrow/m_layerArrow", new Vector2(300f, 360f));
@@ -265,23 +265,23 @@ public class Levels101Tests
         Game.Do("seconds 8", "click 106_lift_bottom/m_zoneZoomArrow", "frames 20");
         DragPath("106_zoom_arrow/m_layerArrow", new Vector2(750f, 360f));
         Game.Do("seconds 20", "click 106_lift_bottom/m_portalForwardRoof", "seconds 1");
-        Assert.Equal("107_roof", Top());
+        Assert.Equal("107_roof", Game.Top());
     }
 
     [Fact]
     public void Roof107()
     {
         Game.Load("107_roof");
-        int pieces = Pieces("105_rune_parts");
+        int pieces = Game.Pieces("105_rune_parts");
         Game.Do("click 107_roof/m_zoneZoomLamp", "frames 20", "click 107_zoom_lamp/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_09", "seconds 2",
             "click 107_zoom_lamp/m_zoneTakeOffLamp", "frames 10", "click 107_zoom_lamp/m_zoneTakeRune", "seconds 3");
         Assert.Contains("CE_chapter_09", Profiles.current.journal.pages);
-        Assert.Equal(pieces + 1, Pieces("105_rune_parts"));
+        Assert.Equal(pieces + 1, Game.Pieces("105_rune_parts"));
         Assert.True(GameState.Has("107_takeoff_plafond") && GameState.Has("107_zoom_lamp_disabled"));
         Assert.False(Game.Shown("107_roof/m_layerRuneLamp"));
 
         Game.Do("click 107_roof/m_zoneZoomCradle", "seconds 1");
-        Assert.Equal("107_zoom_cradle", Top());
+        Assert.Equal("107_zoom_cradle", Game.Top());
         Tools.Add("104_tape");
         Game.Do("click 107_zoom_cradle/m_zoneZoomWires", "frames 20", "click 107_zoom_wires/m_zoneTakeHandle", "seconds 2");
         Assert.True(Tools.HaveAlive("107_handle"));
@@ -300,7 +300,7 @@ public class Levels101Tests
         Assert.True(GameState.Has("107_brush_applied") && Tools.HaveAlive("107_rune_1"));
         Assert.True(Game.Shown("107_roof/m_layerBrush"));
         Game.Do("click 107_roof/m_portalForward", "seconds 1");
-        Assert.Equal("111_ufo_street", Top());
+        Assert.Equal("111_ufo_street", Game.Top());
     }
 
     [Fact]
@@ -311,10 +311,10 @@ public class Levels101Tests
         Game.Do("click 108_clock_room/m_zoneZoomMachine", "frames 20", "click 108_zoom_machine/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_07", "seconds 2",
             "click 108_zoom_machine/m_zoneTakeKeyYellow", "seconds 2");
         Assert.Contains("CE_chapter_07", Profiles.current.journal.pages);
-        Assert.True(Tools.HaveAlive("108_key_yellow") && Open("108_zoom_machine/m_zoneApplyWheel"));
+        Assert.True(Tools.HaveAlive("108_key_yellow") && Game.ZoneVisible("108_zoom_machine/m_zoneApplyWheel"));
         Apply("109_wheel", "108_zoom_machine/m_zoneApplyWheel");
         Game.Do("seconds 5");
-        Assert.True(GameState.Has("108_wheel_applied") && Open("108_clock_room/m_zoneZoomClock"));
+        Assert.True(GameState.Has("108_wheel_applied") && Game.ZoneVisible("108_clock_room/m_zoneZoomClock"));
 
         Tools.Add("110_key");
         Game.Do("click 108_clock_room/m_zoneZoomClock", "frames 20", "click 108_zoom_clock/m_zoneTakeCrowbar", "seconds 2");
@@ -341,7 +341,7 @@ public class Levels101Tests
         Assert.True(Tools.HaveAlive("108_key_red") && Tools.HaveAlive("108_lift_button") && Tools.HaveAlive("108_nut"));
         Assert.True(GameState.Has("108_zoom_safe_disabled"));
         Game.Do("click 108_clock_room/portal_back", "seconds 1");
-        Assert.Equal("105_shaft", Top());
+        Assert.Equal("105_shaft", Game.Top());
     }
 
     [Fact]
@@ -373,7 +373,7 @@ public class Levels101Tests
         Game.Do("seconds 5");
         Assert.True(GameState.Has("109_rocket_launched") && GameState.Has("109_zoom_sandbox_disabled"));
         Game.Do("click 109_tree/m_portalForward", "seconds 1");
-        Assert.Equal("110_house_inside", Top());
+        Assert.Equal("110_house_inside", Game.Top());
     }
 
     [Fact]
@@ -412,7 +412,7 @@ public class Levels101Tests
         Game.Do("click 110_zoom_window/m_zoneTakeKey", "seconds 3");
         Assert.True(Tools.HaveAlive("110_key") && GameState.Has("110_zoom_window_disabled"));
         Game.Do("click 110_house_inside/portal_back", "seconds 1");
-        Assert.Equal("109_tree", Top());
+        Assert.Equal("109_tree", Game.Top());
     }
 
     [Fact]
@@ -420,26 +420,26 @@ public class Levels101Tests
     {
         Game.Load("111_ufo_street");
         Game.Do("click 111_ufo_street/m_portalMgPlanets", "seconds 1");
-        Assert.Equal("111_mg_planets", Top());
+        Assert.Equal("111_mg_planets", Game.Top());
 
         Game.Load("111_ufo_street");
         Tools.Add("107_water");
-        int pieces = Pieces("106_planets");
+        int pieces = Game.Pieces("106_planets");
         Game.Do("click 111_ufo_street/m_zoneZoomHole", "frames 20");
         Apply("107_water", "111_zoom_hole/m_zoneApplyWater");
         Game.Do("seconds 2", "click 111_zoom_hole/m_zoneTakePlanet", "seconds 3");
-        Assert.Equal(pieces + 1, Pieces("106_planets"));
+        Assert.Equal(pieces + 1, Game.Pieces("106_planets"));
         Assert.True(GameState.Has("111_water_applied") && GameState.Has("111_zoom_hole_disabled"));
         Assert.True(Game.Shown("111_ufo_street/m_layerWater"));
 
         GameState.Set("111_mg_planets_complete", true);
         Game.Load("111_ufo_street");
         Game.Do("seconds 3", "click 111_ufo_street/m_portalMgVertex", "seconds 1");
-        Assert.Equal("111_mg_vertex", Top());
+        Assert.Equal("111_mg_vertex", Game.Top());
         GameState.Set("111_mg_vertex_complete", true);
         Game.Load("111_ufo_street");
         Game.Do("seconds 4", "click 111_ufo_street/m_portalForward", "seconds 1");
-        Assert.Equal("112_ufo_inside", Top());
+        Assert.Equal("112_ufo_inside", Game.Top());
         GameState.Remove("111_mg_planets_complete");
         GameState.Remove("111_mg_vertex_complete");
     }
@@ -467,11 +467,11 @@ public class Levels101Tests
         Game.Do("seconds 3");
         Assert.True(GameState.Has("104_benny_blind_took") && GameState.Has("106_benny_silent_took") && GameState.Has("107_benny_deaf_took"));
         Assert.True(Game.Shown("112_ufo_inside/m_layerBennySilent"));
-        int pieces = Pieces("104_medal_parts");
+        int pieces = Game.Pieces("104_medal_parts");
         Game.Do("click 112_ufo_inside/m_zoneTakeMedalPart", "seconds 2");
-        Assert.Equal(pieces + 1, Pieces("104_medal_parts"));
+        Assert.Equal(pieces + 1, Game.Pieces("104_medal_parts"));
         Game.Do("click 112_ufo_inside/portal_back", "seconds 1");
-        Assert.Equal("111_ufo_street", Top());
+        Assert.Equal("111_ufo_street", Game.Top());
     }
 
     static void DragPath(string name, params Vector2[] points)
@@ -489,11 +489,6 @@ public class Levels101Tests
         Program.RunFrames(3);
     }
 
-    static string Top()
-    {
-        return App.screenStack.Top().name;
-    }
-
     static string Tip()
     {
         return Game.Find("m_tipText").GetComponent<TextMesh>().text.Replace("\n", " ");
@@ -505,17 +500,6 @@ public class Levels101Tests
         Tool found = Tools.Add(tool);
         while (found.piecesFound < found.pieces)
             Tools.Add(tool + "#" + (found.piecesFound + 1));
-    }
-
-    static int Pieces(string tool)
-    {
-        return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0;
-    }
-
-    // A zone that takes clicks.
-    static bool Open(string zone)
-    {
-        return Game.Find(zone).GetComponent<ActiveZone>().visible;
     }
 
     // Hidden, or flown away and destroyed.

@@ -47,12 +47,6 @@ public class Levels13Tests
             Tools.Add(tool);
     }
 
-    // A zone draws nothing: whether it is offered is its own visible flag.
-    static bool Open(string zone)
-    {
-        return Game.Find(zone).GetComponent<ActiveZone>().visible;
-    }
-
     // Shown; a found item that flew to the inventory is gone.
     static bool Seen(string name)
     {
@@ -66,20 +60,15 @@ public class Levels13Tests
         }
     }
 
-    static string Top()
-    {
-        return App.screenStack.Top().name;
-    }
-
     [Fact]
     public void Lake13()
     {
         Load("13_lake");
         Game.Do("seconds 2");
         Assert.True(GameState.Has("13_visit_lake"));
-        Assert.False(Open("13_lake/m_zoneFinish"));
+        Assert.False(Game.ZoneVisible("13_lake/m_zoneFinish"));
         Game.Do("click 13_lake/m_portalForwardBoatStation", "seconds 1");
-        Assert.Equal("14_boat_station", Top());
+        Assert.Equal("14_boat_station", Game.Top());
         Load("13_lake");
 
         Game.Do("click 13_lake/m_zoneBag", "seconds 1", "click 13_zoom_bag/m_zoneOpenBag", "seconds 1");
@@ -95,7 +84,7 @@ public class Levels13Tests
 
         Game.Do("click 13_lake/m_zoneSnow", "seconds 1", "click 13_zoom_snow/m_zonePushBenny", "seconds 5");
         Assert.True(GameState.Has("13_benny_hide"));
-        Assert.True(Open("13_zoom_snow/m_zoneApplyScoop"));
+        Assert.True(Game.ZoneVisible("13_zoom_snow/m_zoneApplyScoop"));
         Give("14_scoop");
         Apply("14_scoop", "13_zoom_snow/m_zoneApplyScoop");
         Game.Do("seconds 8", "click 13_zoom_snow/m_zoneTakeLighter", "seconds 3");
@@ -105,23 +94,23 @@ public class Levels13Tests
         Assert.True(Seen("13_lake/m_layerGround"));
 
         Game.Do("click 13_lake/m_zoneLaura", "seconds 2");
-        Assert.Equal("13_zoom_laura", Top());
+        Assert.Equal("13_zoom_laura", Game.Top());
         Game.Do("click 13_zoom_laura/m_zoneHelpLaura", "seconds 5");
-        Assert.True(Open("13_zoom_laura/m_zoneApplyMast"));
+        Assert.True(Game.ZoneVisible("13_zoom_laura/m_zoneApplyMast"));
         Give("14_mast");
         Apply("14_mast", "13_zoom_laura/m_zoneApplyMast");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("13_help_laura"));
-        Assert.Equal("13_lake", Top());
-        Assert.True(Open("13_lake/m_zoneLauraDialog"));
+        Assert.Equal("13_lake", Game.Top());
+        Assert.True(Game.ZoneVisible("13_lake/m_zoneLauraDialog"));
         Game.Do("click 13_lake/m_zoneLauraDialog", "seconds 15");
         Assert.True(GameState.Has("13_lora_disappear"));
-        Assert.True(Open("13_lake/m_zoneFinish"));
+        Assert.True(Game.ZoneVisible("13_lake/m_zoneFinish"));
 
         Game.Do("click 13_lake/m_zoneFinish", "seconds 1", "click 13_zoom_finish/m_zoneTakeDreamcatcher", "seconds 4");
         Assert.True(GameState.Has("13_finished"));
         Assert.Equal(1f, (float)GameState.Get("dreamcatcher_part3"));
-        Assert.Equal("12_dreamworld_2_green", Top());
+        Assert.Equal("12_dreamworld_2_green", Game.Top());
 
     }
 
@@ -129,7 +118,7 @@ public class Levels13Tests
     public void BoatStation14()
     {
         Load("14_boat_station");
-        Assert.False(Open("14_boat_station/m_portalForward"));
+        Assert.False(Game.ZoneVisible("14_boat_station/m_portalForward"));
         Game.Do("click 14_boat_station/m_zoneTakeGasoline", "seconds 2");
         Assert.True(Tools.HaveAlive("14_gasoline"));
         Assert.False(Seen("14_boat_station/m_layerGasolineForTaking"));
@@ -171,8 +160,8 @@ public class Levels13Tests
         Apply("13_pin", "14_zoom_lock/m_zoneApplyPin");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("14_open_door"));
-        Assert.Equal("14_boat_station", Top());
-        Assert.True(Open("14_boat_station/m_portalForward"));
+        Assert.Equal("14_boat_station", Game.Top());
+        Assert.True(Game.ZoneVisible("14_boat_station/m_portalForward"));
 
         Give("15_gasoline_saw");
         int octopusPieces = Tools.Have("14_octopus") ? Tools.Get("14_octopus").piecesFound : 0;
@@ -181,15 +170,15 @@ public class Levels13Tests
         Apply("15_gasoline_saw", "14_zoom_mast/m_zoneApplyGasolineSaw");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("14_mast_fall"));
-        Assert.Equal("14_boat_station", Top());
+        Assert.Equal("14_boat_station", Game.Top());
         Game.Do("seconds 4", "click 14_boat_station/m_zoneTakeMast", "seconds 2");
         Assert.True(Tools.HaveAlive("14_mast"));
 
         Game.Do("click 14_boat_station/m_portalForward", "seconds 1");
-        Assert.Equal("15_boat_station_inside", Top());
+        Assert.Equal("15_boat_station_inside", Game.Top());
         Load("14_boat_station");
         Game.Do("click 14_boat_station/portal_back", "seconds 1");
-        Assert.Equal(GameState.Has("13_finished") ? "12_dreamworld_2_green" : "13_lake", Top());
+        Assert.Equal(GameState.Has("13_finished") ? "12_dreamworld_2_green" : "13_lake", Game.Top());
     }
 
     [Fact]
@@ -197,15 +186,15 @@ public class Levels13Tests
     {
         Load("15_boat_station_inside");
         Game.Do("click 15_boat_station_inside/m_zoneZoomMGLabirinth", "seconds 1");
-        Assert.Equal("15_mg_labirinth", Top());
+        Assert.Equal("15_mg_labirinth", Game.Top());
         Load("15_boat_station_inside");
         int octopusPieces = Tools.Have("14_octopus") ? Tools.Get("14_octopus").piecesFound : 0;
         Game.Do("click 15_boat_station_inside/m_zoneZoomTable", "seconds 1", "click 15_zoom_table/m_zoneTakeLens", "seconds 2",
             "click 15_zoom_table/m_zoneTakePartOfOctopus", "seconds 3");
         Assert.True(Tools.HaveAlive("15_lens"));
         Assert.Equal(octopusPieces + 1, Tools.Get("14_octopus").piecesFound);
-        Assert.Equal("15_boat_station_inside", Top());
-        Assert.False(Open("15_boat_station_inside/m_zoneZoomTable"));
+        Assert.Equal("15_boat_station_inside", Game.Top());
+        Assert.False(Game.ZoneVisible("15_boat_station_inside/m_zoneZoomTable"));
 
         GameState.Set("15_mg_labirinth_complete", true);
         Load("15_boat_station_inside");
@@ -221,14 +210,14 @@ public class Levels13Tests
         Assert.True(GameState.Has("15_show_button"));
         Game.Do("click 15_zoom_control_panel/m_zonePushButton", "seconds 8");
         Assert.True(GameState.Has("15_boat_down"));
-        Assert.Equal("15_boat_station_inside", Top());
+        Assert.Equal("15_boat_station_inside", Game.Top());
         Assert.False(Seen("15_boat_station_inside/m_layerMaskController"));
         Assert.False(Seen("15_boat_station_inside/m_layerPaperCat"));
 
         Game.Do("click 15_boat_station_inside/m_zoneZoomBoat", "seconds 1", "click 15_zoom_boat/m_zoneTakeGasolineSaw", "seconds 2");
         Assert.True(Tools.HaveAlive("15_gasoline_saw"));
         Game.Do("click zoom_border/close_zone", "seconds 1", "click 15_boat_station_inside/portal_back", "seconds 1");
-        Assert.Equal("14_boat_station", Top());
+        Assert.Equal("14_boat_station", Game.Top());
     }
 
     [Fact]
@@ -253,20 +242,20 @@ public class Levels13Tests
         Apply("20_milk", "17_zoom_plate/m_zoneApplyMilk");
         Game.Do("seconds 10");
         Assert.True(GameState.Has("17_milk_done"));
-        Assert.Equal("17_zoom_terrace", Top());
+        Assert.Equal("17_zoom_terrace", Game.Top());
         Game.Do("click 17_zoom_terrace/m_zonePushCat", "seconds 4");
         Assert.True(GameState.Has("17_benny_morph"));
         Game.Do("click 17_zoom_terrace/m_zoneChair", "seconds 1", "click 17_zoom_chair/m_zoneClaspClose", "seconds 1",
             "click 17_zoom_chair/m_zoneBack", "seconds 1", "click 17_zoom_chair/m_zoneTakeBattery", "seconds 3");
         Assert.Equal(batteryPieces + 1, Tools.Get("17_battery").piecesFound);
         Game.Do("click 17_zoom_terrace/portal_back", "seconds 1", "click 17_house_street/m_zoneLadder", "seconds 1");
-        Assert.Equal("17_zoom_ladder", Top());
+        Assert.Equal("17_zoom_ladder", Game.Top());
         Apply("17_ladder", "17_zoom_ladder/m_zoneApplyLadder");
         Assert.True(GameState.Has("17_show_ladder"));
         Game.Do("click 17_zoom_ladder/m_zoneTakeDiaryPage", "seconds 2", "click postcard_chapter_05", "seconds 2");
         Assert.Contains("chapter_05", Profiles.current.journal.pages);
         Game.Do("click 17_zoom_ladder/m_portalForwardWindow", "seconds 1");
-        Assert.Equal("18_window", Top());
+        Assert.Equal("18_window", Game.Top());
     }
 
     [Fact]
@@ -274,18 +263,18 @@ public class Levels13Tests
     {
         Load("18_window");
         Game.Do("seconds 3", "click 18_window/m_zoneChink", "seconds 1");
-        Assert.Equal("18_zoom_chink", Top());
+        Assert.Equal("18_zoom_chink", Game.Top());
         Give("17_iron_flag");
         Apply("17_iron_flag", "18_zoom_chink/m_zoneApplyIronFlag");
         Game.Do("seconds 8");
         Assert.True(GameState.Has("18_window_opened"));
-        Assert.Equal("18_window", Top());
-        Assert.True(Open("18_window/m_portalForwardFatherRoom"));
+        Assert.Equal("18_window", Game.Top());
+        Assert.True(Game.ZoneVisible("18_window/m_portalForwardFatherRoom"));
         Game.Do("click 18_window/m_portalForwardFatherRoom", "seconds 1");
-        Assert.Equal("19_father_room", Top());
+        Assert.Equal("19_father_room", Game.Top());
         Load("18_window");
         Game.Do("click 18_window/portal_back", "seconds 1");
-        Assert.Equal("17_zoom_ladder", Top());
+        Assert.Equal("17_zoom_ladder", Game.Top());
     }
 
     [Fact]
@@ -296,7 +285,7 @@ public class Levels13Tests
         Game.Do("click 19_father_room/m_zoneZoomCarpet", "seconds 1", "click 19_zoom_carpet/m_zoneCarpet", "seconds 1",
             "click 19_zoom_carpet/m_zoneCap", "seconds 1", "click 19_zoom_carpet/m_zoneTakeMask", "seconds 3");
         Assert.True(Tools.HaveAlive("19_mask"));
-        Assert.Equal("19_father_room", Top());
+        Assert.Equal("19_father_room", Game.Top());
         Assert.True(Seen("19_father_room/m_layerCarpetOpen"));
 
         Game.Do("click 19_father_room/m_zoneZoomTable", "seconds 1", "click 19_zoom_table/m_zoneTakeBattery", "seconds 2");
@@ -304,9 +293,9 @@ public class Levels13Tests
         Game.Do("click 19_zoom_table/m_zoneTakeNote", "seconds 2");
         Assert.True(Seen("19_zoom_table/m_layerNoteBig"));
         Game.Do("click 19_zoom_table/m_layerNoteBig", "seconds 2");
-        Assert.True(Open("19_zoom_table/m_zoneTakeNote"));
+        Assert.True(Game.ZoneVisible("19_zoom_table/m_zoneTakeNote"));
         Game.Do("click 19_zoom_table/m_portalMgTrafaret", "seconds 1");
-        Assert.Equal("19_mg_trafaret", Top());
+        Assert.Equal("19_mg_trafaret", Game.Top());
 
         Load("19_father_room");
         Game.Do("click 19_father_room/m_zoneZoomBooks", "seconds 1");
@@ -315,12 +304,12 @@ public class Levels13Tests
         Assert.True(GameState.Has("19_book_solved"));
         Game.Do("click 19_zoom_books/m_papper_zone", "seconds 3");
         Assert.True(Tools.HaveAlive("19_paper_sheet"));
-        Assert.Equal("19_father_room", Top());
+        Assert.Equal("19_father_room", Game.Top());
 
         Game.Do("click 19_father_room/m_zoneOpenDoor", "seconds 4");
         Assert.True(GameState.Has("19_open_door"));
         Game.Do("click 19_father_room/m_portalForwardCorridor", "seconds 1");
-        Assert.Equal("20_corridor", Top());
+        Assert.Equal("20_corridor", Game.Top());
     }
 
     [Fact]
@@ -330,7 +319,7 @@ public class Levels13Tests
         Game.Do("seconds 3", "click 20_corridor/m_zoneDoor", "seconds 1", "click 20_zoom_door/m_zoneHandle", "seconds 1",
             "click zoom_border/close_zone", "seconds 3");
         Assert.True(GameState.Has("20_opened_door"));
-        Assert.True(Open("20_corridor/m_zonePortalForward"));
+        Assert.True(Game.ZoneVisible("20_corridor/m_zonePortalForward"));
         Game.Do("click 20_corridor/m_zoneTakeMilk", "seconds 2", "click 20_corridor/m_zoneTakeCaneHandle", "seconds 2");
         Assert.True(Tools.HaveAlive("20_milk"));
         Assert.True(Tools.HaveAlive("20_cane_handle"));
@@ -341,7 +330,7 @@ public class Levels13Tests
         Apply("17_battery", "20_zoom_remote_control/m_zoneApplyBattery");
         Game.Do("click 20_zoom_remote_control/m_zoneCloseCover", "seconds 1", "click 20_zoom_remote_control/m_zoneTakeRemoteControl", "seconds 3");
         Assert.True(Tools.HaveAlive("20_remote_control"));
-        Assert.Equal("20_corridor", Top());
+        Assert.Equal("20_corridor", Game.Top());
 
         // The lock starts at 7313; with no combination in the placeholder scene the answer is 0000.
         Game.Do("click 20_corridor/m_zoneFrame", "seconds 1", "click 20_zoom_frame/m_zoneTakeOffFrame", "seconds 1");
@@ -351,14 +340,14 @@ public class Levels13Tests
         Game.Do("seconds 2");
         Assert.True(GameState.Has("20_safe_opened"));
         Game.Do("click 20_zoom_frame/m_zoneManuscript", "seconds 1");
-        Assert.Equal("20_zoom_manuscript", Top());
+        Assert.Equal("20_zoom_manuscript", Game.Top());
         for (int page = 1; page < 5; page++)
             Game.Do("click 20_zoom_manuscript/m_buttonRight", "seconds 1.5");
         Game.Do("click 20_zoom_manuscript/m_zoneTakeNote", "seconds 2", "click 20_zoom_manuscript/m_zoneTakeBattery", "seconds 2");
         Assert.Contains("chapter_11", Profiles.current.journal.pages);
         Assert.True(GameState.Has("20_take_battery"));
         Game.Do("click 20_zoom_manuscript/m_buttonClose", "seconds 1");
-        Assert.Equal("20_corridor", Top());
+        Assert.Equal("20_corridor", Game.Top());
 
         // Off, on, off, on, off: the third switching on blows it.
         for (int i = 0; i < 6; i++)
@@ -383,7 +372,7 @@ public class Levels13Tests
         Game.Do("seconds 8");
         Assert.False(GameState.Has("21_water_drain_off"));
         Assert.True(Tools.HaveAlive("20_remote_control"));
-        Assert.Equal("21_laura_room", Top());
+        Assert.Equal("21_laura_room", Game.Top());
         Game.Do("seconds 3", "click 21_laura_room/m_zoneShip", "seconds 1");
         Apply("20_cane_handle", "21_zoom_ship/m_zoneApplyCaneHandle");
         Game.Do("seconds 3");
@@ -391,7 +380,7 @@ public class Levels13Tests
         Apply("20_remote_control", "21_zoom_ship/m_zoneApplyRemoteControl");
         Game.Do("seconds 13");
         Assert.True(GameState.Has("21_water_drain_off"));
-        Assert.Equal("21_laura_room", Top());
+        Assert.Equal("21_laura_room", Game.Top());
 
         Game.Do("click 21_laura_room/m_zoneRabbit", "seconds 1", "click 21_zoom_rabbit/m_zoneTakeBigButton", "seconds 3");
         Assert.True(Tools.HaveAlive("21_big_button"));
@@ -412,7 +401,7 @@ public class Levels13Tests
         foreach (string picture in new[] { "Family", "Sandman" })
         {
             Game.Do("click 21_laura_room/m_zonePicture" + picture, "seconds 1");
-            Assert.Equal("21_zoom_picture_" + picture.ToLower(), Top());
+            Assert.Equal("21_zoom_picture_" + picture.ToLower(), Game.Top());
             Game.Do("click zoom_border/close_zone", "seconds 1");
         }
 
@@ -443,7 +432,7 @@ public class Levels13Tests
         Apply("23_feather", "22_zoom_angry_flower/m_zoneApplyFeather");
         Game.Do("seconds 9");
         Assert.True(GameState.Has("22_feather_applied"));
-        Assert.Equal("22_magic_forest", Top());
+        Assert.Equal("22_magic_forest", Game.Top());
         Game.Do("click 22_magic_forest/m_zoneZoomGround", "seconds 1", "click 22_zoom_ground/m_zoneTakeCork", "seconds 2",
             "click 22_zoom_ground/m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(Tools.HaveAlive("22_cork"));
@@ -464,12 +453,12 @@ public class Levels13Tests
         Apply("23_living_flower", "22_zoom_mushroom/m_zoneApplyLivingFlower");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("22_laura_saved"));
-        Assert.Equal("22_magic_forest", Top());
+        Assert.Equal("22_magic_forest", Game.Top());
         Game.Do("click 22_magic_forest/m_zoneMushroom", "seconds 1", "click 22_zoom_mushroom/m_zoneTakeDiaryPage", "seconds 2",
             "click postcard_chapter_03", "seconds 2", "click 22_zoom_mushroom/m_zoneTakeDreamcatcher", "seconds 4");
         Assert.Contains("chapter_03", Profiles.current.journal.pages);
         Assert.True(GameState.Has("22_finished"));
-        Assert.Equal("12_dreamworld_2_green", Top());
+        Assert.Equal("12_dreamworld_2_green", Game.Top());
     }
 
     [Fact]
@@ -480,14 +469,14 @@ public class Levels13Tests
         Game.Do("seconds 2");
         Apply("22_slingshot", "23_living_tree/m_zoneApplySlingshot");
         Game.Do("seconds 8", "click 23_living_tree/m_zoneTakeFeather", "seconds 2");
-        Assert.True(Open("23_living_tree/m_zoneZoomHollow"));
+        Assert.True(Game.ZoneVisible("23_living_tree/m_zoneZoomHollow"));
         Assert.True(Tools.HaveAlive("23_feather"));
         Game.Do("click 23_living_tree/m_zoneZoomMushroom", "seconds 1", "click 23_zoom_mushroom/m_zoneTakeSpreader", "seconds 3");
         Assert.True(Tools.HaveAlive("23_spreader"));
-        Assert.Equal("23_living_tree", Top());
+        Assert.Equal("23_living_tree", Game.Top());
         Assert.False(Seen("23_living_tree/m_layerSpreader"));
         Game.Do("click 23_living_tree/m_zone_zoom_stump", "seconds 1");
-        Assert.Equal("23_mg_bottle_glows", Top());
+        Assert.Equal("23_mg_bottle_glows", Game.Top());
 
         Load("23_living_tree");
         Give("23_bottle_of_glows");
@@ -495,11 +484,11 @@ public class Levels13Tests
         Apply("23_bottle_of_glows", "23_zoom_hollow/m_zoneApplyBottleOfGlows");
         Game.Do("click 23_zoom_hollow/m_zoneOpenBottle", "seconds 8");
         Assert.True(GameState.Has("23_hollow_done"));
-        Assert.Equal("23_living_tree", Top());
+        Assert.Equal("23_living_tree", Game.Top());
         Game.Do("click 23_living_tree/m_zoneZoomLivingFlower", "seconds 1", "click 23_zoom_living_flower/m_zoneTakeFlower", "seconds 3");
         Assert.True(Tools.HaveAlive("23_living_flower"));
         Game.Do("click 23_living_tree/portal_back", "seconds 1");
-        Assert.Equal(GameState.Has("22_finished") ? "12_dreamworld_2_green" : "22_magic_forest", Top());
+        Assert.Equal(GameState.Has("22_finished") ? "12_dreamworld_2_green" : "22_magic_forest", Game.Top());
     }
 
     // The walls, the detonator and the window wait for minigames and later locations: their game states are set
@@ -514,7 +503,7 @@ public class Levels13Tests
         Assert.Equal("24_mg_snake", Application.loadedLevelName);
         Load("24_dreamworld_4");
         Game.Do("click 24_dreamworld_4/m_portalMgTowers", "seconds 1");
-        Assert.Equal("24_mg_towers", Top());
+        Assert.Equal("24_mg_towers", Game.Top());
 
         Load("24_dreamworld_4");
         Give("12_apple", "39_detonator_handle");
@@ -523,7 +512,7 @@ public class Levels13Tests
         Game.Do("seconds 4", "click 24_zoom_beast/m_zoneTakeDynamite", "seconds 3");
         Assert.True(GameState.Has("24_apple_applied"));
         Assert.True(Tools.HaveAlive("24_dynamite"));
-        Assert.Equal("24_dreamworld_4", Top());
+        Assert.Equal("24_dreamworld_4", Game.Top());
 
         GameState.Set("25_mg_dynamite_complete", true);
         Game.Do("click 24_dreamworld_4/m_zoneZoomDetonator", "seconds 1");
@@ -531,7 +520,7 @@ public class Levels13Tests
         Game.Do("seconds 2", "click 24_zoom_detonator/m_zonePushHandle", "seconds 4");
         Assert.True(GameState.Has("24_push_handle"));
         Assert.True(GameState.Has("24_dynamite_explosion"));
-        Assert.Equal("24_dreamworld_4", Top());
+        Assert.Equal("24_dreamworld_4", Game.Top());
 
         GameState.Set("24_mg_towers_complete", true);
         GameState.Set("24_mg_snake_complete", true);
@@ -551,7 +540,7 @@ public class Levels13Tests
         Assert.True(Tools.HaveAlive("24_red_pencil"));
         Assert.True(GameState.Has("24_zoom_window_unused"));
         Assert.Equal(1f, (float)GameState.Get("dreamcatcher_part15"));
-        Assert.False(Open("24_dreamworld_4/m_portalForwardDesert"));
+        Assert.False(Game.ZoneVisible("24_dreamworld_4/m_portalForwardDesert"));
     }
 
     [Fact]
@@ -565,14 +554,14 @@ public class Levels13Tests
         Assert.True(GameState.Has("25_lens_applied"));
         Assert.True(Tools.HaveAlive("25_mirror_shard"));
         Assert.True(Tools.HaveAlive("25_idol_sign"));
-        Assert.Equal("25_dreamworld_5", Top());
+        Assert.Equal("25_dreamworld_5", Game.Top());
         Assert.False(Seen("25_dreamworld_5/m_layerMirrorShard"));
         if (GameState.Has("25_mg_dynamite_complete"))
-            Assert.False(Open("25_dreamworld_5/m_portalMgDynamite"));
+            Assert.False(Game.ZoneVisible("25_dreamworld_5/m_portalMgDynamite"));
         else
         {
             Game.Do("click 25_dreamworld_5/m_portalMgDynamite", "seconds 1");
-            Assert.Equal("25_mg_dynamite", Top());
+            Assert.Equal("25_mg_dynamite", Game.Top());
         }
 
         // After the explosion set off in 24_zoom_detonator.
@@ -582,7 +571,7 @@ public class Levels13Tests
         Assert.True(GameState.Has("25_take_dreamcatcher"));
         Assert.Equal(1f, (float)GameState.Get("dreamcatcher_part12"));
         Game.Do("click 25_dreamworld_5/m_portalForwardArena", "seconds 1");
-        Assert.Equal("40_arena", Top());
+        Assert.Equal("40_arena", Game.Top());
     }
 
     [Fact]
@@ -595,7 +584,7 @@ public class Levels13Tests
             "click 26_zoom_trash/m_zoneTakeLever", "seconds 3");
         Assert.True(Tools.HaveAlive("26_brick"));
         Assert.True(Tools.HaveAlive("26_switch"));
-        Assert.Equal("26_amusement_entrance", Top());
+        Assert.Equal("26_amusement_entrance", Game.Top());
 
         Give("27_cooper_coin", "28_gold_coin", "28_silver_coin", "27_nail_pin");
         Game.Do("click 26_amusement_entrance/m_zoneZoomBookoffice", "seconds 1");
@@ -610,12 +599,12 @@ public class Levels13Tests
         Apply("26_ticket", "26_zoom_composter/m_zoneApplyTicket");
         Game.Do("seconds 1", "click 26_zoom_composter/m_zonePushHandle", "seconds 5");
         Assert.True(GameState.Has("26_grate_open"));
-        Assert.Equal("26_amusement_entrance", Top());
+        Assert.Equal("26_amusement_entrance", Game.Top());
         Game.Do("click 26_amusement_entrance/m_zoneZoomDoor", "seconds 1");
         Apply("27_nail_pin", "26_zoom_door/m_zoneApplyNailPin");
         Game.Do("seconds 8");
         Assert.True(GameState.Has("26_open_door"));
-        Assert.Equal("26_amusement_entrance", Top());
+        Assert.Equal("26_amusement_entrance", Game.Top());
         foreach (var link in new[] { new[] { "m_portalForwardRollerCoaster", "27_roller_coaster" },
             new[] { "m_portalForwardGameMachines", "28_game_machines" }, new[] { "m_portalForwardScaryRoom", "29_scary_room" } })
         {

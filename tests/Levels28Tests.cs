@@ -3,11 +3,6 @@ using Xunit;
 
 public class Levels28Tests
 {
-    static string Top
-    {
-        get { return App.screenStack.Top().name; }
-    }
-
     // Puts the tools into the inventory as newly found, so that they come first in it (a tool that another test
     // left in the inventory would be behind the scroll arrows, where the placeholder slots overlap).
     static void Give(params string[] tools)
@@ -70,12 +65,12 @@ public class Levels28Tests
     public void GameMachines()
     {
         Game.Load("28_game_machines");
-        Assert.Equal("28_game_machines", Top);
+        Assert.Equal("28_game_machines", Game.Top());
         Hinted("m_zoneTakeWinchHandle");
         Take("m_zoneTakeWinchHandle", "28_winch_handle", "m_layerWinchHandle");
 
         Game.Do("click m_zoneZoomGlass", "seconds 1");
-        Assert.Equal("28_zoom_glass", Top);
+        Assert.Equal("28_zoom_glass", Game.Top());
         Give("26_brick", "28_winch_handle");
         Apply("28_winch_handle", "m_zoneApplyBrick");
         Assert.Contains(Tip, new[] { Tips("wrong_tool_1"), Tips("wrong_tool_2"), Tips("wrong_tool_3") });
@@ -86,7 +81,7 @@ public class Levels28Tests
         Take("m_zoneTakeSilverCoin", "28_silver_coin", "m_layerSilverCoin");
         Take("m_zoneTakeBatOrnament", "28_bat_ornament", "m_layerBatOrnament");
         Game.Do("seconds 3");
-        Assert.Equal("28_game_machines", Top);
+        Assert.Equal("28_game_machines", Game.Top());
         Assert.True(Shown("m_layerGlassSecond"));
         Assert.False(Shown("m_zoneZoomGlass"));
 
@@ -95,7 +90,7 @@ public class Levels28Tests
         Apply("27_wire", "m_zoneApplyWire");
         Assert.True(GameState.Has("28_wire_applied"));
         Game.Do("seconds 3");
-        Assert.Equal("28_game_machines", Top);
+        Assert.Equal("28_game_machines", Game.Top());
         Assert.True(Shown("m_layerWire"));
         Assert.True(Shown("m_portalMgMario"));
         Game.Do("click m_portalMgMario", "frames 10");
@@ -105,16 +100,16 @@ public class Levels28Tests
         GameState.Set("28_mg_mario_complete", true);
         Game.Load("28_game_machines");
         Game.Do("seconds 3", "click m_zoneZoomCash", "seconds 1");
-        Assert.Equal("28_zoom_cash", Top);
+        Assert.Equal("28_zoom_cash", Game.Top());
         Game.Do("click m_zoneOpenHandle", "seconds 1");
         Assert.True(Shown("m_layerHandleOpened"));
         Take("m_zoneTakeDollar", "28_dollar", "m_layerDollar");
         Take("m_zoneTakeCoinGold", "28_gold_coin", "m_layerCoinGold");
-        Assert.Equal("28_game_machines", Top);
+        Assert.Equal("28_game_machines", Game.Top());
         Assert.False(Shown("m_zoneZoomCash"));
         GameState.Remove("28_mg_mario_complete");
         Game.Do("click portal_back", "frames 10");
-        Assert.Equal("26_amusement_entrance", Top);
+        Assert.Equal("26_amusement_entrance", Game.Top());
     }
 
     [Fact]
@@ -123,13 +118,13 @@ public class Levels28Tests
         Game.Load("29_scary_room");
         Assert.False(Shown("m_zoneZoomWinch"));
         Game.Do("click m_zoneZoomSwitch", "seconds 1");
-        Assert.Equal("29_zoom_switch", Top);
+        Assert.Equal("29_zoom_switch", Game.Top());
         Give("26_switch");
         Apply("26_switch", "m_zoneApplyLever");
         Assert.True(GameState.Has("29_switch_applied"));
         Game.Do("click m_zonePushSwitch", "seconds 4");
         Assert.True(GameState.Has("29_light_switch_on"));
-        Assert.Equal("29_scary_room", Top);
+        Assert.Equal("29_scary_room", Game.Top());
         Assert.True(Shown("m_zoneZoomWinch") && Shown("m_portalMgColorWays") && Shown("m_zoneZoomWall"));
 
         Game.Do("click m_zoneZoomWinch", "seconds 1");
@@ -137,7 +132,7 @@ public class Levels28Tests
         Apply("28_winch_handle", "m_zoneApplyWinchHandle");
         Game.Do("click m_zonePushWinchHandle", "seconds 4");
         Assert.True(GameState.Has("29_sump_open"));
-        Assert.Equal("29_scary_room", Top);
+        Assert.Equal("29_scary_room", Game.Top());
         Assert.True(Shown("m_zoneZoomWell"));
 
         Game.Do("click m_zoneZoomWell", "seconds 1");
@@ -146,7 +141,7 @@ public class Levels28Tests
         Apply("29_arrow", "m_zoneApplyArrow");
         Game.Do("click m_zonePushArrow", "seconds 3");
         Assert.True(GameState.Has("29_zoom_wall_done"));
-        Assert.Equal("29_scary_room", Top);
+        Assert.Equal("29_scary_room", Game.Top());
         Assert.True(Shown("m_layerArrow"));
         Game.Do("seconds 3");
         Assert.True(Shown("m_zoneZoomCerber"));
@@ -156,7 +151,7 @@ public class Levels28Tests
         GameState.Set("29_mg_color_ways_complete", true);
         Game.Load("29_scary_room");
         Game.Do("seconds 4", "click m_zoneZoomDracula", "frames 10");
-        Assert.Equal("29_zoom_dracula", Top);
+        Assert.Equal("29_zoom_dracula", Game.Top());
         Take("m_zoneTakeRope", "29_rope", "m_layerRope");
         Give("28_bat_ornament");
         Apply("28_bat_ornament", "m_zoneApplyBatOrnament");
@@ -164,21 +159,21 @@ public class Levels28Tests
         Assert.True(GameState.Has("29_coffin_opened"));
         Game.Do("click m_zoneZoomCard", "seconds 1");
         Take("m_zoneTakeCard", "29_card", "29_zoom_card/m_layerCard");
-        Assert.Equal("29_zoom_dracula", Top);
+        Assert.Equal("29_zoom_dracula", Game.Top());
         Game.Do("click portal_back", "frames 10");
-        Assert.Equal("29_scary_room", Top);
+        Assert.Equal("29_scary_room", Game.Top());
         Assert.True(Shown("m_layerCoffinOpened"));
 
         Game.Do("click m_zoneZoomWell", "seconds 1");
         Apply("29_rope", "m_zoneApplyRope");
         Take("m_zoneTakeBone", "29_bone", "m_layerBone");
         Assert.True(GameState.Has("29_zoom_well_unused"));
-        Assert.Equal("29_scary_room", Top);
+        Assert.Equal("29_scary_room", Game.Top());
         Game.Do("click m_zoneZoomCerber", "seconds 1");
         Apply("29_bone", "m_zoneApplyBone");
         Game.Do("seconds 4");
         Assert.True(Tools.HaveAlive("29_connectors"));
-        Assert.Equal("29_scary_room", Top);
+        Assert.Equal("29_scary_room", Game.Top());
         Assert.True(Shown("m_layerLightBone"));
     }
 
@@ -187,11 +182,11 @@ public class Levels28Tests
     {
         Game.Load("30_square");
         Game.Do("seconds 1", "click m_zoneZoomLantern", "seconds 1");
-        Assert.Equal("30_zoom_lantern", Top);
+        Assert.Equal("30_zoom_lantern", Game.Top());
         Game.Do("click m_zoneOpenLantern", "frames 10");
         Assert.True(GameState.Has("30_lantern_opened"));
         Take("m_zoneTakeWick", "30_wick", "m_layerWick");
-        Assert.Equal("30_square", Top);
+        Assert.Equal("30_square", Game.Top());
         Assert.True(Shown("m_layerLanternOpen"));
         Assert.False(Shown("m_zoneZoomLantern"));
 
@@ -204,13 +199,13 @@ public class Levels28Tests
         Take("m_zoneTakeWedge", "30_wedge", "m_layerWedge");
         Assert.True(GameState.Has("30_find_wedge"));
         Game.Do("click close_zone", "seconds 2");
-        Assert.Equal("30_square", Top);
+        Assert.Equal("30_square", Game.Top());
 
         Follow("30_square", "m_portalForwardBasement", "33_basement");
         Follow("30_square", "m_portalForwardBrokenCart", "32_broken_cart");
         Game.Load("30_square");
         Game.Do("click m_portalForwardScaffold", "frames 10");
-        Assert.Equal(GameState.Has("31_finished") ? "24_dreamworld_4" : "31_scaffold", Top);
+        Assert.Equal(GameState.Has("31_finished") ? "24_dreamworld_4" : "31_scaffold", Game.Top());
     }
 
     [Fact]
@@ -218,21 +213,21 @@ public class Levels28Tests
     {
         Game.Load("31_scaffold");
         Game.Do("click m_zoneZoomBasket", "seconds 1");
-        Assert.Equal("31_zoom_basket", Top);
+        Assert.Equal("31_zoom_basket", Game.Top());
         Take("m_zoneTakeSecateurs", "31_secateurs", "m_layerSecateurs");
         Assert.True(GameState.Has("31_zoom_visited_1"));
         Game.Do("click close_zone", "seconds 2");
-        Assert.Equal("31_scaffold", Top);
+        Assert.Equal("31_scaffold", Game.Top());
 
         Give("30_wedge");
         Game.Do("click m_zoneZoomBlock", "seconds 1");
         Apply("30_wedge", "m_zoneApplyWedge");
         Assert.True(GameState.Has("31_mechanism_broken"));
-        Assert.Equal("31_scaffold", Top);
+        Assert.Equal("31_scaffold", Game.Top());
         Game.Do("seconds 3", "click m_zoneZoomBlock", "seconds 1");
         Take("m_zoneTakeBolt", "31_bolt", "m_layerBolt");
         Assert.True(GameState.Has("31_zoom_block_unused"));
-        Assert.Equal("31_scaffold", Top);
+        Assert.Equal("31_scaffold", Game.Top());
         Assert.True(Shown("m_zoneTipBlock"));
 
         Give("34_acid");
@@ -240,7 +235,7 @@ public class Levels28Tests
         Apply("34_acid", "m_zoneApplyAcid");
         Assert.True(GameState.Has("31_guillotine_open"));
         Game.Do("seconds 2");
-        Assert.Equal("31_scaffold", Top);
+        Assert.Equal("31_scaffold", Game.Top());
         Assert.False(Shown("m_layerIronBar"));
         Assert.True(GameState.Has("31_laura_saved"));
 
@@ -248,7 +243,7 @@ public class Levels28Tests
         Assert.Contains("chapter_10", Profiles.current.journal.pages);
         Game.Do("click m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("31_finished") && GameState.Has("dreamcatcher_part8"));
-        Assert.Equal("24_dreamworld_4", Top);
+        Assert.Equal("24_dreamworld_4", Game.Top());
     }
 
     [Fact]
@@ -256,13 +251,13 @@ public class Levels28Tests
     {
         Game.Load("32_broken_cart");
         Game.Do("click m_zoneZoomStraw", "seconds 1");
-        Assert.Equal("32_zoom_straw", Top);
+        Assert.Equal("32_zoom_straw", Game.Top());
         for (int i = 0; i < 3; i++)
             Hinted("m_zoneTakeOffStrawFirst");
         Game.Do("click m_zoneTakeOffStrawFirst", "frames 10", "click m_zoneTakeOffStrawSecond", "frames 10");
         Assert.False(Shown("m_layerStrawFirst") || Shown("m_layerStrawSecond"));
         Take("m_zoneTakeOilCan", "32_oil_can", "m_layerOilCan");
-        Assert.Equal("32_broken_cart", Top);
+        Assert.Equal("32_broken_cart", Game.Top());
         Assert.False(Shown("m_zoneZoomStraw"));
         Follow("32_broken_cart", "portal_back", "30_square");
     }
@@ -273,11 +268,11 @@ public class Levels28Tests
         Game.Load("33_basement");
         Assert.False(Shown("m_portalForward"));
         Game.Do("click m_zoneZoomBrick", "seconds 1");
-        Assert.Equal("33_zoom_brick", Top);
+        Assert.Equal("33_zoom_brick", Game.Top());
         Take("m_zoneTakeFlint", "33_flintstone", "m_layerFlint");
         Assert.True(GameState.Has("33_find_flintstone"));
         Game.Do("click close_zone", "seconds 2", "click m_zoneZoomLock", "seconds 1");
-        Assert.Equal("33_zoom_lock", Top);
+        Assert.Equal("33_zoom_lock", Game.Top());
         Give("32_oil_can", "31_bolt");
         Apply("31_bolt", "m_zoneApplyOilCan");
         Assert.True(Tools.HaveAlive("31_bolt"));
@@ -287,11 +282,11 @@ public class Levels28Tests
         Assert.True(Shown("33_zoom_lock/m_layerBolt"));
         Game.Do("click m_zoneOpenDoor", "seconds 3");
         Assert.True(GameState.Has("33_open_door"));
-        Assert.Equal("33_basement", Top);
+        Assert.Equal("33_basement", Game.Top());
         Assert.False(Shown("m_layerLockRust"));
         Assert.True(Shown("m_portalForward"));
         Game.Do("click m_portalForward", "frames 10");
-        Assert.Equal("34_alchemy_room", Top);
+        Assert.Equal("34_alchemy_room", Game.Top());
         Follow("33_basement", "portal_back", "30_square");
     }
 
@@ -300,11 +295,11 @@ public class Levels28Tests
     {
         Game.Load("34_alchemy_room");
         Game.Do("click m_zoneZoomShelf", "seconds 1");
-        Assert.Equal("34_zoom_shelf", Top);
+        Assert.Equal("34_zoom_shelf", Game.Top());
         Take("m_zoneTakeSnakeSign", "34_snake_sign", "m_layerSnakeSign");
         Take("m_zoneTakeKey", "34_key", "m_layerKey");
         Game.Do("click close_zone", "seconds 2", "click m_zoneZoomTable", "seconds 1");
-        Assert.Equal("34_zoom_table", Top);
+        Assert.Equal("34_zoom_table", Game.Top());
         Take("m_zoneTakePowderPink", "34_powder_pink", "34_zoom_table/m_layerPowderPink");
         Game.Do("click m_zoneScheme", "seconds 1");
         Assert.True(Shown("m_layerScheme"));
@@ -319,12 +314,12 @@ public class Levels28Tests
         Apply("34_key", "m_zoneApplyKey");
         Assert.True(GameState.Has("34_open_grate"));
         Game.Do("seconds 4");
-        Assert.Equal("34_alchemy_room", Top);
+        Assert.Equal("34_alchemy_room", Game.Top());
         Assert.False(Shown("m_layerLock"));
         Assert.True(Shown("m_portalMgAlchemy"));
 
         Game.Do("click m_portalMgAlchemy", "seconds 1");
-        Assert.Equal("34_mg_alchemy", Top);
+        Assert.Equal("34_mg_alchemy", Game.Top());
         Give("30_leaves", "30_wick", "33_flintstone");
         Game.Do("click m_zoneZoomFunnelBlue", "seconds 1");
         Apply("34_powder_blue", "m_zoneApplyPowderBlue");
@@ -337,7 +332,7 @@ public class Levels28Tests
         Apply("33_flintstone", "m_zoneApplyFlintstone");
         Assert.True(GameState.Has("34_blue_powder_applied") && GameState.Has("34_green_powder_applied") && GameState.Has("34_pink_powder_applied"));
         Assert.True(GameState.Has("34_wick_applied") && GameState.Has("34_flintstone_applied"));
-        Assert.Equal("34_mg_alchemy", Top);
+        Assert.Equal("34_mg_alchemy", Game.Top());
         Follow("34_alchemy_room", "portal_back", "33_basement");
     }
 
@@ -348,7 +343,7 @@ public class Levels28Tests
         // the first visit's achievement panel covers the screen for about ten seconds
         Game.Do("seconds 11");
         Game.Do("click m_zoneZoomArba", "seconds 1");
-        Assert.Equal("35_zoom_arba", Top);
+        Assert.Equal("35_zoom_arba", Game.Top());
         Take("m_zoneTakeBeetle", "35_beetle", "m_layerBeetle");
         Take("m_zoneTakePulverizer", "35_pulverizer", "m_layerPulverizer");
         Assert.True(GameState.Has("35_arba_find_all"));
@@ -363,11 +358,11 @@ public class Levels28Tests
         Game.Load("36_well");
         Game.Do("click m_zoneZoomRollingStone", "seconds 1");
         Take("m_zoneTakeSeeds", "36_seeds", "m_layerSeeds");
-        Assert.Equal("36_well", Top);
+        Assert.Equal("36_well", Game.Top());
         Assert.False(Shown("m_zoneZoomRollingStone"));
 
         Game.Do("click m_zoneZoomWell", "frames 10");
-        Assert.Equal("36_zoom_well", Top);
+        Assert.Equal("36_zoom_well", Game.Top());
         Give("38_rope", "38_lightning_stick");
         Apply("38_rope", "m_zoneApplyLightningStick");
         Assert.Equal(Tips("36_rope_for_tim"), Tip);
@@ -375,7 +370,7 @@ public class Levels28Tests
         Assert.True(GameState.Has("36_lightning_stick_applied"));
         Take("m_zoneTakeBeetle", "35_beetle", "m_layerBeetle");
         Game.Do("click portal_back", "frames 10");
-        Assert.Equal("36_well", Top);
+        Assert.Equal("36_well", Game.Top());
 
         Game.Do("click m_zoneZoomRope", "seconds 1");
         Apply("38_rope", "m_zoneApplyRope");
@@ -393,14 +388,14 @@ public class Levels28Tests
         Game.Do("click m_zoneLiftBucket", "seconds 2");
         Take("m_zoneTakeWater", "36_water", "m_layerBucketEmpty");
         Assert.True(GameState.Has("36_zoom_well_unused"));
-        Assert.Equal("36_well", Top);
+        Assert.Equal("36_well", Game.Top());
         Assert.False(Shown("m_zoneZoomWell"));
 
         Game.Do("click m_zoneZoomShovel", "seconds 1");
         Game.Do("click m_zoneTakeDreamcatcher", "seconds 2");
         Assert.True(GameState.Has("36_take_dreamcatcher_part_9"));
         Take("m_zoneTakeShovel", "36_shovel", "m_layerShovel");
-        Assert.Equal(GameState.Has("37_take_dreamcatcher_part_10") ? "24_dreamworld_4" : "36_well", Top);
+        Assert.Equal(GameState.Has("37_take_dreamcatcher_part_10") ? "24_dreamworld_4" : "36_well", Game.Top());
     }
 
     [Fact]
@@ -408,13 +403,13 @@ public class Levels28Tests
     {
         Game.Load("37_tree");
         Game.Do("click m_zoneZoomSnake", "seconds 1");
-        Assert.Equal("37_zoom_snake", Top);
+        Assert.Equal("37_zoom_snake", Game.Top());
         Take("m_zoneTakeEggShell", "37_egg_shell", "m_layerEggShell");
         Give("39_anti_snake_potion");
         Apply("39_anti_snake_potion", "m_zoneApplyAntiSnakePotion");
         Assert.True(GameState.Has("37_snake_getout"));
         Game.Do("seconds 2");
-        Assert.Equal("37_tree", Top);
+        Assert.Equal("37_tree", Game.Top());
         Assert.True(Shown("m_zoneApplyWater") && Shown("m_animationLauraSitting"));
         Give("36_water");
         Hinted("m_zoneApplyWater");
@@ -422,7 +417,7 @@ public class Levels28Tests
         Assert.True(Shown("m_layerBucketWithWater") && Shown("m_layerDreamcatcher"));
         Game.Do("click m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("37_take_dreamcatcher_part_10") && GameState.Has("dreamcatcher_part10"));
-        Assert.Equal(GameState.Has("36_take_dreamcatcher_part_9") ? "24_dreamworld_4" : "37_tree", Top);
+        Assert.Equal(GameState.Has("36_take_dreamcatcher_part_9") ? "24_dreamworld_4" : "37_tree", Game.Top());
         Follow("37_tree", "portal_back", "35_desert");
     }
 
@@ -432,7 +427,7 @@ public class Levels28Tests
         Game.Load("38_tuareg_village");
         Assert.False(Shown("m_portalForwardTuaregHouseInside"));
         Game.Do("click m_zoneZoomSnag", "seconds 1");
-        Assert.Equal("38_zoom_snag", Top);
+        Assert.Equal("38_zoom_snag", Game.Top());
         Take("m_zoneTakeFlask", "38_flask", "m_layerFlask");
         Take("m_zoneTakeRope", "38_rope", "m_layerRope");
         Assert.True(GameState.Has("38_snag_find_all"));
@@ -446,11 +441,11 @@ public class Levels28Tests
         Apply("36_shovel", "m_zoneApplyShovel");
         Assert.True(GameState.Has("38_open_door"));
         Game.Do("seconds 2");
-        Assert.Equal("38_tuareg_village", Top);
+        Assert.Equal("38_tuareg_village", Game.Top());
         Assert.False(Shown("m_layerSand"));
         Assert.True(Shown("m_portalForwardTuaregHouseInside"));
         Game.Do("click m_portalForwardTuaregHouseInside", "frames 10");
-        Assert.Equal("39_tuareg_house_inside", Top);
+        Assert.Equal("39_tuareg_house_inside", Game.Top());
     }
 
     [Fact]
@@ -465,7 +460,7 @@ public class Levels28Tests
         Assert.True(Shown("m_layerBlindOpen") && Shown("m_zoneZoomScheme"));
 
         Game.Do("click m_zoneZoomScheme", "seconds 1");
-        Assert.Equal("39_zoom_scheme", Top);
+        Assert.Equal("39_zoom_scheme", Game.Top());
         Game.Do("click m_zoneBreakScheme1", "seconds 1", "click m_zoneBreakScheme2", "seconds 1");
         Assert.True(GameState.Has("39_break_scheme"));
         Take("m_zoneTakeDetonatorHandle", "39_detonator_handle", "m_layerDetonatorHandle");
@@ -476,7 +471,7 @@ public class Levels28Tests
         Assert.False(Shown("39_tuareg_house_inside/m_layerBeetle"));
 
         Game.Do("click m_zoneZoomTable", "frames 10");
-        Assert.Equal("39_zoom_table", Top);
+        Assert.Equal("39_zoom_table", Game.Top());
         Take("m_zoneTakeBluePencil", "39_blue_pencil", "m_layerBluePencil");
         Give("38_flask", "38_funnel", "36_water", "37_egg_shell", "36_seeds", "35_pulverizer");
         Tool beetle = Tools.Get("35_beetle");
@@ -502,7 +497,7 @@ public class Levels28Tests
         Assert.True(GameState.Has("39_pulverizer_applied"));
         Game.Do("seconds 2", "click m_zoneTakeAntiSnakePotion", "seconds 3");
         Assert.True(Tools.HaveAlive("39_anti_snake_potion") && GameState.Has("39_zoom_table_unused"));
-        Assert.Equal("39_tuareg_house_inside", Top);
+        Assert.Equal("39_tuareg_house_inside", Game.Top());
         Assert.False(Shown("m_zoneZoomTable"));
         Follow("39_tuareg_house_inside", "portal_back", "38_tuareg_village");
     }
@@ -516,11 +511,11 @@ public class Levels28Tests
         Assert.True(Shown("m_animationBennyIdle") && Shown("m_zoneTipBenny"));
 
         Game.Do("click m_zoneZoomMirror", "seconds 1");
-        Assert.Equal("40_zoom_mirror", Top);
+        Assert.Equal("40_zoom_mirror", Game.Top());
         Give("25_mirror_shard");
         Apply("25_mirror_shard", "m_zoneApplyMirrorShard");
         Assert.True(GameState.Has("40_mirror_shard_applied"));
-        Assert.Equal("40_arena", Top);
+        Assert.Equal("40_arena", Game.Top());
         Assert.True(Shown("m_layerMirror"));
         Assert.False(Shown("m_layerMirrorBroken"));
 
@@ -530,7 +525,7 @@ public class Levels28Tests
         Apply("16_crystal", "m_zoneApplyCrystal");
         Assert.True(GameState.Has("40_crystal_applied"));
         Game.Do("seconds 3");
-        Assert.Equal("40_arena", Top);
+        Assert.Equal("40_arena", Game.Top());
         Assert.True(GameState.Has("40_rocks_game_enable") && GameState.Has("40_stones_up"));
         Assert.True(Shown("m_layerCrystal"));
 
@@ -539,15 +534,15 @@ public class Levels28Tests
         Game.Load("40_arena");
         Assert.True(Shown("m_zoneZoomBenny"));
         Game.Do("click m_zoneZoomBenny", "frames 10");
-        Assert.Equal("40_zoom_benny", Top);
+        Assert.Equal("40_zoom_benny", Game.Top());
         Game.Do("seconds 1", "click m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("40_zoom_benny_unused") && GameState.Has("dreamcatcher_part13"));
-        Assert.Equal("40_arena", Top);
+        Assert.Equal("40_arena", Game.Top());
         Assert.False(Shown("m_zoneZoomBenny") || Shown("m_animationBennyIdle"));
 
         Game.Load("40_zoom_laura");
         Game.Do("click m_zoneZoomHand", "seconds 1");
-        Assert.Equal("40_zoom_hand", Top);
+        Assert.Equal("40_zoom_hand", Game.Top());
         Give("40_dreamcatcher");
         Apply("40_dreamcatcher", "m_zoneApplyDreamcatcher");
         Assert.True(GameState.Has("40_dreamcatcher_applied"));
@@ -559,6 +554,6 @@ public class Levels28Tests
     {
         Game.Load(level);
         Game.Do("click " + portal, "frames 10");
-        Assert.Equal(target, Top);
+        Assert.Equal(target, Game.Top());
     }
 }

@@ -39,11 +39,6 @@ public class MinigameTests
         target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    static T Get<T>(string name) where T : Component
-    {
-        return Game.Find(name).GetComponent<T>();
-    }
-
     static void Skip()
     {
         Game.Do("seconds 121", "click button_skip", "frames 10", "click m_btnYes", "seconds 4");
@@ -111,7 +106,7 @@ public class MinigameTests
         Game.Do("seconds 2");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("101_mg_oscillograph/m_chip"));
-        var slider = Get<mg101_slider>("101_mg_oscillograph/m_sliders_0");
+        var slider = Game.Get<mg101_slider>("101_mg_oscillograph/m_sliders_0");
         Vector3 knob = Game.Find("m_sliders_0/m_sliderSprite").transform.position;
         DragTo("m_sliders_0/m_sliderSprite", new Vector2(slider.transform.position.x, knob.y));
         Assert.Equal(0.5f, slider.Value, 2);
@@ -177,7 +172,7 @@ public class MinigameTests
         Drag("08_piano_key", "08_mg_bells/m_zoneApplyPianoKey");
         Game.Do("frames 5");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        var mark = Get<mg08_marks>("08_mg_bells/s_marks_0");
+        var mark = Game.Get<mg08_marks>("08_mg_bells/s_marks_0");
         Game.Do("click 08_mg_bells/ar_KeyBoard_0");
         Assert.False(Game.Shown("08_mg_bells/m_lamps_0"));
         for (int i = 0; i < 1200 && !(mark.pos.x > 430f && mark.pos.x < 600f); i++)
@@ -239,7 +234,7 @@ public class MinigameTests
         Assert.True(GameState.Has("102_mg_tubes_inserted"));
         Game.Do("click 102_mg_fluids/m_tube_red", "click 102_mg_fluids/m_zoneColbe", "seconds 2");
         Assert.Null(mg102_tube.m_selected);
-        SetField(Get<mg102_tube>("102_mg_fluids/m_tube_cyan"), "m_index", 0);
+        SetField(Game.Get<mg102_tube>("102_mg_fluids/m_tube_cyan"), "m_index", 0);
         for (int i = 0; i < 6; i++)
             Game.Do("click 102_mg_fluids/m_tube_cyan", "click 102_mg_fluids/m_zoneColbe", "seconds 1");
         Game.Do("seconds 5", "click 102_mg_fluids/m_zoneTakeDrug", "seconds 3", "click 102_mg_fluids/m_zoneTakeKey", "seconds 3");
@@ -268,8 +263,8 @@ public class MinigameTests
         Game.Do("seconds 1");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         // The zones' indexes and places and the planets' indexes of the real scene; the planets stand at their places.
-        var zones = Enumerable.Range(0, 8).Select(i => Get<mg111_zone>("111_mg_planets/m_planetZones_" + i)).ToArray();
-        var planets = Enumerable.Range(0, 8).Select(i => Get<mg111_planet>("111_mg_planets/m_planets_" + i)).ToArray();
+        var zones = Enumerable.Range(0, 8).Select(i => Game.Get<mg111_zone>("111_mg_planets/m_planetZones_" + i)).ToArray();
+        var planets = Enumerable.Range(0, 8).Select(i => Game.Get<mg111_planet>("111_mg_planets/m_planets_" + i)).ToArray();
         for (int i = 0; i < 8; i++)
         {
             SetField(zones[i], "m_index", i);

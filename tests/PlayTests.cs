@@ -4,11 +4,6 @@ using Xunit;
 
 public class PlayTests
 {
-    static string Text(string name)
-    {
-        return Game.Find(name).GetComponent<TextMesh>().text;
-    }
-
     // A player clicks the part of an object that is on the screen (the start clicks its middle).
     static void ClickOnScreenPart(string name)
     {
@@ -44,11 +39,6 @@ public class PlayTests
         Game.Do("seconds 1");
     }
 
-    static string Top()
-    {
-        return App.screenStack.Top().name;
-    }
-
     [Fact]
     public void InventoryAppliesTheRightToolAndRefusesAWrongOne()
     {
@@ -59,7 +49,7 @@ public class PlayTests
         Game.Screen("101_zoom_shelf");
 
         Game.Do("drag " + SlotOf("102_drug") + " m_zoneApplyKey");
-        Assert.Equal(Localization.GetString("wrong_tool_1", "tips"), Text("m_tipText"));
+        Assert.Equal(Localization.GetString("wrong_tool_1", "tips"), Game.Text("m_tipText"));
         Assert.True(Tools.HaveAlive("102_drug"));
         Assert.True(Game.Find("m_zoneApplyKey").GetComponent<ActiveZone>().visible);
         Assert.Null(InventoryPanel.instance.activeTool);
@@ -81,10 +71,10 @@ public class PlayTests
         Game.Do("drag " + SlotOf("102_microscheme") + " m_zone_apply_chip", "frames 5");
 
         Game.Do("click button_skip");
-        Assert.Equal("101_mg_oscillograph", Top());
+        Assert.Equal("101_mg_oscillograph", Game.Top());
 
         Game.Do("click button_help");
-        Assert.Equal(Localization.GetString("101_mg_oscillograph", "help"), Text("info_window/m_content"));
+        Assert.Equal(Localization.GetString("101_mg_oscillograph", "help"), Game.Text("info_window/m_content"));
         Game.Do("click info_window/m_closeButton", "seconds 1");
 
         Game.Do("seconds 121");
@@ -110,7 +100,7 @@ public class PlayTests
         IngamePanel.instance.hintCooldown = 0f;
         Game.Do("click " + SlotOf("102_drug"));
         Game.Do("click m_hintButton", "frames 10");
-        Assert.Equal("hint_screen", Top());
+        Assert.Equal("hint_screen", Game.Top());
         Game.Do("click hint_screen/m_btnClose", "seconds 1");
     }
 
@@ -129,19 +119,19 @@ public class PlayTests
         Assert.Equal("not enough arguments", Console.Execute("setstate p1_x"));
         Console.Execute("loggamestates");
         var last = GameState.GetAll().Last();
-        Assert.Contains(last.Key + " is " + last.Value + "\n> ", Text("console_text"));
+        Assert.Contains(last.Key + " is " + last.Value + "\n> ", Game.Text("console_text"));
 
         GameState.Remove("tool_101_objective");
         Assert.Equal("", Console.Execute("addtool 101_objective p1_no_tool"));
         Assert.True(Tools.HaveAlive("101_objective"));
-        Assert.Contains("adding 101_objective to inventory\ntool p1_no_tool does not exist", Text("console_text"));
+        Assert.Contains("adding 101_objective to inventory\ntool p1_no_tool does not exist", Game.Text("console_text"));
         Assert.Equal("unknown command p1", Console.Execute("p1"));
 
         Assert.Equal("first argument should be integer", Console.Execute("loadlevel abc"));
         Assert.Equal("level not found", Console.Execute("loadlevel 99"));
         Assert.Equal("loading level 101_zoom_bed", Console.Execute("loadlevel 101 zoom 4"));
         Game.Do("frames 10");
-        Assert.Equal("101_zoom_bed", Top());
+        Assert.Equal("101_zoom_bed", Game.Top());
     }
 
     [Fact]
@@ -151,16 +141,16 @@ public class PlayTests
         GameState.Remove("11_zoom_hole_m_zoneTakeDiaryPage_done");
         Game.Screen("11_zoom_hole");
         Game.Do("click m_zoneTakeDiaryPage", "seconds 1");
-        Assert.Equal(Localization.GetString("chapter_02", "letters"), Text("postcard_chapter_02/text_title"));
+        Assert.Equal(Localization.GetString("chapter_02", "letters"), Game.Text("postcard_chapter_02/text_title"));
         Game.Do("click postcard_chapter_02", "seconds 2");
         Assert.Contains("chapter_02", Profiles.current.journal.pages);
 
         if (!GameState.Has("Diary_found"))
             IngamePanel.instance.ActivateDiary();
         Game.Do("click m_buttonDiary", "seconds 2");
-        Assert.Equal("diary_screen", Top());
+        Assert.Equal("diary_screen", Game.Top());
         Game.Do("click diary_screen/m_buttonClose", "seconds 1");
-        Assert.NotEqual("diary_screen", Top());
+        Assert.NotEqual("diary_screen", Game.Top());
     }
 
     [Fact]
@@ -174,7 +164,7 @@ public class PlayTests
         Game.Load("01_laboratory");
         Game.Do("seconds 2");
         Game.Do("click m_btnYes", "seconds 1");
-        Assert.Equal(Localization.GetString("01_dialog", "tutorial"), Text("tutorial/window/text_area"));
+        Assert.Equal(Localization.GetString("01_dialog", "tutorial"), Game.Text("tutorial/window/text_area"));
         ClickOnScreenPart("tutorial/skip_button");
         Assert.True((bool)GameState.Get("tutorial_closed", false));
     }
@@ -219,16 +209,16 @@ public class PlayTests
         Game.Load("101_laboratory");
         Game.Screen("101_zoom_bed");
         Game.Do("click m_zoneTip");
-        Assert.Equal(Localization.GetString("101_zoom_bed_scheme", "tips"), Text("m_tipText"));
+        Assert.Equal(Localization.GetString("101_zoom_bed_scheme", "tips"), Game.Text("m_tipText"));
 
         Game.Do("click m_zoneTakeTestTube", "seconds 2");
         Assert.Equal(1, Tools.Get("101_test_tube").piecesFound);
         Assert.DoesNotContain(Host.AllObjects, go => go.name == "m_layerTestTube" && Host.IsShown(go));
-        Assert.Equal("1/3", Text(SlotOf("101_test_tube") + "/pctitle"));
+        Assert.Equal("1/3", Game.Text(SlotOf("101_test_tube") + "/pctitle"));
 
         Game.Do("click " + SlotOf("101_test_tube"), "seconds 1");
         Assert.Null(InventoryPanel.instance.activeTool);
-        Assert.Equal(Localization.GetString("incomplete_tool", "tips"), Text("m_tipText"));
+        Assert.Equal(Localization.GetString("incomplete_tool", "tips"), Game.Text("m_tipText"));
     }
 
     [Fact]

@@ -37,24 +37,19 @@ public class ShellTests
         Host.quitRequested = false;
     }
 
-    static string Top()
-    {
-        return App.screenStack.Top().name;
-    }
-
     [Fact]
     public void LogosEndInTheMainMenuWithItsAnimatedLogo()
     {
         Game.Screen("publisher_logo");
         Game.Do("seconds 1");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
         Assert.True(Game.Shown("main_menu/animated_logo"));
 
         Game.Screen("shaman_logo");
         Game.Do("seconds 2");
-        Assert.Equal("shaman_logo", Top());
+        Assert.Equal("shaman_logo", Game.Top());
         Game.Do("seconds 2");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
     }
 
     [Fact]
@@ -65,7 +60,7 @@ public class ShellTests
         Profiles.current.lastLevel = string.Empty;
         GameState.Remove("01_laboratory_m_zoneFinalTakeHelmet_done");
         Game.Do("seconds 1", "click m_playButton", "frames 10");
-        Assert.Equal("mode_select", Top());
+        Assert.Equal("mode_select", Game.Top());
 
         Game.Do("click m_checkBoxExpert", "click m_buttonOK", "frames 30");
 
@@ -92,13 +87,13 @@ public class ShellTests
         {
             Game.Screen("main_menu");
             Game.Do("click main_menu/" + pair[0], "frames 10");
-            Assert.Equal(pair[1], Top());
+            Assert.Equal(pair[1], Game.Top());
         }
         Game.Screen("main_menu");
         Assert.False(Game.Shown("m_solvelixGamesButton") || Game.Shown("m_extrasButton") || Game.Shown("m_solvelixExtrasButton"));
 
         Game.Do("click main_menu/m_exitButton", "frames 10", "click m_btnNo", "frames 10");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
         Assert.False(Host.quitRequested);
         Game.Do("click main_menu/m_exitButton", "frames 10", "click m_btnYes");
         Assert.True(Host.quitRequested);
@@ -111,7 +106,7 @@ public class ShellTests
         Game.Screen("main_menu");
         Game.Do("click main_menu/m_btnProfile", "frames 10", "click profiles/m_btnNew", "frames 10");
         Game.Do("click newProfile/m_btnOk", "key Return", "frames 10");
-        Assert.Equal("newProfile", Top());
+        Assert.Equal("newProfile", Game.Top());
 
         Game.Do("type Ann", "key Return", "frames 10", "click textZone2", "click profiles/m_btnOk", "frames 10");
         Assert.Equal("ANN", Game.Find("main_menu/m_playerName").GetComponent<TextMesh>().text);
@@ -146,7 +141,7 @@ public class ShellTests
         Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderSoundVolume", "click m_fullScreenCheckBox", "key Escape", "frames 10");
         Assert.True(UnityEngine.Screen.fullScreen && !App.useSystemCursor);
         Assert.Equal(sound, AudioSystem.SoundVolume);
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
     }
 
     [Fact]
@@ -156,11 +151,11 @@ public class ShellTests
         IngamePanel.SetHintButtonIgnoreMouse(false);
         Host.Focus(false);
         Game.Do("frames 10", "click m_zoneTakeTestTube");
-        Assert.Equal("pause_screen", Top());
+        Assert.Equal("pause_screen", Game.Top());
         Assert.False(Tools.Have("101_test_tube#3"));
         Host.Focus(true);
         Game.Do("frames 10");
-        Assert.Equal("101_zoom_bed", Top());
+        Assert.Equal("101_zoom_bed", Game.Top());
 
         Game.Do("click m_hintButton", "frames 5");
         Assert.True(Game.Shown("m_hintCircle"));
@@ -168,11 +163,11 @@ public class ShellTests
 
         IngamePanel.instance.ActivateDiary();
         Game.Do("frames 60", "click m_buttonDiary", "seconds 1.5");
-        Assert.Equal("diary_screen", Top());
+        Assert.Equal("diary_screen", Game.Top());
 
         Game.Load("101_zoom_bed");
         Game.Do("click ingame_panel/m_menuButton", "frames 10");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
     }
 
     [Fact]
@@ -180,13 +175,13 @@ public class ShellTests
     {
         Game.Screen("credits");
         Game.Do("click m_btnClose", "frames 10");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
 
         Game.Screen("credits");
         Game.Do("frames 30");
         Assert.True(Game.Shown("ScrolledArea/thanks"));
         Game.Do("seconds 60");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
     }
 
     [Fact]
@@ -196,7 +191,7 @@ public class ShellTests
         Game.Screen("solvelix_trial_screen");
         Assert.False(UnityEngine.Screen.fullScreen);
         Game.Do("click m_buttonPlay", "frames 10");
-        Assert.Equal("publisher_logo", Top());
+        Assert.Equal("publisher_logo", Game.Top());
         Game.Do("seconds 61");
         Assert.Equal(60f, (float)AppState.Get("solvelix_trial_time", 0f));
 
@@ -205,14 +200,14 @@ public class ShellTests
         Assert.Equal("0 " + Localization.GetString("time_of", "mpx") + " 60 " + Localization.GetString("time_minutes", "mpx"),
             Game.Find("m_progressText").GetComponent<TextMesh>().text);
         Game.Do("click m_buttonPlay", "frames 10");
-        Assert.Equal("solvelix_trial_screen", Top());
+        Assert.Equal("solvelix_trial_screen", Game.Top());
         Game.Do("click m_buttonBuy");
         Assert.True(Host.quitRequested);
         Host.quitRequested = false;
 
         Game.Screen("end_of_demo");
         Game.Do("click m_buttonBack", "frames 10");
-        Assert.Equal("main_menu", Top());
+        Assert.Equal("main_menu", Game.Top());
         Assert.Equal(Profiles.current.options.fullScreen, UnityEngine.Screen.fullScreen);
     }
 }
