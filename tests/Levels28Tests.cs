@@ -529,8 +529,10 @@ public class Levels28Tests
         Assert.True(GameState.Has("40_rocks_game_enable") && GameState.Has("40_stones_up"));
         Assert.True(Shown("m_layerCrystal"));
 
-        // The rocks' puzzle opens 40_zoom_laura and 40_zoom_benny (the rocks' indexes are not in the placeholder scene).
-        GameState.Set("40_show_benny_zone", true);
+        // The rocks' puzzle (each rock to its place, from the mirror's end) opens 40_zoom_laura and 40_zoom_benny.
+        for (int i = 4; i >= 0; i--)
+            Game.Do("drag m_rocks_" + i + " m_rocksZones_" + i, "seconds 1");
+        Assert.True(GameState.Has("show_stone_light_0") && GameState.Has("40_show_benny_zone") && GameState.Has("40_show_laura_zone"));
         Game.Load("40_arena");
         Assert.True(Shown("m_zoneZoomBenny"));
         Game.Do("click m_zoneZoomBenny", "frames 10");
