@@ -87,6 +87,8 @@ public class ExtrasTests
         var config = new StringTable();
         config.Load(Path.Combine(Profiles.GetSavePath(), "app.config"));
         Assert.EndsWith(".ogv", config.GetString("current_scr"));
+        Game.Do("click message_dialog/m_btnOk", "frames 30");
+        Assert.Equal("screensaver_screen", Game.Top());
     }
 
     [Fact]

@@ -24,6 +24,7 @@ public class FrameworkTests
     public void AClickIsAPressAndReleaseOnTheSameShownZone()
     {
         GameState.Remove("101_zoom_bed_disabled");
+        GameState.Set("101_laura_first_dialog", true);
         Game.Load("101_laboratory");
         Press("m_zoneZoomBed");
         Release("m_layerDarkFocus");

@@ -89,6 +89,43 @@ static class Game
         return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0;
     }
 
+    // Puts the tools into the inventory as the places that give them do: a tool of several pieces with all its pieces,
+    // "name#N" one more piece.
+    public static void Give(params string[] tools)
+    {
+        foreach (string tool in tools)
+        {
+            if (tool.Contains("#") || !Tools.HaveAlive(tool))
+                Tools.Add(tool);
+            while (!tool.Contains("#") && Tools.Get(tool).piecesFound < Tools.Get(tool).pieces)
+                Tools.Add(tool + "#" + (Tools.Get(tool).piecesFound + 1));
+        }
+        InventoryPanel.Reload();
+        Program.RunFrames(2);
+    }
+
+    // The slot that shows the tool ("parent/slot"), the inventory scrolled to it by its arrows as a player does.
+    public static string Slot(string tool)
+    {
+        InventoryPanel panel = InventoryPanel.instance;
+        for (int i = 0; i <= Tools.GetAllAlive().Count; i++)
+        {
+            InventorySlot slot = panel.slots.Find(s => s.tool != null && s.tool.name == tool);
+            if (slot != null)
+                return slot.transform.parent.name + "/" + slot.name;
+            bool before = Tools.GetAllAlive().FindIndex(t => t.name == tool) > Tools.GetAllAlive().IndexOf(panel.slots[0].tool);
+            Do("click inventory_panel/" + (before ? "m_buttonScrollLeft" : "m_buttonScrollRight"), "frames 35");
+        }
+        throw new ArgumentException("no slot shows " + tool);
+    }
+
+    // Gives the tool if the player has not got it and drags it from its slot onto the zone.
+    public static void Apply(string tool, string zone)
+    {
+        Give(tool);
+        Do("drag " + Slot(tool) + " " + zone, "seconds 1");
+    }
+
     // A zone draws nothing: whether it is offered (takes clicks) is its ActiveZone's own visible flag.
     public static bool ZoneVisible(string zone)
     {

@@ -4,47 +4,6 @@ using Xunit;
 
 public class Levels01Tests
 {
-    // The tool's slot on screen (the nearest slot at its point), scrolling the inventory as a player does when it
-    // holds more tools than it shows.
-    static string Slot(string tool)
-    {
-        InventoryPanel.Reload(true);
-        Program.RunFrames(40);
-        foreach (string button in new[] { "m_buttonScrollRight", "m_buttonScrollLeft" })
-            for (int i = 0; i < 25; i++)
-            {
-                foreach (InventorySlot slot in Object.FindObjectsOfType(typeof(InventorySlot)))
-                {
-                    Vector2 p = Host.ScreenPointOf(slot.gameObject);
-                    InventorySlot top = Physics.RaycastAll(new Vector3(p.x, p.y, -10000f), Vector3.forward, 20000f, -1)
-                        .Select(h => h.collider.GetComponent<InventorySlot>()).Where(h => h != null).OrderBy(h => h.transform.position.z).FirstOrDefault();
-                    if (top == slot && slot.tool != null && slot.tool.name == tool && p.x > 0f && p.y > 0f)
-                        return slot.transform.parent.name + "/" + slot.name;
-                }
-                Game.Do("click inventory_panel/" + button, "frames 40");
-            }
-        throw new System.ArgumentException("no slot shows " + tool);
-    }
-
-    // Drags the tool's inventory slot onto the zone, as a player applies a tool.
-    static void Apply(string tool, string zone)
-    {
-        Game.Do("drag " + Slot(tool) + " " + zone, "seconds 1");
-    }
-
-    // Picks the tool from its slot with a click and clicks the zone with it.
-    static void ClickWith(string tool, string zone)
-    {
-        Game.Do("click " + Slot(tool), "click " + zone);
-    }
-
-    static void Give(params string[] tools)
-    {
-        foreach (string tool in tools)
-            if (!Tools.HaveAlive(tool))
-                Tools.Add(tool);
-    }
-
     // A found item flies to the inventory and is destroyed there.
     static bool Gone(string name)
     {
@@ -55,13 +14,6 @@ public class Levels01Tests
     static bool Visible(string name)
     {
         return Game.Find(name).GetComponent<GameElement>().visible;
-    }
-
-    // All the pieces of a tool of several pieces, as the earlier locations give them.
-    static void GiveAll(string tool, int pieces)
-    {
-        while (Game.Pieces(tool) < pieces)
-            Tools.Add(tool + "#" + (Game.Pieces(tool) + 1));
     }
 
     // The states a test set in place of a minigame or of a later location, or that end a location for good, are taken
@@ -108,18 +60,18 @@ public class Levels01Tests
         Game.Load("01_laboratory");
         Game.Do("click 01_laboratory/m_zoneMachine", "seconds 1");
         Assert.Equal("01_zoom_machine", Current());
-        Give("02_screwdriver", "02_fuse_blue", "02_fuse_red");
+        Game.Give("02_screwdriver", "02_fuse_blue", "02_fuse_red");
         Assert.Equal((Vector2)Game.Find("01_zoom_machine/m_zoneApplyScrewdriver").transform.position, Scene.CurrentScene.HintCandidate().Value);
-        Apply("02_fuse_red", "01_zoom_machine/m_zoneApplyScrewdriver");
+        Game.Apply("02_fuse_red", "01_zoom_machine/m_zoneApplyScrewdriver");
         Assert.True(Tools.HaveAlive("02_fuse_red"));
         Assert.True(Visible("01_zoom_machine/m_zoneApplyScrewdriver"));
-        Apply("02_screwdriver", "01_zoom_machine/m_zoneApplyScrewdriver");
+        Game.Apply("02_screwdriver", "01_zoom_machine/m_zoneApplyScrewdriver");
         Game.Do("seconds 5", "click 01_zoom_machine/m_zoneCoverUp", "seconds 2");
         Assert.True(GameState.Has("01_cover_removed"));
         Game.Do("click 01_zoom_machine/m_zoneTakeBurnFuses", "seconds 2");
         Assert.True(GameState.Has("01_burn_fuses_removed"));
         foreach (string fuse in new[] { "01_fuse_yellow", "02_fuse_blue", "02_fuse_red" })
-            Apply(fuse, "01_zoom_machine/m_zoneApplyFuses");
+            Game.Apply(fuse, "01_zoom_machine/m_zoneApplyFuses");
         Assert.True(GameState.Has("01_new_fuses_inserted"));
         Game.Do("click m_zoneTurnRed", "click m_zoneTurnYellow", "click m_zoneTurnBlue", "seconds 3");
         Assert.True(GameState.Has("01_zoom_machine_disable"));
@@ -139,14 +91,14 @@ public class Levels01Tests
         Assert.True(Gone("m_layerHammer"));
         Game.Do("click 02_zoom_board/zoom_border/close_zone", "seconds 1", "click 02_storage_room/m_zoneTable", "seconds 1");
         Assert.Equal("02_zoom_table", Current());
-        Apply("02_hammer", "02_zoom_table/m_zoneApllyHammer");
+        Game.Apply("02_hammer", "02_zoom_table/m_zoneApllyHammer");
         Assert.True(GameState.Has("02_table") && Tools.HaveAlive("02_hammer"));
         Game.Do("seconds 5", "click 02_zoom_table/m_zoneOpenAmbry", "seconds 2");
         Assert.True(GameState.Has("02_table_opened"));
         Game.Do("click m_zoneTakeKey", "seconds 2", "click m_zoneTakeSponge", "seconds 2", "click m_zoneTakeScrewdriver", "seconds 2");
         Assert.True(Tools.Have("02_key") && Tools.Have("02_sponge") && Tools.Have("02_screwdriver"));
         Game.Do("click 02_zoom_table/zoom_border/close_zone", "seconds 1", "click 02_storage_room/m_zoneHourglass", "seconds 1");
-        Apply("02_hammer", "02_zoom_hourglass/m_zoneApplyHammer");
+        Game.Apply("02_hammer", "02_zoom_hourglass/m_zoneApplyHammer");
         Assert.True(GameState.Has("02_hourglass"));
         Assert.False(Tools.HaveAlive("02_hammer"));
         Game.Do("seconds 5", "click 02_zoom_hourglass/m_zoneTakeFuse", "seconds 3");
@@ -154,12 +106,12 @@ public class Levels01Tests
         Assert.Equal("02_storage_room", Current());
 
         Game.Do("click 02_storage_room/m_zoneBoard", "seconds 1");
-        Apply("02_sponge", "02_zoom_board/m_zoneApplySponge");
+        Game.Apply("02_sponge", "02_zoom_board/m_zoneApplySponge");
         Assert.True(GameState.Has("02_board_clean"));
         Game.Do("click 02_zoom_board/zoom_border/close_zone", "seconds 1", "click 02_storage_room/m_zoneLock", "seconds 1");
-        Apply("02_screwdriver", "02_zoom_lock/m_zoneApplyKey");
+        Game.Apply("02_screwdriver", "02_zoom_lock/m_zoneApplyKey");
         Assert.False(GameState.Has("02_inserted_key"));
-        Apply("02_key", "02_zoom_lock/m_zoneApplyKey");
+        Game.Apply("02_key", "02_zoom_lock/m_zoneApplyKey");
         Assert.True(GameState.Has("02_inserted_key"));
         Game.Do("seconds 4");
         for (int wheel = 0; wheel < 3; wheel++)
@@ -212,10 +164,10 @@ public class Levels01Tests
         Game.Do("click 03_dreamworld_green/m_zonePushRabbit", "click 03_dreamworld_green/m_zoneLaura", "seconds 3");
         Assert.True(GameState.Has("03_hide_rebbit"));
         Assert.True(Visible("03_dreamworld_green/m_portalLiftForward"));
-        Give("02_key", "05_scoop_net");
-        Apply("02_key", "03_dreamworld_green/m_zoneTakeButterfly");
+        Game.Give("02_key", "05_scoop_net");
+        Game.Apply("02_key", "03_dreamworld_green/m_zoneTakeButterfly");
         Assert.False(GameState.Has("03_get_butterfly"));
-        Apply("05_scoop_net", "03_dreamworld_green/m_zoneTakeButterfly");
+        Game.Apply("05_scoop_net", "03_dreamworld_green/m_zoneTakeButterfly");
         Assert.True(GameState.Has("03_get_butterfly"));
         Game.Do("seconds 2");
         Assert.True(Tools.HaveAlive("03_butterfly"));
@@ -271,9 +223,9 @@ public class Levels01Tests
     {
         Game.Load("05_head_street");
         int caps = Game.Pieces("06_electric_caps");
-        Give("04_sieve", "03_butterfly", "23_clown_part");
+        Game.Give("04_sieve", "03_butterfly", "23_clown_part");
         Game.Do("seconds 1", "click 05_head_street/m_zoneSand", "seconds 1");
-        Apply("04_sieve", "05_zoom_sand/m_zoneApplySieve");
+        Game.Apply("04_sieve", "05_zoom_sand/m_zoneApplySieve");
         Game.Do("seconds 6", "click 05_zoom_sand/m_zoneTakeMedal", "seconds 2", "click 05_zoom_sand/m_zoneTakeElectricCap", "seconds 2",
             "click 05_zoom_sand/m_zoneTakeScoopNet", "seconds 3");
         Assert.True(Tools.Have("05_scoop_net"));
@@ -284,7 +236,7 @@ public class Levels01Tests
         Game.Load("05_head_street");
         Game.Do("click 05_head_street/m_zoneBenny", "seconds 1");
         Assert.Equal("05_zoom_benny", Current());
-        Apply("03_butterfly", "05_zoom_benny/m_zoneApplyButterfly");
+        Game.Apply("03_butterfly", "05_zoom_benny/m_zoneApplyButterfly");
         Assert.True(GameState.Has("05_benny_get_out"));
         Game.Do("seconds 2", "click 05_zoom_benny/m_zoneTakeElectricCap", "seconds 3");
         Assert.True(GameState.Has("05_zoom_benny_complete"));
@@ -292,7 +244,7 @@ public class Levels01Tests
         Assert.False(Visible("05_head_street/m_zoneBenny"));
 
         Game.Do("click 05_head_street/m_zoneForehead", "seconds 1");
-        Apply("23_clown_part", "05_zoom_forehead/m_zoneApplyClownPart");
+        Game.Apply("23_clown_part", "05_zoom_forehead/m_zoneApplyClownPart");
         Assert.True(GameState.Has("05_apply_clown_part"));
         Game.Do("seconds 3");
         Assert.True(GameState.Has("05_mouth_opening"));
@@ -309,7 +261,7 @@ public class Levels01Tests
     {
         Game.Load("06_cemetry");
         int rings = Game.Pieces("06_ring"), ornaments = Game.Pieces("07_ornament"), caps = Game.Pieces("06_electric_caps");
-        Give("08_rust_remover", "08_garden_shears", "08_microphone", "09_towing_cable", "09_iron_bar");
+        Game.Give("08_rust_remover", "08_garden_shears", "08_microphone", "09_towing_cable", "09_iron_bar");
         Game.Do("seconds 3", "click 06_cemetry/m_zonePoster", "seconds 1", "click m_zoneBreakPoster1", "click m_zoneBreakPoster2", "click m_zoneBreakPoster3",
             "seconds 1", "click 06_zoom_poster/m_zoneTakeRing", "seconds 3");
         Assert.True(GameState.Has("06_poster_broken"));
@@ -317,7 +269,7 @@ public class Levels01Tests
         Game.Do("click 06_zoom_poster/zoom_border/close_zone", "seconds 1", "click 06_cemetry/m_zoneDoor", "seconds 1",
             "click 06_zoom_door/m_zoneTakePliers", "seconds 2");
         Assert.True(Tools.Have("06_cutting_pliers"));
-        Apply("08_rust_remover", "06_zoom_door/m_zoneApplyRustRemover");
+        Game.Apply("08_rust_remover", "06_zoom_door/m_zoneApplyRustRemover");
         Game.Do("seconds 2", "click 06_zoom_door/m_zoneBarOpen", "seconds 3");
         Assert.True(GameState.Has("06_door_opened"));
         Assert.Equal("06_cemetry", Current());
@@ -328,13 +280,13 @@ public class Levels01Tests
         Game.Load("06_cemetry");
         Game.Do("click 06_cemetry/m_zoneGate", "seconds 1");
         Assert.Equal("06_zoom_gate", Current());
-        Apply("08_garden_shears", "06_zoom_gate/m_zoneApplyGardenShears");
+        Game.Apply("08_garden_shears", "06_zoom_gate/m_zoneApplyGardenShears");
         Game.Do("seconds 3", "click 06_zoom_gate/m_zoneBenny", "seconds 1", "click 06_zoom_benny/m_zonePushBenny", "seconds 2",
             "click 06_zoom_benny/m_zoneTakeOrnament", "seconds 3");
         Assert.True(GameState.Has("06_remove_ivy") && GameState.Has("06_take_ornament"));
         Assert.Equal(ornaments + 1, Game.Pieces("07_ornament"));
         Game.Do("click 06_zoom_gate/m_zoneMicrophone", "seconds 1");
-        Apply("08_microphone", "06_zoom_microphone/m_zoneApplyMicrophone");
+        Game.Apply("08_microphone", "06_zoom_microphone/m_zoneApplyMicrophone");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("06_open_gate"));
         Game.Do("click 06_zoom_gate/m_zoneTakeWrench", "seconds 3");
@@ -345,11 +297,11 @@ public class Levels01Tests
         GameState.Set("10_car_out", true);
         Game.Load("06_cemetry");
         Game.Do("seconds 2", "click 06_cemetry/m_zoneCar", "seconds 1");
-        Apply("09_towing_cable", "06_zoom_car/m_zoneApplyCable");
+        Game.Apply("09_towing_cable", "06_zoom_car/m_zoneApplyCable");
         Game.Do("seconds 2", "click 06_cemetry/m_zoneGrave", "seconds 1", "click 06_zoom_grave/m_zonePutCable", "seconds 3");
         Assert.True(GameState.Has("06_cable_show") && GameState.Has("06_grave_broken"));
         Game.Do("seconds 2", "click 06_cemetry/m_zoneGrave", "seconds 1");
-        Apply("09_iron_bar", "06_zoom_grave/m_zoneApplyIronBar");
+        Game.Apply("09_iron_bar", "06_zoom_grave/m_zoneApplyIronBar");
         Game.Do("seconds 5", "click 06_cemetry/m_zoneLaura", "seconds 60");
         Assert.True(GameState.Has("06_grave_opened") && GameState.Has("06_laura_disappear"));
         Game.Do("click 06_cemetry/m_zoneFinish", "seconds 1", "click 06_zoom_finish/m_zoneTakeDiaryPage", "seconds 2", "click postcard_chapter_08", "seconds 2");
@@ -371,11 +323,11 @@ public class Levels01Tests
     {
         Game.Load("07_chapel_street");
         int ornaments = Game.Pieces("07_ornament");
-        Give("06_cutting_pliers", "09_lever", "10_pump_hose");
+        Game.Give("06_cutting_pliers", "09_lever", "10_pump_hose");
         Game.Do("seconds 1", "click 07_chapel_street/m_zoneGate", "seconds 1");
-        Apply("09_lever", "07_zoom_gate/m_zoneApplyPliers");
+        Game.Apply("09_lever", "07_zoom_gate/m_zoneApplyPliers");
         Assert.False(GameState.Has("07_gate_opened"));
-        Apply("06_cutting_pliers", "07_zoom_gate/m_zoneApplyPliers");
+        Game.Apply("06_cutting_pliers", "07_zoom_gate/m_zoneApplyPliers");
         Assert.True(GameState.Has("07_gate_opened"));
         Game.Do("seconds 7");
         Assert.Equal("07_chapel_street", Current());
@@ -387,7 +339,7 @@ public class Levels01Tests
         Game.Do("click 07_zoom_graves/m_zoneLiftingJack", "seconds 1", "click 07_zoom_lifting_jack/m_zoneTakeNewspaper", "seconds 2",
             "click 07_zoom_lifting_jack/m_layerNewspaperBig", "seconds 2");
         Assert.True(GameState.Has("07_take_newspaper"));
-        Apply("09_lever", "07_zoom_lifting_jack/m_zoneApplyLever");
+        Game.Apply("09_lever", "07_zoom_lifting_jack/m_zoneApplyLever");
         Assert.True(GameState.Has("07_input_handle"));
         Game.Do("click 07_zoom_lifting_jack/m_zonePushLever", "seconds 3");
         Assert.True(GameState.Has("07_jack_get"));
@@ -402,7 +354,7 @@ public class Levels01Tests
         Game.Do("click 07_chapel_street/m_zoneWheel", "seconds 1");
         Assert.Equal("07_zoom_wheel", Current());
         Game.Do("seconds 2", "click 07_zoom_wheel/m_zoneTakeOffDisk", "seconds 1");
-        Apply("10_pump_hose", "07_zoom_wheel/m_zoneApplyPumpHose");
+        Game.Apply("10_pump_hose", "07_zoom_wheel/m_zoneApplyPumpHose");
         Game.Do("click 07_zoom_wheel/m_zonePushPump", "seconds 1", "click 07_zoom_wheel/m_zoneTakeWheel", "seconds 3");
         Assert.True(Tools.Have("07_wheel") && GameState.Has("07_take_wheel"));
         Game.Do("click 07_zoom_wheel/portal_back", "seconds 1", "click 07_chapel_street/m_zoneDoor", "seconds 1");
@@ -419,13 +371,13 @@ public class Levels01Tests
     public void ChapelInside08()
     {
         Game.Load("08_chapel_inside");
-        GiveAll("07_ornament", 2);
+        Game.Give("07_ornament");
         Game.Do("seconds 1", "click 08_chapel_inside/m_zoneTakeRustRemover", "seconds 3");
         Assert.True(Tools.Have("08_rust_remover"));
         Assert.True(Gone("m_layerRustRemover"));
         Game.Do("click 08_chapel_inside/m_zonePedestal", "seconds 1");
         Assert.Equal("08_zoom_pedestal", Current());
-        Apply("07_ornament", "08_zoom_pedestal/m_zoneApplyOrnament");
+        Game.Apply("07_ornament", "08_zoom_pedestal/m_zoneApplyOrnament");
         Game.Do("click 08_zoom_pedestal/m_zoneBookOpen", "seconds 1", "click 08_zoom_pedestal/m_zoneTakePianoKey", "seconds 3");
         Assert.True(GameState.Has("08_take_piano_key") && Tools.Have("08_piano_key"));
         Game.Do("click 08_zoom_pedestal/m_zoneEyeHide", "seconds 2", "click 08_zoom_pedestal/m_zoneEyeIdle", "seconds 3");
@@ -452,25 +404,25 @@ public class Levels01Tests
     public void Garage09()
     {
         Game.Load("09_garage");
-        Give("07_lifting_jack", "06_wrench", "07_wheel");
+        Game.Give("07_lifting_jack", "06_wrench", "07_wheel");
         Game.Do("seconds 1", "click 09_garage/m_zoneTrunkOpen", "seconds 2", "click 09_garage/m_zoneTrunk", "seconds 1",
             "click 09_zoom_trunk/m_zoneOpenCap", "seconds 1", "click 09_zoom_trunk/m_zoneTakeLever", "seconds 3");
         Assert.True(GameState.Has("09_coffin_opened") && Tools.Have("09_lever"));
         Assert.Equal("09_garage", Current());
 
         Game.Do("click 09_garage/m_zoneWheel", "seconds 1");
-        Apply("07_lifting_jack", "09_zoom_wheel/m_zoneApplyLiftingJack");
+        Game.Apply("07_lifting_jack", "09_zoom_wheel/m_zoneApplyLiftingJack");
         Game.Do("click 09_zoom_wheel/m_zoneCarUp", "seconds 2", "click 09_zoom_wheel/m_zoneDiskOff", "seconds 1");
         Assert.True(GameState.Has("09_show_lifting_jack") && GameState.Has("09_car_lift") && GameState.Has("09_disk_off"));
-        Apply("06_wrench", "09_zoom_wheel/m_zoneApplyWrench");
+        Game.Apply("06_wrench", "09_zoom_wheel/m_zoneApplyWrench");
         Game.Do("seconds 7", "click 09_zoom_wheel/m_zoneWheelOff", "seconds 2");
         Assert.True(GameState.Has("09_wheel_off"));
-        ClickWith("07_wheel", "09_zoom_wheel/m_zoneWrongApplyWheel");
+        Game.Do("click " + Game.Slot("07_wheel"), "click 09_zoom_wheel/m_zoneWrongApplyWheel");
         Assert.True(Tools.HaveAlive("07_wheel"));
         Assert.Equal(Localization.GetString("09_zoom_wheel_try_set_wheel_without_key", "tips"), Tip());
         Game.Do("click 09_zoom_wheel/m_zoneTakeKeys", "seconds 2");
         Assert.True(Tools.Have("09_keys"));
-        Apply("07_wheel", "09_zoom_wheel/m_zoneApplyWheel");
+        Game.Apply("07_wheel", "09_zoom_wheel/m_zoneApplyWheel");
         Game.Do("seconds 4", "click 09_zoom_wheel/m_zoneCarDown", "seconds 3");
         Assert.True(GameState.Has("09_wheel_new") && GameState.Has("09_hide_lifting_jack"));
         Assert.Equal("09_garage", Current());
@@ -501,12 +453,12 @@ public class Levels01Tests
         Game.Do("click 10_car_inside/portal_back", "seconds 1");
         Assert.Equal("09_garage", Current());
 
-        Give("09_keys");
+        Game.Give("09_keys");
         GameState.Set("09_hide_lifting_jack", true);
         Game.Load("10_car_inside");
         Game.Do("click 10_car_inside/m_zoneSteeringWheel", "seconds 1");
         Assert.Equal("10_zoom_steering_wheel", Current());
-        Apply("09_keys", "10_zoom_steering_wheel/m_zoneApplyKeys");
+        Game.Apply("09_keys", "10_zoom_steering_wheel/m_zoneApplyKeys");
         Assert.True(GameState.Has("10_keys_inserted"));
         Game.Do("click 10_zoom_steering_wheel/m_zoneTurnKeys", "seconds 3");
         Assert.True(GameState.Has("10_car_out"));
@@ -519,7 +471,7 @@ public class Levels01Tests
     {
         Game.Load("11_lift");
         int medals = Game.Pieces("03_medals");
-        Give("12_steel");
+        Game.Give("12_steel");
         Game.Do("seconds 1", "click 11_lift/m_zonePushPanel", "seconds 2", "click 11_lift/m_zoneZoomPanel", "seconds 1");
         Assert.Equal("11_mg_electric_way", Current());
 
@@ -528,7 +480,7 @@ public class Levels01Tests
         Assert.Contains("chapter_02", Profiles.current.journal.pages);
         Game.Do("click 11_zoom_hole/m_zoneTakeMedal", "seconds 2");
         Assert.Equal(medals + 1, Game.Pieces("03_medals"));
-        Apply("12_steel", "11_zoom_hole/m_zoneApplySteel");
+        Game.Apply("12_steel", "11_zoom_hole/m_zoneApplySteel");
         Game.Do("seconds 3", "click 11_zoom_hole/m_zoneTakeHotSteel", "seconds 2");
         Assert.True(Tools.Have("11_hot_steel") && GameState.Has("11_hole_take_all"));
         Game.Do("click 11_zoom_hole/m_zoneEyeHide", "seconds 2", "click 11_zoom_hole/m_zoneEyeIdle", "seconds 3");
@@ -552,7 +504,7 @@ public class Levels01Tests
     public void Dreamworld2_12()
     {
         Game.Load("12_dreamworld_2");
-        Give("11_strip", "11_hot_steel");
+        Game.Give("11_strip", "11_hot_steel");
         Game.Do("seconds 2", "click 12_dreamworld_2/m_zoneRail", "seconds 1", "click 12_zoom_rail/m_zoneOpenBag", "seconds 1",
             "click 12_zoom_rail/m_zoneTakePaperGirl", "seconds 3");
         Assert.True(GameState.Has("12_open_bag") && GameState.Has("12_take_paper_girl") && Tools.Have("12_paper_laura"));
@@ -560,13 +512,13 @@ public class Levels01Tests
         Game.Do("click 12_dreamworld_2/m_zoneDoor", "seconds 1");
         Assert.Equal("12_zoom_door", Current());
         Game.Do("click 12_zoom_door/m_zoneIce", "seconds 1");
-        Apply("11_strip", "12_zoom_ice/m_zoneApplyStrip");
+        Game.Apply("11_strip", "12_zoom_ice/m_zoneApplyStrip");
         Game.Do("click 12_zoom_ice/m_zoneTakeSteel", "seconds 3");
         Assert.True(GameState.Has("12_show_strip") && GameState.Has("12_zoom_ice_complete"));
         Assert.Equal("12_zoom_door", Current());
         Game.Do("click 12_zoom_door/m_zoneTakeSteel", "seconds 3");
         Assert.True(GameState.Has("12_take_steel") && Tools.Have("12_steel"));
-        Apply("11_hot_steel", "12_zoom_door/m_zoneApplyHotSteel");
+        Game.Apply("11_hot_steel", "12_zoom_door/m_zoneApplyHotSteel");
         Game.Do("seconds 1", "click 12_zoom_door/m_zoneOpenDoor", "seconds 2");
         Assert.True(GameState.Has("12_snow_disable") && GameState.Has("12_door_to_lake_open"));
         Game.Do("click 12_zoom_door/m_portalForwardLake", "seconds 1");
@@ -580,11 +532,11 @@ public class Levels01Tests
     public void Dreamworld2Green12()
     {
         Game.Load("12_dreamworld_2_green");
-        Give("21_key", "14_weight");
+        Game.Give("21_key", "14_weight");
         Game.Do("seconds 2", "click 12_dreamworld_2_green/m_zoneDoor", "seconds 1");
         Assert.Equal("12_zoom_door_green", Current());
         Game.Do("click 12_zoom_door_green/m_zoneSmallDoor", "seconds 1");
-        Apply("21_key", "12_zoom_small_door/zoneApplyKey");
+        Game.Apply("21_key", "12_zoom_small_door/zoneApplyKey");
         Game.Do("click 12_zoom_small_door/zonePushKey", "seconds 4");
         Assert.True(GameState.Has("12_put_key"));
         Game.Do("click 12_zoom_door_green/m_portalForwardMagicForest", "seconds 1");
@@ -592,7 +544,7 @@ public class Levels01Tests
 
         Game.Load("12_zoom_door_green");
         Game.Do("click 12_zoom_door_green/m_zoneBoard", "seconds 1");
-        Apply("14_weight", "12_zoom_board/m_zoneApplyWeight");
+        Game.Apply("14_weight", "12_zoom_board/m_zoneApplyWeight");
         Game.Do("seconds 2");
         Assert.True(GameState.Has("12_board_down") && GameState.Has("12_hole_open"));
         Game.Do("click 12_zoom_door_green/m_portalForwardDreamworld3", "seconds 1");

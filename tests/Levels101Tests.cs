@@ -20,18 +20,18 @@ public class Levels101Tests
         Assert.True(Gone("101_zoom_bed/m_layerTestTube"));
         Game.Do("click 101_zoom_bed/zoom_border/close_zone", "seconds 1");
 
-        Tools.Add("102_small_key");
+        Game.Give("102_small_key");
         Game.Do("click 101_laboratory/m_zoneZoomShelf", "frames 20", "click 101_zoom_shelf/m_zoneTakeTube", "seconds 2");
-        Apply("102_small_key", "101_zoom_shelf/m_zoneApplyKey", true);
+        Game.Apply("102_small_key", "101_zoom_shelf/m_zoneApplyKey");
         Game.Do("seconds 2", "click 101_zoom_shelf/m_zoneTakeObjective", "seconds 3");
         Assert.True(GameState.Has("101_zoom_shelf_unused"));
         Assert.True(Tools.HaveAlive("101_objective"));
         Assert.False(Tools.HaveAlive("102_small_key"));
         Game.Do("seconds 2");
 
-        Tools.Add("102_drug");
+        Game.Give("102_drug");
         Game.Do("click 101_laboratory/m_zoneZoomDropCounter", "frames 20");
-        Apply("102_drug", "101_zoom_drop_counter/m_zoneApplyDrug");
+        Game.Apply("102_drug", "101_zoom_drop_counter/m_zoneApplyDrug");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("101_laura_slept"));
         Assert.True(Game.Shown("101_laboratory/m_layerLauraSlept"));
@@ -63,9 +63,9 @@ public class Levels101Tests
         Assert.Equal(pieces + 1, Game.Pieces("101_test_tube"));
         Assert.True(GameState.Has("102_zoom_shelf_disabled"));
 
-        Tools.Add("101_objective");
+        Game.Give("101_objective");
         Game.Do("click 102_storage_room/m_zoneZoomMicroscope", "frames 20");
-        Apply("101_objective", "102_zoom_microscope/m_zoneApplyObjective");
+        Game.Apply("101_objective", "102_zoom_microscope/m_zoneApplyObjective");
         Assert.True(Game.Shown("102_zoom_microscope/m_layerObjective"));
         Game.Do("click 102_zoom_microscope/m_portalMgMicrocircuit", "seconds 1");
         Assert.Equal("102_mg_microcircuit", Game.Top());
@@ -90,9 +90,9 @@ public class Levels101Tests
         Assert.True(GameState.Has("103_take_step_1") && GameState.Has("103_take_step_2"));
         Assert.True(Gone("103_dreamworld/m_layerStep2"));
 
-        AllPieces("103_steps");
+        Game.Give("103_steps");
         Game.Do("click 103_dreamworld/m_zoneZoomLadder", "frames 20");
-        Apply("103_steps", "103_zoom_ladder/m_zoneApplyLadder");
+        Game.Apply("103_steps", "103_zoom_ladder/m_zoneApplyLadder");
         Game.Do("seconds 2");
         Assert.True(GameState.Has("103_stairs_set"));
         Game.Do("click 103_dreamworld/m_portalMgMagnets", "seconds 1");
@@ -108,29 +108,29 @@ public class Levels101Tests
         Assert.Equal("104_sandglass", Game.Top());
         Game.Load("103_dreamworld");
 
-        Tools.Add("108_key_red");
-        Tools.Add("109_key_green");
+        Game.Give("108_key_red");
+        Game.Give("109_key_green");
         Game.Do("click 103_dreamworld/m_zoneZoomLockGreen", "frames 20");
-        Apply("108_key_red", "103_zoom_lock_green/m_zoneApplyKey");
+        Game.Apply("108_key_red", "103_zoom_lock_green/m_zoneApplyKey");
         Assert.Equal(Localization.GetString("103_on_wrong_key", "tips"), Tip());
         Assert.True(Tools.HaveAlive("108_key_red"));
-        Apply("109_key_green", "103_zoom_lock_green/m_zoneApplyKey");
+        Game.Apply("109_key_green", "103_zoom_lock_green/m_zoneApplyKey");
         Game.Do("seconds 2", "click 103_zoom_lock_green/m_zoneTakeMatches", "seconds 3");
         Assert.True(Tools.HaveAlive("103_matches"));
 
-        Tools.Add("108_key_yellow");
+        Game.Give("108_key_yellow");
         Game.Do("click 103_dreamworld/m_zoneZoomLockYellow", "frames 20");
-        Apply("108_key_yellow", "103_zoom_lock_yellow/m_zoneApplyKey");
+        Game.Apply("108_key_yellow", "103_zoom_lock_yellow/m_zoneApplyKey");
         Game.Do("seconds 2", "click 103_zoom_lock_yellow/m_zoneTakeDiamond", "seconds 3");
         Assert.True(Tools.HaveAlive("103_diamond_sign"));
 
         Game.Do("click 103_dreamworld/m_zoneZoomLockRed", "frames 20");
-        Apply("108_key_red", "103_zoom_lock_red/m_zoneApplyKey");
+        Game.Apply("108_key_red", "103_zoom_lock_red/m_zoneApplyKey");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("103_professor_released") && GameState.Has("104_professor_saved"));
         Game.Do("click 103_dreamworld/m_zoneLauraAfterProfessorSave", "seconds 2");
-        Tools.Add("106_sign");
-        Apply("106_sign", "103_dreamworld/m_zoneApplySign");
+        Game.Give("106_sign");
+        Game.Apply("106_sign", "103_dreamworld/m_zoneApplySign");
         // the fade, the outro (a movie of no frames here), then the credits
         Game.Do("seconds 3");
         Assert.Equal("credits", Game.Top());
@@ -151,23 +151,23 @@ public class Levels101Tests
         Assert.Equal(pieces + 1, Game.Pieces("103_steps"));
         Assert.True(Tools.HaveAlive("104_magnet"));
 
-        Tools.Add("107_rune_1");
+        Game.Give("107_rune_1");
         Game.Do("click 104_sandglass/m_zoneZoomRune1", "frames 20");
-        Apply("107_rune_1", "104_zoom_rune_1/m_zoneApplyRune");
+        Game.Apply("107_rune_1", "104_zoom_rune_1/m_zoneApplyRune");
         Game.Do("seconds 2", "click 104_zoom_rune_1/m_zoneTakeTape", "seconds 3");
         Assert.True(GameState.Has("104_run1_set") && Tools.HaveAlive("104_tape"));
         Assert.True(Game.Shown("104_sandglass/m_layerRuneTape"));
 
-        Tools.Add("110_rune_2");
+        Game.Give("110_rune_2");
         Game.Do("click 104_sandglass/m_zoneZoomRune2", "frames 20", "click 104_zoom_rune_2/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_06", "seconds 2");
         Assert.Contains("CE_chapter_06", Profiles.current.journal.pages);
-        Apply("110_rune_2", "104_zoom_rune_2/m_zoneApplyRune");
+        Game.Apply("110_rune_2", "104_zoom_rune_2/m_zoneApplyRune");
         Game.Do("seconds 2", "click 104_zoom_rune_2/m_zoneTakeKnife", "seconds 3");
         Assert.True(GameState.Has("104_run2_set") && Tools.HaveAlive("104_knife"));
 
-        Tools.Add("105_rune_3");
+        Game.Give("105_rune_3");
         Game.Do("click 104_sandglass/m_zoneZoomRune3", "frames 20");
-        Apply("105_rune_3", "104_zoom_rune_3/m_zoneApplyRune");
+        Game.Apply("105_rune_3", "104_zoom_rune_3/m_zoneApplyRune");
         Game.Do("seconds 2", "click 104_zoom_rune_3/m_zoneTakeSlingshot", "seconds 3");
         Assert.True(GameState.Has("104_run3_set") && Tools.HaveAlive("104_slingshot_gum"));
 
@@ -197,10 +197,10 @@ public class Levels101Tests
         Assert.Equal("105_mg_slingshot", Game.Top());
 
         Game.Load("105_shaft");
-        Tools.Add("109_ring_bell");
+        Game.Give("109_ring_bell");
         Game.Do("click 105_shaft/m_zoneZoomAlarmClock", "frames 20", "click 105_zoom_alarm_clock/m_zoneTakeRune3", "seconds 2");
         Assert.True(Tools.HaveAlive("105_rune_3"));
-        Apply("109_ring_bell", "105_zoom_alarm_clock/m_zoneApplyRingBell");
+        Game.Apply("109_ring_bell", "105_zoom_alarm_clock/m_zoneApplyRingBell");
         Game.Do("seconds 2");
         Assert.True(GameState.Has("105_ring_bell_applied"));
         // the minute hand past twelve backwards (an hour back, to four) and on to ten to five
@@ -218,8 +218,8 @@ public class Levels101Tests
         Game.Load("105_shaft");
         Game.Do("click 105_shaft/m_zoneZoomPanel", "frames 20", "click 105_zoom_panel/m_zoneTakeRune", "seconds 2");
         Assert.True(GameState.Has("105_take_rune"));
-        Tools.Add("108_lift_button");
-        Apply("108_lift_button", "105_zoom_panel/m_zoneApplyButton");
+        Game.Give("108_lift_button");
+        Game.Apply("108_lift_button", "105_zoom_panel/m_zoneApplyButton");
         Game.Do("click 105_zoom_panel/m_zoneClickButton", "seconds 5");
         Assert.True(GameState.Has("105_lift_rose"));
         Game.Do("click 105_shaft/m_portalForwardLiftBottom", "seconds 1");
@@ -231,36 +231,37 @@ public class Levels101Tests
     {
         Game.Load("106_lift_bottom");
         Assert.True(Game.ZoneVisible("106_lift_bottom/m_portalForwardShaft"));
-        Tools.Add("107_handle");
+        Game.Give("107_handle");
         Game.Do("click 106_lift_bottom/m_zoneZoomHandle", "frames 20", "click 106_zoom_handle/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_10", "seconds 2");
         Assert.Contains("CE_chapter_10", Profiles.current.journal.pages);
-        Apply("107_handle", "106_zoom_handle/m_zoneApplyHandle");
+        Game.Apply("107_handle", "106_zoom_handle/m_zoneApplyHandle");
         Game.Do("click 106_zoom_handle/m_zonePushHandle", "seconds 3");
         Assert.True(GameState.Has("106_handle_pushed"));
 
-        Tools.Add("104_arrow");
+        Game.Give("104_arrow");
         int pieces = Game.Pieces("106_planets");
         Game.Do("click 106_lift_bottom/m_zoneZoomArrow", "frames 20", "click 106_zoom_arrow/m_zoneTakePlanet", "seconds 2");
         Assert.Equal(pieces + 1, Game.Pieces("106_planets"));
-        Apply("104_arrow", "106_zoom_arrow/m_zoneApplyArrow");
+        Game.Apply("104_arrow", "106_zoom_arrow/m_zoneApplyArrow");
         Assert.True(GameState.Has("106_can_lift"));
         DragPath("106_zoom_arrow/m_layerArrow", new Vector2(300f, 360f));
         Game.Do("seconds 15");
         Assert.Equal(0f, (float)GameState.Get("106_current_level", 1f));
 
-        Tools.Add("107_weed_spray");
-        Apply("107_weed_spray", "106_lift_bottom/m_zoneApplySpray");
+        Game.Give("107_weed_spray");
+        Game.Apply("107_weed_spray", "106_lift_bottom/m_zoneApplySpray");
         Game.Do("seconds 5");
         Assert.True(GameState.Has("106_spray_applied"));
-        Tools.Add("112_rock_breaker");
-        AllPieces("104_medal_parts");
+        Game.Give("112_rock_breaker");
+        Game.Give("104_medal_parts");
         Game.Do("click 106_lift_bottom/m_zoneZoomCrystal", "frames 20", "click 106_zoom_crystal/m_zoneTakeBenny2", "seconds 2", "click 106_zoom_crystal/m_zoneTakeSun", "seconds 2");
-        Apply("112_rock_breaker", "106_zoom_crystal/m_zoneApplyRockBreaker");
+        Game.Apply("112_rock_breaker", "106_zoom_crystal/m_zoneApplyRockBreaker");
         Game.Do("seconds 2");
-        Apply("104_medal_parts", "106_zoom_crystal/m_zoneApplyMedalParts");
+        Game.Apply("104_medal_parts", "106_zoom_crystal/m_zoneApplyMedalParts");
         Game.Do("seconds 5");
         Assert.True(Tools.HaveAlive("106_sign") && Tools.HaveAlive("106_sun") && Tools.HaveAlive("106_benny_silent"));
         Assert.True(GameState.Has("106_zoom_crystal_disabled"));
+        Assert.False(Game.ZoneVisible("106_lift_bottom/m_zoneZoomCrystal"));
 
         Game.Do("seconds 8", "click 106_lift_bottom/m_zoneZoomArrow", "frames 20");
         DragPath("106_zoom_arrow/m_layerArrow", new Vector2(750f, 360f));
@@ -282,20 +283,20 @@ public class Levels101Tests
 
         Game.Do("click 107_roof/m_zoneZoomCradle", "seconds 1");
         Assert.Equal("107_zoom_cradle", Game.Top());
-        Tools.Add("104_tape");
+        Game.Give("104_tape");
         Game.Do("click 107_zoom_cradle/m_zoneZoomWires", "frames 20", "click 107_zoom_wires/m_zoneTakeHandle", "seconds 2");
         Assert.True(Tools.HaveAlive("107_handle"));
-        Apply("104_tape", "107_zoom_wires/m_zoneApplyTape");
+        Game.Apply("104_tape", "107_zoom_wires/m_zoneApplyTape");
         Game.Do("seconds 5", "click 107_zoom_cradle/m_zoneTakeBenny3", "seconds 2", "click 107_zoom_cradle/m_zoneTakeWeedSpray", "seconds 2", "click 107_zoom_cradle/m_zoneTakeWater", "seconds 2");
         Assert.True(GameState.Has("107_cradle_lifted") && Tools.HaveAlive("107_weed_spray") && Tools.HaveAlive("107_water") && Tools.HaveAlive("107_benny_deaf"));
         Game.Do("click 107_zoom_cradle/portal_back", "seconds 1");
         Assert.True(Game.Shown("107_roof/m_layerBasket"));
 
-        AllPieces("105_rune_parts");
-        Tools.Add("110_brush");
+        Game.Give("105_rune_parts");
+        Game.Give("110_brush");
         Game.Do("click 107_roof/m_zoneZoomPoster", "frames 20");
-        Apply("105_rune_parts", "107_zoom_poster/m_zoneApplyRunes");
-        Apply("110_brush", "107_zoom_poster/m_zoneApplyBrush");
+        Game.Apply("105_rune_parts", "107_zoom_poster/m_zoneApplyRunes");
+        Game.Apply("110_brush", "107_zoom_poster/m_zoneApplyBrush");
         Game.Do("seconds 3", "click 107_zoom_poster/m_zoneCollectRune", "seconds 3", "click 107_zoom_poster/m_zoneTakeRune1", "seconds 3");
         Assert.True(GameState.Has("107_brush_applied") && Tools.HaveAlive("107_rune_1"));
         Assert.True(Game.Shown("107_roof/m_layerBrush"));
@@ -307,31 +308,31 @@ public class Levels101Tests
     public void ClockRoom108()
     {
         Game.Load("108_clock_room");
-        Tools.Add("109_wheel");
+        Game.Give("109_wheel");
         Game.Do("click 108_clock_room/m_zoneZoomMachine", "frames 20", "click 108_zoom_machine/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_07", "seconds 2",
             "click 108_zoom_machine/m_zoneTakeKeyYellow", "seconds 2");
         Assert.Contains("CE_chapter_07", Profiles.current.journal.pages);
         Assert.True(Tools.HaveAlive("108_key_yellow") && Game.ZoneVisible("108_zoom_machine/m_zoneApplyWheel"));
-        Apply("109_wheel", "108_zoom_machine/m_zoneApplyWheel");
+        Game.Apply("109_wheel", "108_zoom_machine/m_zoneApplyWheel");
         Game.Do("seconds 5");
         Assert.True(GameState.Has("108_wheel_applied") && Game.ZoneVisible("108_clock_room/m_zoneZoomClock"));
 
-        Tools.Add("110_key");
+        Game.Give("110_key");
         Game.Do("click 108_clock_room/m_zoneZoomClock", "frames 20", "click 108_zoom_clock/m_zoneTakeCrowbar", "seconds 2");
-        Apply("110_key", "108_zoom_clock/m_zoneApplyKey");
+        Game.Apply("110_key", "108_zoom_clock/m_zoneApplyKey");
         Game.Do("seconds 2", "click 108_zoom_clock/m_zoneTakeSpadeSign", "seconds 3");
         Assert.True(GameState.Has("108_key_applied") && Tools.HaveAlive("108_spade_sign") && Tools.HaveAlive("108_crowbar"));
         Assert.True(Game.Shown("108_clock_room/m_layerCuckoo"));
 
-        Tools.Add("103_diamond_sign");
-        Tools.Add("109_heart_sign");
-        Tools.Add("110_club_sign");
+        Game.Give("103_diamond_sign");
+        Game.Give("109_heart_sign");
+        Game.Give("110_club_sign");
         string[,] signs = { { "103_diamond_sign", "m_zoneApplyDiamondSign" }, { "109_heart_sign", "m_zoneApplyHeartSign" },
             { "110_club_sign", "m_zoneApplyClubSign" }, { "108_spade_sign", "m_zoneApplySpadeSign" } };
         for (int i = 0; i < 4; i++)
         {
             Game.Do("click 108_clock_room/m_zoneZoomSafe", "frames 20");
-            Apply(signs[i, 0], "108_zoom_safe/" + signs[i, 1]);
+            Game.Apply(signs[i, 0], "108_zoom_safe/" + signs[i, 1]);
             Game.Do("seconds 4");
             Assert.False(Tools.HaveAlive(signs[i, 0]));
         }
@@ -348,28 +349,28 @@ public class Levels101Tests
     public void Tree109()
     {
         Game.Load("109_tree");
-        Tools.Add("104_knife");
+        Game.Give("104_knife");
         Game.Do("click 109_tree/m_zoneZoomWheel", "frames 20", "click 109_zoom_wheel/m_zoneTakeKeyGreen", "seconds 2");
         Assert.True(Tools.HaveAlive("109_key_green"));
-        Apply("104_knife", "109_zoom_wheel/m_zoneApplyKnife");
+        Game.Apply("104_knife", "109_zoom_wheel/m_zoneApplyKnife");
         Game.Do("seconds 5");
         Assert.True(GameState.Has("109_knife_applied") && Tools.HaveAlive("109_wheel") && GameState.Has("109_zoom_wheel_disabled"));
         Assert.False(Game.Shown("109_tree/m_layerWheel"));
 
-        Tools.Add("110_screwdriver");
+        Game.Give("110_screwdriver");
         Game.Do("seconds 8", "click 109_tree/m_zoneZoomBicycle", "frames 20");
-        Apply("110_screwdriver", "109_zoom_bicycle/m_zoneApplyScrewdriver");
+        Game.Apply("110_screwdriver", "109_zoom_bicycle/m_zoneApplyScrewdriver");
         Game.Do("seconds 5");
         Assert.True(Tools.HaveAlive("109_ring_bell") && GameState.Has("109_zoom_bicycle_disabled"));
 
-        Tools.Add("110_shovel");
-        Tools.Add("103_matches");
+        Game.Give("110_shovel");
+        Game.Give("103_matches");
         Game.Do("seconds 8", "click 109_tree/m_zoneZoomSandbox", "frames 20", "click 109_zoom_sandbox/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_04", "seconds 2");
         Assert.Contains("CE_chapter_04", Profiles.current.journal.pages);
-        Apply("110_shovel", "109_zoom_sandbox/m_zoneApplyShovel");
+        Game.Apply("110_shovel", "109_zoom_sandbox/m_zoneApplyShovel");
         Game.Do("seconds 3", "click 109_zoom_sandbox/m_zoneTakeHeart", "seconds 2");
         Assert.True(Tools.HaveAlive("109_heart_sign"));
-        Apply("103_matches", "109_zoom_sandbox/m_zoneApplyMatches");
+        Game.Apply("103_matches", "109_zoom_sandbox/m_zoneApplyMatches");
         Game.Do("seconds 5");
         Assert.True(GameState.Has("109_rocket_launched") && GameState.Has("109_zoom_sandbox_disabled"));
         Game.Do("click 109_tree/m_portalForward", "seconds 1");
@@ -380,16 +381,16 @@ public class Levels101Tests
     public void HouseInside110()
     {
         Game.Load("110_house_inside");
-        Tools.Add("104_knife");
+        Game.Give("104_knife");
         Game.Do("click 110_house_inside/m_zoneZoomBed", "frames 20");
-        Apply("104_knife", "110_zoom_bed/m_zoneApplyKnife");
+        Game.Apply("104_knife", "110_zoom_bed/m_zoneApplyKnife");
         Game.Do("seconds 2", "click 110_zoom_bed/m_zoneTakePlanet", "seconds 2", "click 110_zoom_bed/m_zoneTakeScrewdriver", "seconds 2", "click 110_zoom_bed/m_zoneTakeRune", "seconds 3");
         Assert.True(GameState.Has("110_knife_applied") && Tools.HaveAlive("110_screwdriver") && Tools.HaveAlive("110_rune_2"));
         Assert.True(GameState.Has("110_zoom_bed_disabled"));
 
-        Tools.Add("108_crowbar");
+        Game.Give("108_crowbar");
         Game.Do("click 110_house_inside/m_zoneZoomBox", "frames 20");
-        Apply("108_crowbar", "110_zoom_box/m_zoneApplyCrowbar");
+        Game.Apply("108_crowbar", "110_zoom_box/m_zoneApplyCrowbar");
         Game.Do("seconds 2", "click 110_zoom_box/m_zoneTakeShovel", "seconds 2", "click 110_zoom_box/m_zoneTakeBrush", "seconds 3");
         Assert.True(Tools.HaveAlive("110_shovel") && Tools.HaveAlive("110_brush"));
         Assert.True(Game.Shown("110_house_inside/m_layerBoxOpen"));
@@ -398,13 +399,13 @@ public class Levels101Tests
         Assert.True(GameState.Has("110_time_looked") && Tools.HaveAlive("110_club_sign"));
         Game.Do("click 110_zoom_poster/zoom_border/close_zone", "seconds 1");
 
-        Tools.Add("108_nut");
+        Game.Give("108_nut");
         Game.Do("click 110_house_inside/m_zoneZoomWindow", "frames 20", "click 110_zoom_window/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_05", "seconds 2");
         Assert.Contains("CE_chapter_05", Profiles.current.journal.pages);
-        Apply("108_nut", "110_zoom_window/m_zoneTipSquirrel");
+        Game.Do("click " + Game.Slot("108_nut"), "click 110_zoom_window/m_zoneTipSquirrel");
         Assert.Equal(Localization.GetString("110_squirrel_by_nut", "tips"), Tip());
         Assert.True(Tools.HaveAlive("108_nut"));
-        Apply("108_nut", "110_zoom_window/m_zoneApplyNut");
+        Game.Apply("108_nut", "110_zoom_window/m_zoneApplyNut");
         Game.Do("seconds 4");
         Assert.True(GameState.Has("110_squirrel_take_away_nut"));
         Game.Do("click 110_house_inside/m_zoneZoomWindow", "frames 20");
@@ -423,10 +424,10 @@ public class Levels101Tests
         Assert.Equal("111_mg_planets", Game.Top());
 
         Game.Load("111_ufo_street");
-        Tools.Add("107_water");
+        Game.Give("107_water");
         int pieces = Game.Pieces("106_planets");
         Game.Do("click 111_ufo_street/m_zoneZoomHole", "frames 20");
-        Apply("107_water", "111_zoom_hole/m_zoneApplyWater");
+        Game.Apply("107_water", "111_zoom_hole/m_zoneApplyWater");
         Game.Do("seconds 2", "click 111_zoom_hole/m_zoneTakePlanet", "seconds 3");
         Assert.Equal(pieces + 1, Game.Pieces("106_planets"));
         Assert.True(GameState.Has("111_water_applied") && GameState.Has("111_zoom_hole_disabled"));
@@ -451,19 +452,19 @@ public class Levels101Tests
         Game.Do("click 112_ufo_inside/m_zonePushMedalPart", "frames 10");
         Assert.Equal(Localization.GetString("112_push_medal", "tips"), Tip());
 
-        Tools.Add("107_benny_deaf");
-        Tools.Add("106_benny_silent");
-        Tools.Add("104_benny_blind");
+        Game.Give("107_benny_deaf");
+        Game.Give("106_benny_silent");
+        Game.Give("104_benny_blind");
         Game.Do("click 112_ufo_inside/m_zoneZoomTumbaLeft", "frames 20");
-        Apply("106_benny_silent", "112_tumba_left/m_zoneApplyBenny");
+        Game.Apply("106_benny_silent", "112_tumba_left/m_zoneApplyBenny");
         Assert.Contains(Tip(), new[] { 1, 2, 3 }.Select(i => Localization.GetString("wrong_tool_" + i, "tips")));
         Assert.True(Tools.HaveAlive("106_benny_silent"));
-        Apply("104_benny_blind", "112_tumba_left/m_zoneApplyBenny");
+        Game.Apply("104_benny_blind", "112_tumba_left/m_zoneApplyBenny");
         Game.Do("seconds 3", "click 112_ufo_inside/m_zoneZoomTumbaCenter", "frames 20");
-        Apply("106_benny_silent", "112_tumba_center/m_zoneApplyBenny");
+        Game.Apply("106_benny_silent", "112_tumba_center/m_zoneApplyBenny");
         Game.Do("seconds 3", "click 112_ufo_inside/m_zoneZoomTumbaRight", "frames 20", "click 112_tumba_right/m_zoneTakeBreaker", "seconds 2");
         Assert.True(Tools.HaveAlive("112_rock_breaker"));
-        Apply("107_benny_deaf", "112_tumba_right/m_zoneApplyBenny");
+        Game.Apply("107_benny_deaf", "112_tumba_right/m_zoneApplyBenny");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("104_benny_blind_took") && GameState.Has("106_benny_silent_took") && GameState.Has("107_benny_deaf_took"));
         Assert.True(Game.Shown("112_ufo_inside/m_layerBennySilent"));
@@ -494,14 +495,6 @@ public class Levels101Tests
         return Game.Find("m_tipText").GetComponent<TextMesh>().text.Replace("\n", " ");
     }
 
-    // The pieces that other places give.
-    static void AllPieces(string tool)
-    {
-        Tool found = Tools.Add(tool);
-        while (found.piecesFound < found.pieces)
-            Tools.Add(tool + "#" + (found.piecesFound + 1));
-    }
-
     // Hidden, or flown away and destroyed.
     static bool Gone(string name)
     {
@@ -515,42 +508,4 @@ public class Levels101Tests
         }
     }
 
-    static bool OnScreen(Vector2 point)
-    {
-        return point.x >= 0f && point.x <= 1024f && point.y >= 0f && point.y <= 768f;
-    }
-
-    // As the player does: the inventory scrolled until the tool shows, the tool taken by a click on its slot and
-    // applied by a click on the zone (or dragged onto it). A tool that no scrolling brings on the screen (the
-    // placeholder inventory's slots overlap or stay off screen) is put in the first slot and taken by the panel's
-    // own slot click.
-    static void Apply(string tool, string zone, bool drag = false)
-    {
-        InventoryPanel.Reload();
-        Game.Do("frames 30");
-        for (int i = 0; i < 20 && !Reachable(tool); i++)
-            Game.Do("click m_buttonScrollRight", "seconds 1");
-        if (Reachable(tool))
-        {
-            Game.Do(drag ? "drag tool_" + tool + " " + zone : "click tool_" + tool);
-            if (!drag)
-                Game.Do("click " + zone);
-            return;
-        }
-        InventorySlot slot = Game.Find("item_slot1").GetComponent<InventorySlot>();
-        slot.tool = Tools.Get(tool);
-        InventoryPanel.instance.OnSlotSingleClick(slot);
-        Game.Do("click " + zone);
-    }
-
-    // Shown on the screen, and its own slot is what the mouse finds there.
-    static bool Reachable(string tool)
-    {
-        GameObject icon = Host.AllObjects.FirstOrDefault(go => go.name == "tool_" + tool && Host.IsShown(go) && OnScreen(Host.ScreenPointOf(go)));
-        if (icon == null)
-            return false;
-        Host.MouseMove(Host.ScreenPointOf(icon));
-        Program.RunFrames(2);
-        return App.objectUnderMouse == icon.transform.parent.GetComponent<InventorySlot>();
-    }
 }

@@ -4,47 +4,12 @@ using Xunit;
 
 public class Levels13Tests
 {
-    // Drags the tool's inventory slot onto the zone, as a player applies a tool, the inventory scrolled to it.
-    static void Apply(string tool, string zone)
-    {
-        InventoryPanel.Reload(true);
-        Program.RunFrames(40);
-        InventoryPanel panel = InventoryPanel.instance;
-        // After a scroll the last slot lies under another: scroll on until the tool is before it.
-        while (!(panel.slots.FindIndex(s => s.tool != null && s.tool.name == tool) is int i && i >= 0 && i < panel.slots.Count - 1) && panel.FastScrollLeft())
-            Program.RunFrames(2);
-        InventorySlot slot = panel.slots.Find(s => s.tool != null && s.tool.name == tool);
-        Assert.True(slot != null, tool + " is not in the inventory");
-        Vector2 at = Host.ScreenPointOf(slot.gameObject);
-        if (panel.slots.Exists(s => s != slot && Host.ScreenPointOf(s.gameObject) == at))
-        {
-            // The placeholder lays the last slot after a scroll under another: it is taken as its click takes it.
-            panel.OnSlotSingleClick(slot);
-            Game.Do("click " + zone, "seconds 1");
-        }
-        else
-            Game.Do("drag " + slot.transform.parent.name + "/" + slot.name + " " + zone, "seconds 1");
-    }
-
     // Loads the level once an achievement's panel, which takes the clicks while it is up, has gone.
     static void Load(string level)
     {
         for (int frame = 0; frame < 1800 && Host.AllObjects.Any(o => o.name == "achievements_panel"); frame++)
             Program.RunFrames(1);
         Game.Load(level);
-    }
-
-    // The pieces of a tool of several pieces that the player has not found yet.
-    static void GiveAllPieces(string tool)
-    {
-        for (int piece = Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; piece < Tools.Registered()[tool].pieces; piece++)
-            Tools.Add(tool + "#" + (piece + 1));
-    }
-
-    static void Give(params string[] tools)
-    {
-        foreach (string tool in tools)
-            Tools.Add(tool);
     }
 
     // Shown; a found item that flew to the inventory is gone.
@@ -85,8 +50,8 @@ public class Levels13Tests
         Game.Do("click 13_lake/m_zoneSnow", "seconds 1", "click 13_zoom_snow/m_zonePushBenny", "seconds 5");
         Assert.True(GameState.Has("13_benny_hide"));
         Assert.True(Game.ZoneVisible("13_zoom_snow/m_zoneApplyScoop"));
-        Give("14_scoop");
-        Apply("14_scoop", "13_zoom_snow/m_zoneApplyScoop");
+        Game.Give("14_scoop");
+        Game.Apply("14_scoop", "13_zoom_snow/m_zoneApplyScoop");
         Game.Do("seconds 8", "click 13_zoom_snow/m_zoneTakeLighter", "seconds 3");
         Assert.True(Tools.HaveAlive("13_lighter"));
         Assert.True(GameState.Has("13_find_lighter"));
@@ -97,8 +62,8 @@ public class Levels13Tests
         Assert.Equal("13_zoom_laura", Game.Top());
         Game.Do("click 13_zoom_laura/m_zoneHelpLaura", "seconds 5");
         Assert.True(Game.ZoneVisible("13_zoom_laura/m_zoneApplyMast"));
-        Give("14_mast");
-        Apply("14_mast", "13_zoom_laura/m_zoneApplyMast");
+        Game.Give("14_mast");
+        Game.Apply("14_mast", "13_zoom_laura/m_zoneApplyMast");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("13_help_laura"));
         Assert.Equal("13_lake", Game.Top());
@@ -135,39 +100,39 @@ public class Levels13Tests
         Assert.True(Tools.HaveAlive("14_scoop"));
         Assert.True(GameState.Has("14_grill_cover_open"));
         Assert.Equal((Vector2)Game.Find("14_zoom_grill/m_zoneApplyGasoline").transform.position, ((Scene)App.screenStack.Top()).HintCandidate());
-        Apply("14_gasoline", "14_zoom_grill/m_zoneApplyGasoline");
+        Game.Apply("14_gasoline", "14_zoom_grill/m_zoneApplyGasoline");
         Game.Do("seconds 4");
         Assert.True(GameState.Has("14_gasoline_found"));
-        Apply("14_mug_of_snow", "14_zoom_grill/m_zoneApplyLighter");
+        Game.Apply("14_mug_of_snow", "14_zoom_grill/m_zoneApplyLighter");
         Assert.Null(InventoryPanel.instance.activeTool);
         Assert.False(GameState.Has("14_grill_fire"));
-        Give("13_lighter", "13_scarf");
-        Apply("13_lighter", "14_zoom_grill/m_zoneApplyLighter");
+        Game.Give("13_lighter", "13_scarf");
+        Game.Apply("13_lighter", "14_zoom_grill/m_zoneApplyLighter");
         Game.Do("seconds 4");
         Assert.True(GameState.Has("14_grill_fire"));
-        Apply("14_mug_of_snow", "14_zoom_grill/m_zoneApplyMugOfSnow");
+        Game.Apply("14_mug_of_snow", "14_zoom_grill/m_zoneApplyMugOfSnow");
         Game.Do("seconds 4");
-        Apply("13_scarf", "14_zoom_grill/m_zoneTakeBoil");
+        Game.Apply("13_scarf", "14_zoom_grill/m_zoneTakeBoil");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("14_zoom_grill_boil_taked"));
         Assert.True(Tools.HaveAlive("14_boil"));
         Game.Do("click zoom_border/close_zone", "seconds 1");
 
-        Give("13_pin");
+        Game.Give("13_pin");
         Game.Do("click 14_boat_station/m_zoneZoomLock", "seconds 1");
-        Apply("14_boil", "14_zoom_lock/m_zoneApplyBoil");
+        Game.Apply("14_boil", "14_zoom_lock/m_zoneApplyBoil");
         Game.Do("seconds 4");
-        Apply("13_pin", "14_zoom_lock/m_zoneApplyPin");
+        Game.Apply("13_pin", "14_zoom_lock/m_zoneApplyPin");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("14_open_door"));
         Assert.Equal("14_boat_station", Game.Top());
         Assert.True(Game.ZoneVisible("14_boat_station/m_portalForward"));
 
-        Give("15_gasoline_saw");
+        Game.Give("15_gasoline_saw");
         int octopusPieces = Tools.Have("14_octopus") ? Tools.Get("14_octopus").piecesFound : 0;
         Game.Do("click 14_boat_station/m_zoneZoomMast", "seconds 1", "click 14_zoom_mast/m_zoneTakeOctopus", "seconds 2");
         Assert.Equal(octopusPieces + 1, Tools.Get("14_octopus").piecesFound);
-        Apply("15_gasoline_saw", "14_zoom_mast/m_zoneApplyGasolineSaw");
+        Game.Apply("15_gasoline_saw", "14_zoom_mast/m_zoneApplyGasolineSaw");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("14_mast_fall"));
         Assert.Equal("14_boat_station", Game.Top());
@@ -206,7 +171,7 @@ public class Levels13Tests
 
         Game.Do("click 15_boat_station_inside/m_zoneZoomControlPanel", "seconds 1", "click 15_zoom_control_panel/m_zoneTakeCat", "seconds 2");
         Assert.True(Tools.HaveAlive("15_paper_cat"));
-        Apply("15_button", "15_zoom_control_panel/m_zoneApplyButton");
+        Game.Apply("15_button", "15_zoom_control_panel/m_zoneApplyButton");
         Assert.True(GameState.Has("15_show_button"));
         Game.Do("click 15_zoom_control_panel/m_zonePushButton", "seconds 8");
         Assert.True(GameState.Has("15_boat_down"));
@@ -237,9 +202,9 @@ public class Levels13Tests
 
         Game.Do("click 17_house_street/m_zoneTerrace", "seconds 1", "click 17_zoom_terrace/m_zoneTakeLadder", "seconds 2");
         Assert.True(Tools.HaveAlive("17_ladder"));
-        Give("20_milk");
+        Game.Give("20_milk");
         Game.Do("click 17_zoom_terrace/m_zonePlate", "seconds 1");
-        Apply("20_milk", "17_zoom_plate/m_zoneApplyMilk");
+        Game.Apply("20_milk", "17_zoom_plate/m_zoneApplyMilk");
         Game.Do("seconds 10");
         Assert.True(GameState.Has("17_milk_done"));
         Assert.Equal("17_zoom_terrace", Game.Top());
@@ -250,7 +215,7 @@ public class Levels13Tests
         Assert.Equal(batteryPieces + 1, Tools.Get("17_battery").piecesFound);
         Game.Do("click 17_zoom_terrace/portal_back", "seconds 1", "click 17_house_street/m_zoneLadder", "seconds 1");
         Assert.Equal("17_zoom_ladder", Game.Top());
-        Apply("17_ladder", "17_zoom_ladder/m_zoneApplyLadder");
+        Game.Apply("17_ladder", "17_zoom_ladder/m_zoneApplyLadder");
         Assert.True(GameState.Has("17_show_ladder"));
         Game.Do("click 17_zoom_ladder/m_zoneTakeDiaryPage", "seconds 2", "click postcard_chapter_05", "seconds 2");
         Assert.Contains("chapter_05", Profiles.current.journal.pages);
@@ -264,8 +229,8 @@ public class Levels13Tests
         Load("18_window");
         Game.Do("seconds 3", "click 18_window/m_zoneChink", "seconds 1");
         Assert.Equal("18_zoom_chink", Game.Top());
-        Give("17_iron_flag");
-        Apply("17_iron_flag", "18_zoom_chink/m_zoneApplyIronFlag");
+        Game.Give("17_iron_flag");
+        Game.Apply("17_iron_flag", "18_zoom_chink/m_zoneApplyIronFlag");
         Game.Do("seconds 8");
         Assert.True(GameState.Has("18_window_opened"));
         Assert.Equal("18_window", Game.Top());
@@ -325,9 +290,9 @@ public class Levels13Tests
         Assert.True(Tools.HaveAlive("20_cane_handle"));
         Assert.False(Seen("20_corridor/m_layerMilk"));
 
-        GiveAllPieces("17_battery");
+        Game.Give("17_battery");
         Game.Do("click 20_corridor/m_zoneRemoteControl", "seconds 1", "click 20_zoom_remote_control/m_zoneOpenCover", "seconds 1");
-        Apply("17_battery", "20_zoom_remote_control/m_zoneApplyBattery");
+        Game.Apply("17_battery", "20_zoom_remote_control/m_zoneApplyBattery");
         Game.Do("click 20_zoom_remote_control/m_zoneCloseCover", "seconds 1", "click 20_zoom_remote_control/m_zoneTakeRemoteControl", "seconds 3");
         Assert.True(Tools.HaveAlive("20_remote_control"));
         Assert.Equal("20_corridor", Game.Top());
@@ -366,18 +331,18 @@ public class Levels13Tests
         Assert.True(GameState.Has("21_find_newspaper"));
         Assert.Contains("chapter_06", Profiles.current.journal.pages);
 
-        Give("20_cane_handle", "20_remote_control");
+        Game.Give("20_cane_handle", "20_remote_control");
         Game.Do("click 21_laura_room/m_zoneShip", "seconds 1");
-        Apply("20_remote_control", "21_zoom_ship/m_zoneApplyCaneHandle");
+        Game.Apply("20_remote_control", "21_zoom_ship/m_zoneApplyCaneHandle");
         Game.Do("seconds 8");
         Assert.False(GameState.Has("21_water_drain_off"));
         Assert.True(Tools.HaveAlive("20_remote_control"));
         Assert.Equal("21_laura_room", Game.Top());
         Game.Do("seconds 3", "click 21_laura_room/m_zoneShip", "seconds 1");
-        Apply("20_cane_handle", "21_zoom_ship/m_zoneApplyCaneHandle");
+        Game.Apply("20_cane_handle", "21_zoom_ship/m_zoneApplyCaneHandle");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("21_cane_handle_used"));
-        Apply("20_remote_control", "21_zoom_ship/m_zoneApplyRemoteControl");
+        Game.Apply("20_remote_control", "21_zoom_ship/m_zoneApplyRemoteControl");
         Game.Do("seconds 13");
         Assert.True(GameState.Has("21_water_drain_off"));
         Assert.Equal("21_laura_room", Game.Top());
@@ -406,9 +371,9 @@ public class Levels13Tests
         }
 
         Game.Do("click 21_laura_room/m_zoneShark", "seconds 1");
-        Apply("21_big_button", "21_zoom_shark/m_zoneApplyEye");
-        Apply("21_fin", "21_zoom_shark/m_zoneApplyFin");
-        Apply("21_teeth", "21_zoom_shark/m_zoneApplyTeeth");
+        Game.Apply("21_big_button", "21_zoom_shark/m_zoneApplyEye");
+        Game.Apply("21_fin", "21_zoom_shark/m_zoneApplyFin");
+        Game.Apply("21_teeth", "21_zoom_shark/m_zoneApplyTeeth");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("21_shark_open"));
         Game.Do("click 21_zoom_shark/m_zoneTakeDreamcatcher", "seconds 5");
@@ -420,16 +385,16 @@ public class Levels13Tests
     public void MagicForest22()
     {
         Load("22_magic_forest");
-        Give("23_spreader", "23_feather", "23_living_flower");
-        GiveAllPieces("23_termites");
+        Game.Give("23_spreader", "23_feather", "23_living_flower");
+        Game.Give("23_termites");
         Game.Do("seconds 3", "click 22_magic_forest/m_zoneSponge", "seconds 1");
-        Apply("23_spreader", "22_zoom_sponge/m_zoneApplySpreader");
+        Game.Apply("23_spreader", "22_zoom_sponge/m_zoneApplySpreader");
         Game.Do("seconds 3", "click 22_zoom_sponge/m_zoneTakeSlingshot", "seconds 2", "click zoom_border/close_zone", "seconds 1");
         Assert.True(GameState.Has("22_open_flower"));
         Assert.True(Tools.HaveAlive("22_slingshot"));
 
         Game.Do("click 22_magic_forest/m_zoneAngryFlower", "seconds 1");
-        Apply("23_feather", "22_zoom_angry_flower/m_zoneApplyFeather");
+        Game.Apply("23_feather", "22_zoom_angry_flower/m_zoneApplyFeather");
         Game.Do("seconds 9");
         Assert.True(GameState.Has("22_feather_applied"));
         Assert.Equal("22_magic_forest", Game.Top());
@@ -440,17 +405,17 @@ public class Levels13Tests
         Assert.Equal(1f, (float)GameState.Get("dreamcatcher_part6"));
 
         Game.Do("click 22_magic_forest/m_zoneRoots", "seconds 1");
-        Apply("23_termites", "22_zoom_roots/m_zoneApplyTermites");
+        Game.Apply("23_termites", "22_zoom_roots/m_zoneApplyTermites");
         Game.Do("seconds 4", "click 22_zoom_roots/m_zoneTakeSleepingBenny", "seconds 2");
         Assert.True(GameState.Has("22_take_off_roots"));
         Assert.True(Tools.HaveAlive("22_sleeping_benny"));
-        Apply("22_cork", "22_zoom_roots/m_zoneApplyCork");
+        Game.Apply("22_cork", "22_zoom_roots/m_zoneApplyCork");
         Game.Do("seconds 5", "click zoom_border/close_zone", "seconds 1");
         Assert.True(GameState.Has("22_bottle_taked"));
         Assert.True(Tools.HaveAlive("22_bottle"));
 
         Game.Do("click 22_magic_forest/m_zoneMushroom", "seconds 1");
-        Apply("23_living_flower", "22_zoom_mushroom/m_zoneApplyLivingFlower");
+        Game.Apply("23_living_flower", "22_zoom_mushroom/m_zoneApplyLivingFlower");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("22_laura_saved"));
         Assert.Equal("22_magic_forest", Game.Top());
@@ -465,9 +430,9 @@ public class Levels13Tests
     public void LivingTree23()
     {
         Load("23_living_tree");
-        Give("22_slingshot");
+        Game.Give("22_slingshot");
         Game.Do("seconds 2");
-        Apply("22_slingshot", "23_living_tree/m_zoneApplySlingshot");
+        Game.Apply("22_slingshot", "23_living_tree/m_zoneApplySlingshot");
         Game.Do("seconds 8", "click 23_living_tree/m_zoneTakeFeather", "seconds 2");
         Assert.True(Game.ZoneVisible("23_living_tree/m_zoneZoomHollow"));
         Assert.True(Tools.HaveAlive("23_feather"));
@@ -479,9 +444,18 @@ public class Levels13Tests
         Assert.Equal("23_mg_bottle_glows", Game.Top());
 
         Load("23_living_tree");
-        Give("23_bottle_of_glows");
+        Game.Give("23_bottle_of_glows");
+        foreach (string state in new[] { "23_get_termites_tool", "tool_23_termites", "tool_23_termites_pieces", "hide_termite_0", "hide_termite_1", "hide_termite_2", "hide_termite_3" })
+            GameState.Remove(state);
         Game.Do("click 23_living_tree/m_zoneZoomHollow", "seconds 1");
-        Apply("23_bottle_of_glows", "23_zoom_hollow/m_zoneApplyBottleOfGlows");
+        for (int i = 0; i < 300 && !GameState.Has("23_get_termites_tool"); i++)
+        {
+            string termite = Enumerable.Range(0, 4).Select(t => "23_zoom_hollow/m_zoneTakeTermite_" + t).FirstOrDefault(Game.ZoneVisible);
+            Game.Do(termite == null ? "frames 10" : "click " + termite);
+        }
+        Assert.Equal(Tools.Registered()["23_termites"].pieces, Game.Pieces("23_termites"));
+        Assert.True(GameState.Has("23_get_termites_tool"));
+        Game.Apply("23_bottle_of_glows", "23_zoom_hollow/m_zoneApplyBottleOfGlows");
         Game.Do("click 23_zoom_hollow/m_zoneOpenBottle", "seconds 8");
         Assert.True(GameState.Has("23_hollow_done"));
         Assert.Equal("23_living_tree", Game.Top());
@@ -506,9 +480,9 @@ public class Levels13Tests
         Assert.Equal("24_mg_towers", Game.Top());
 
         Load("24_dreamworld_4");
-        Give("12_apple", "39_detonator_handle");
+        Game.Give("12_apple", "39_detonator_handle");
         Game.Do("click 24_dreamworld_4/m_zoneZoomBeast", "seconds 1");
-        Apply("12_apple", "24_zoom_beast/m_zoneApplyApple");
+        Game.Apply("12_apple", "24_zoom_beast/m_zoneApplyApple");
         Game.Do("seconds 4", "click 24_zoom_beast/m_zoneTakeDynamite", "seconds 3");
         Assert.True(GameState.Has("24_apple_applied"));
         Assert.True(Tools.HaveAlive("24_dynamite"));
@@ -516,7 +490,7 @@ public class Levels13Tests
 
         GameState.Set("25_mg_dynamite_complete", true);
         Game.Do("click 24_dreamworld_4/m_zoneZoomDetonator", "seconds 1");
-        Apply("39_detonator_handle", "24_zoom_detonator/m_zoneApplyDetonatorHandle");
+        Game.Apply("39_detonator_handle", "24_zoom_detonator/m_zoneApplyDetonatorHandle");
         Game.Do("seconds 2", "click 24_zoom_detonator/m_zonePushHandle", "seconds 4");
         Assert.True(GameState.Has("24_push_handle"));
         Assert.True(GameState.Has("24_dynamite_explosion"));
@@ -547,9 +521,9 @@ public class Levels13Tests
     public void Dreamworld25()
     {
         Load("25_dreamworld_5");
-        Give("15_lens");
+        Game.Give("15_lens");
         Game.Do("seconds 2", "click 25_dreamworld_5/m_zoneZoomWall", "seconds 1");
-        Apply("15_lens", "25_zoom_wall/m_zoneApplyLens");
+        Game.Apply("15_lens", "25_zoom_wall/m_zoneApplyLens");
         Game.Do("seconds 4", "click 25_zoom_wall/m_zoneTakeMirrorShard", "seconds 2", "click 25_zoom_wall/m_zoneTakeIdolSign", "seconds 3");
         Assert.True(GameState.Has("25_lens_applied"));
         Assert.True(Tools.HaveAlive("25_mirror_shard"));
@@ -586,22 +560,22 @@ public class Levels13Tests
         Assert.True(Tools.HaveAlive("26_switch"));
         Assert.Equal("26_amusement_entrance", Game.Top());
 
-        Give("27_cooper_coin", "28_gold_coin", "28_silver_coin", "27_nail_pin");
+        Game.Give("27_cooper_coin", "28_gold_coin", "28_silver_coin", "27_nail_pin");
         Game.Do("click 26_amusement_entrance/m_zoneZoomBookoffice", "seconds 1");
         foreach (string coin in new[] { "28_gold_coin", "27_cooper_coin", "28_silver_coin" })
-            Apply(coin, "26_zoom_bookoffice/m_zoneApplyCoins");
+            Game.Apply(coin, "26_zoom_bookoffice/m_zoneApplyCoins");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("26_show_ticket"));
         Game.Do("click 26_zoom_bookoffice/m_zoneTakeTicket", "seconds 3");
         Assert.True(Tools.HaveAlive("26_ticket"));
 
         Game.Do("click 26_amusement_entrance/m_zoneZoomComposter", "seconds 1");
-        Apply("26_ticket", "26_zoom_composter/m_zoneApplyTicket");
+        Game.Apply("26_ticket", "26_zoom_composter/m_zoneApplyTicket");
         Game.Do("seconds 1", "click 26_zoom_composter/m_zonePushHandle", "seconds 5");
         Assert.True(GameState.Has("26_grate_open"));
         Assert.Equal("26_amusement_entrance", Game.Top());
         Game.Do("click 26_amusement_entrance/m_zoneZoomDoor", "seconds 1");
-        Apply("27_nail_pin", "26_zoom_door/m_zoneApplyNailPin");
+        Game.Apply("27_nail_pin", "26_zoom_door/m_zoneApplyNailPin");
         Game.Do("seconds 8");
         Assert.True(GameState.Has("26_open_door"));
         Assert.Equal("26_amusement_entrance", Game.Top());
@@ -627,8 +601,8 @@ public class Levels13Tests
         Game.Screen("27_zoom_card_reader");
         Game.Do("click 27_zoom_card_reader/m_zoneTakeCoinCooper", "seconds 2");
         Assert.True(Tools.HaveAlive("27_cooper_coin"));
-        Give("29_card");
-        Apply("29_card", "27_zoom_card_reader/m_zoneApplyCard");
+        Game.Give("29_card");
+        Game.Apply("29_card", "27_zoom_card_reader/m_zoneApplyCard");
         Game.Do("seconds 5");
         Assert.True(GameState.Has("27_open_door"));
 

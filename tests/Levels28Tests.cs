@@ -3,25 +3,6 @@ using Xunit;
 
 public class Levels28Tests
 {
-    // Puts the tools into the inventory as newly found, so that they come first in it (a tool that another test
-    // left in the inventory would be behind the scroll arrows, where the placeholder slots overlap).
-    static void Give(params string[] tools)
-    {
-        foreach (string tool in tools)
-        {
-            if (!tool.Contains("#") && Tools.HaveAlive(tool))
-                Tools.Get(tool).state = 0;
-            Tools.Add(tool);
-        }
-        InventoryPanel.Reload();
-        Game.Do("frames 5");
-    }
-
-    static void Apply(string tool, string zone)
-    {
-        Game.Do("drag tool_" + tool + " " + zone, "seconds 3");
-    }
-
     // Finds the tool (or one more of its pieces): it is in the inventory and its sprite is gone.
     static void Take(string zone, string tool, string layer)
     {
@@ -71,12 +52,12 @@ public class Levels28Tests
 
         Game.Do("click m_zoneZoomGlass", "seconds 1");
         Assert.Equal("28_zoom_glass", Game.Top());
-        Give("26_brick", "28_winch_handle");
-        Apply("28_winch_handle", "m_zoneApplyBrick");
+        Game.Give("26_brick", "28_winch_handle");
+        Game.Apply("28_winch_handle", "m_zoneApplyBrick");
         Assert.Contains(Tip, new[] { Tips("wrong_tool_1"), Tips("wrong_tool_2"), Tips("wrong_tool_3") });
         Assert.True(Tools.HaveAlive("28_winch_handle"));
         Hinted("m_zoneApplyBrick");
-        Apply("26_brick", "m_zoneApplyBrick");
+        Game.Apply("26_brick", "m_zoneApplyBrick");
         Assert.True(GameState.Has("28_apply_brick"));
         Take("m_zoneTakeSilverCoin", "28_silver_coin", "m_layerSilverCoin");
         Take("m_zoneTakeBatOrnament", "28_bat_ornament", "m_layerBatOrnament");
@@ -86,8 +67,8 @@ public class Levels28Tests
         Assert.False(Shown("m_zoneZoomGlass"));
 
         Game.Do("click m_zoneZoomPlug", "seconds 1");
-        Give("27_wire");
-        Apply("27_wire", "m_zoneApplyWire");
+        Game.Give("27_wire");
+        Game.Apply("27_wire", "m_zoneApplyWire");
         Assert.True(GameState.Has("28_wire_applied"));
         Game.Do("seconds 3");
         Assert.Equal("28_game_machines", Game.Top());
@@ -119,8 +100,8 @@ public class Levels28Tests
         Assert.False(Shown("m_zoneZoomWinch"));
         Game.Do("click m_zoneZoomSwitch", "seconds 1");
         Assert.Equal("29_zoom_switch", Game.Top());
-        Give("26_switch");
-        Apply("26_switch", "m_zoneApplyLever");
+        Game.Give("26_switch");
+        Game.Apply("26_switch", "m_zoneApplyLever");
         Assert.True(GameState.Has("29_switch_applied"));
         Game.Do("click m_zonePushSwitch", "seconds 4");
         Assert.True(GameState.Has("29_light_switch_on"));
@@ -128,8 +109,8 @@ public class Levels28Tests
         Assert.True(Shown("m_zoneZoomWinch") && Shown("m_portalMgColorWays") && Shown("m_zoneZoomWall"));
 
         Game.Do("click m_zoneZoomWinch", "seconds 1");
-        Give("28_winch_handle");
-        Apply("28_winch_handle", "m_zoneApplyWinchHandle");
+        Game.Give("28_winch_handle");
+        Game.Apply("28_winch_handle", "m_zoneApplyWinchHandle");
         Game.Do("click m_zonePushWinchHandle", "seconds 4");
         Assert.True(GameState.Has("29_sump_open"));
         Assert.Equal("29_scary_room", Game.Top());
@@ -138,7 +119,7 @@ public class Levels28Tests
         Game.Do("click m_zoneZoomWell", "seconds 1");
         Take("m_zoneTakeArrow", "29_arrow", "29_zoom_well/m_layerArrow");
         Game.Do("click close_zone", "seconds 2", "click m_zoneZoomWall", "seconds 1");
-        Apply("29_arrow", "m_zoneApplyArrow");
+        Game.Apply("29_arrow", "m_zoneApplyArrow");
         Game.Do("click m_zonePushArrow", "seconds 3");
         Assert.True(GameState.Has("29_zoom_wall_done"));
         Assert.Equal("29_scary_room", Game.Top());
@@ -153,8 +134,8 @@ public class Levels28Tests
         Game.Do("seconds 4", "click m_zoneZoomDracula", "frames 10");
         Assert.Equal("29_zoom_dracula", Game.Top());
         Take("m_zoneTakeRope", "29_rope", "m_layerRope");
-        Give("28_bat_ornament");
-        Apply("28_bat_ornament", "m_zoneApplyBatOrnament");
+        Game.Give("28_bat_ornament");
+        Game.Apply("28_bat_ornament", "m_zoneApplyBatOrnament");
         Game.Do("click m_zoneTakeOffCover", "seconds 3");
         Assert.True(GameState.Has("29_coffin_opened"));
         Game.Do("click m_zoneZoomCard", "seconds 1");
@@ -165,12 +146,12 @@ public class Levels28Tests
         Assert.True(Shown("m_layerCoffinOpened"));
 
         Game.Do("click m_zoneZoomWell", "seconds 1");
-        Apply("29_rope", "m_zoneApplyRope");
+        Game.Apply("29_rope", "m_zoneApplyRope");
         Take("m_zoneTakeBone", "29_bone", "m_layerBone");
         Assert.True(GameState.Has("29_zoom_well_unused"));
         Assert.Equal("29_scary_room", Game.Top());
         Game.Do("click m_zoneZoomCerber", "seconds 1");
-        Apply("29_bone", "m_zoneApplyBone");
+        Game.Apply("29_bone", "m_zoneApplyBone");
         Game.Do("seconds 4");
         Assert.True(Tools.HaveAlive("29_connectors"));
         Assert.Equal("29_scary_room", Game.Top());
@@ -191,10 +172,10 @@ public class Levels28Tests
         Assert.False(Shown("m_zoneZoomLantern"));
 
         Game.Do("click m_zoneZoomCorner", "seconds 1");
-        Give("31_secateurs");
+        Game.Give("31_secateurs");
         Hinted("m_zoneApplySecateurs");
-        Apply("31_secateurs", "m_zoneApplySecateurs");
-        Game.Do("seconds 2");
+        Game.Apply("31_secateurs", "m_zoneApplySecateurs");
+        Game.Do("seconds 4");
         Assert.True(Tools.HaveAlive("30_leaves"));
         Take("m_zoneTakeWedge", "30_wedge", "m_layerWedge");
         Assert.True(GameState.Has("30_find_wedge"));
@@ -219,9 +200,9 @@ public class Levels28Tests
         Game.Do("click close_zone", "seconds 2");
         Assert.Equal("31_scaffold", Game.Top());
 
-        Give("30_wedge");
+        Game.Give("30_wedge");
         Game.Do("click m_zoneZoomBlock", "seconds 1");
-        Apply("30_wedge", "m_zoneApplyWedge");
+        Game.Apply("30_wedge", "m_zoneApplyWedge");
         Assert.True(GameState.Has("31_mechanism_broken"));
         Assert.Equal("31_scaffold", Game.Top());
         Game.Do("seconds 3", "click m_zoneZoomBlock", "seconds 1");
@@ -230,9 +211,9 @@ public class Levels28Tests
         Assert.Equal("31_scaffold", Game.Top());
         Assert.True(Shown("m_zoneTipBlock"));
 
-        Give("34_acid");
+        Game.Give("34_acid");
         Game.Do("click m_zoneZoomGuillotine", "seconds 1");
-        Apply("34_acid", "m_zoneApplyAcid");
+        Game.Apply("34_acid", "m_zoneApplyAcid");
         Assert.True(GameState.Has("31_guillotine_open"));
         Game.Do("seconds 2");
         Assert.Equal("31_scaffold", Game.Top());
@@ -273,12 +254,12 @@ public class Levels28Tests
         Assert.True(GameState.Has("33_find_flintstone"));
         Game.Do("click close_zone", "seconds 2", "click m_zoneZoomLock", "seconds 1");
         Assert.Equal("33_zoom_lock", Game.Top());
-        Give("32_oil_can", "31_bolt");
-        Apply("31_bolt", "m_zoneApplyOilCan");
+        Game.Give("32_oil_can", "31_bolt");
+        Game.Apply("31_bolt", "m_zoneApplyOilCan");
         Assert.True(Tools.HaveAlive("31_bolt"));
-        Apply("32_oil_can", "m_zoneApplyOilCan");
+        Game.Apply("32_oil_can", "m_zoneApplyOilCan");
         Assert.True(GameState.Has("33_rust_remove"));
-        Apply("31_bolt", "m_zoneApplyBolt");
+        Game.Apply("31_bolt", "m_zoneApplyBolt");
         Assert.True(Shown("33_zoom_lock/m_layerBolt"));
         Game.Do("click m_zoneOpenDoor", "seconds 3");
         Assert.True(GameState.Has("33_open_door"));
@@ -311,7 +292,7 @@ public class Levels28Tests
         Take("m_zoneTakeGreenPencil", "34_green_pencil", "m_layerGreenPencil");
         Take("m_zoneTakePowderBlue", "34_powder_blue", "m_layerPowderBlue");
         Game.Do("click close_zone", "seconds 2", "click m_zoneZoomLock", "seconds 1");
-        Apply("34_key", "m_zoneApplyKey");
+        Game.Apply("34_key", "m_zoneApplyKey");
         Assert.True(GameState.Has("34_open_grate"));
         Game.Do("seconds 4");
         Assert.Equal("34_alchemy_room", Game.Top());
@@ -320,16 +301,16 @@ public class Levels28Tests
 
         Game.Do("click m_portalMgAlchemy", "seconds 1");
         Assert.Equal("34_mg_alchemy", Game.Top());
-        Give("30_leaves", "30_wick", "33_flintstone");
+        Game.Give("30_leaves", "30_wick", "33_flintstone");
         Game.Do("click m_zoneZoomFunnelBlue", "seconds 1");
-        Apply("34_powder_blue", "m_zoneApplyPowderBlue");
+        Game.Apply("34_powder_blue", "m_zoneApplyPowderBlue");
         Game.Do("click m_zoneZoomFunnelGreen", "seconds 1");
-        Apply("30_leaves", "m_zoneApplyPowderGreen");
+        Game.Apply("30_leaves", "m_zoneApplyPowderGreen");
         Game.Do("click m_zoneZoomFunnelPink", "seconds 1");
-        Apply("34_powder_pink", "m_zoneApplyPowderPink");
+        Game.Apply("34_powder_pink", "m_zoneApplyPowderPink");
         Game.Do("click m_zoneZoomBurner", "seconds 1");
-        Apply("30_wick", "m_zoneApplyWick");
-        Apply("33_flintstone", "m_zoneApplyFlintstone");
+        Game.Apply("30_wick", "m_zoneApplyWick");
+        Game.Apply("33_flintstone", "m_zoneApplyFlintstone");
         Assert.True(GameState.Has("34_blue_powder_applied") && GameState.Has("34_green_powder_applied") && GameState.Has("34_pink_powder_applied"));
         Assert.True(GameState.Has("34_wick_applied") && GameState.Has("34_flintstone_applied"));
         Assert.Equal("34_mg_alchemy", Game.Top());
@@ -363,17 +344,17 @@ public class Levels28Tests
 
         Game.Do("click m_zoneZoomWell", "frames 10");
         Assert.Equal("36_zoom_well", Game.Top());
-        Give("38_rope", "38_lightning_stick");
-        Apply("38_rope", "m_zoneApplyLightningStick");
+        Game.Give("38_rope", "38_lightning_stick");
+        Game.Apply("38_rope", "m_zoneApplyLightningStick");
         Assert.Equal(Tips("36_rope_for_tim"), Tip);
-        Apply("38_lightning_stick", "m_zoneApplyLightningStick");
+        Game.Apply("38_lightning_stick", "m_zoneApplyLightningStick");
         Assert.True(GameState.Has("36_lightning_stick_applied"));
         Take("m_zoneTakeBeetle", "35_beetle", "m_layerBeetle");
         Game.Do("click portal_back", "frames 10");
         Assert.Equal("36_well", Game.Top());
 
         Game.Do("click m_zoneZoomRope", "seconds 1");
-        Apply("38_rope", "m_zoneApplyRope");
+        Game.Apply("38_rope", "m_zoneApplyRope");
         Assert.True(GameState.Has("36_rope_applied"));
         Assert.True(Shown("36_well/m_layerRope"));
         Game.Do("click m_zoneHelpTim", "seconds 2");
@@ -383,8 +364,8 @@ public class Levels28Tests
         Assert.True(Shown("m_zoneZoomShovel"));
 
         Game.Do("click m_zoneZoomWell", "frames 10");
-        Give("39_empty_bucket");
-        Apply("39_empty_bucket", "m_zoneApplyEmptyBucket");
+        Game.Give("39_empty_bucket");
+        Game.Apply("39_empty_bucket", "m_zoneApplyEmptyBucket");
         Game.Do("click m_zoneLiftBucket", "seconds 2");
         Take("m_zoneTakeWater", "36_water", "m_layerBucketEmpty");
         Assert.True(GameState.Has("36_zoom_well_unused"));
@@ -405,15 +386,15 @@ public class Levels28Tests
         Game.Do("click m_zoneZoomSnake", "seconds 1");
         Assert.Equal("37_zoom_snake", Game.Top());
         Take("m_zoneTakeEggShell", "37_egg_shell", "m_layerEggShell");
-        Give("39_anti_snake_potion");
-        Apply("39_anti_snake_potion", "m_zoneApplyAntiSnakePotion");
+        Game.Give("39_anti_snake_potion");
+        Game.Apply("39_anti_snake_potion", "m_zoneApplyAntiSnakePotion");
         Assert.True(GameState.Has("37_snake_getout"));
         Game.Do("seconds 2");
         Assert.Equal("37_tree", Game.Top());
         Assert.True(Shown("m_zoneApplyWater") && Shown("m_animationLauraSitting"));
-        Give("36_water");
+        Game.Give("36_water");
         Hinted("m_zoneApplyWater");
-        Apply("36_water", "m_zoneApplyWater");
+        Game.Apply("36_water", "m_zoneApplyWater");
         Assert.True(Shown("m_layerBucketWithWater") && Shown("m_layerDreamcatcher"));
         Game.Do("click m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("37_take_dreamcatcher_part_10") && GameState.Has("dreamcatcher_part10"));
@@ -437,8 +418,8 @@ public class Levels28Tests
         Assert.True(GameState.Has("38_wall_find_all"));
         Game.Do("click close_zone", "seconds 2", "click m_zoneZoomDoor", "seconds 1");
         Take("m_zoneTakeFunnel", "38_funnel", "m_layerFunnel");
-        Give("36_shovel");
-        Apply("36_shovel", "m_zoneApplyShovel");
+        Game.Give("36_shovel");
+        Game.Apply("36_shovel", "m_zoneApplyShovel");
         Assert.True(GameState.Has("38_open_door"));
         Game.Do("seconds 2");
         Assert.Equal("38_tuareg_village", Game.Top());
@@ -473,27 +454,27 @@ public class Levels28Tests
         Game.Do("click m_zoneZoomTable", "frames 10");
         Assert.Equal("39_zoom_table", Game.Top());
         Take("m_zoneTakeBluePencil", "39_blue_pencil", "m_layerBluePencil");
-        Give("38_flask", "38_funnel", "36_water", "37_egg_shell", "36_seeds", "35_pulverizer");
+        Game.Give("38_flask", "38_funnel", "36_water", "37_egg_shell", "36_seeds", "35_pulverizer");
         Tool beetle = Tools.Get("35_beetle");
         while (beetle.piecesFound < beetle.pieces)
-            Give("35_beetle#" + (beetle.piecesFound + 1));
-        Apply("38_flask", "m_zoneApplyFlask");
+            Game.Give("35_beetle#" + (beetle.piecesFound + 1));
+        Game.Apply("38_flask", "m_zoneApplyFlask");
         Assert.True(GameState.Has("39_flask_applied"));
-        Apply("36_water", "m_zoneApplyFunnel");
+        Game.Apply("36_water", "m_zoneApplyFunnel");
         Assert.Equal(Tips("39_wrong_water_apply"), Tip);
-        Apply("38_funnel", "m_zoneApplyFunnel");
-        Apply("36_water", "m_zoneApplyWater");
+        Game.Apply("38_funnel", "m_zoneApplyFunnel");
+        Game.Apply("36_water", "m_zoneApplyWater");
         Assert.True(GameState.Has("39_water_applied"));
         Assert.True(Tools.HaveAlive("36_water"));
         Game.Do("seconds 2");
-        Apply("35_beetle", "m_zoneApplyBeetles");
+        Game.Apply("35_beetle", "m_zoneApplyBeetles");
         Game.Do("seconds 3");
-        Apply("37_egg_shell", "m_zoneApplyEggShell");
+        Game.Apply("37_egg_shell", "m_zoneApplyEggShell");
         Game.Do("seconds 3");
-        Apply("36_seeds", "m_zoneApplySeeds");
+        Game.Apply("36_seeds", "m_zoneApplySeeds");
         Assert.True(GameState.Has("39_beetle_applied") && GameState.Has("39_egg_shell_applied") && GameState.Has("39_seeds_applied"));
         Game.Do("seconds 6");
-        Apply("35_pulverizer", "m_zoneApplyPulverizer");
+        Game.Apply("35_pulverizer", "m_zoneApplyPulverizer");
         Assert.True(GameState.Has("39_pulverizer_applied"));
         Game.Do("seconds 2", "click m_zoneTakeAntiSnakePotion", "seconds 3");
         Assert.True(Tools.HaveAlive("39_anti_snake_potion") && GameState.Has("39_zoom_table_unused"));
@@ -512,8 +493,8 @@ public class Levels28Tests
 
         Game.Do("click m_zoneZoomMirror", "seconds 1");
         Assert.Equal("40_zoom_mirror", Game.Top());
-        Give("25_mirror_shard");
-        Apply("25_mirror_shard", "m_zoneApplyMirrorShard");
+        Game.Give("25_mirror_shard");
+        Game.Apply("25_mirror_shard", "m_zoneApplyMirrorShard");
         Assert.True(GameState.Has("40_mirror_shard_applied"));
         Assert.Equal("40_arena", Game.Top());
         Assert.True(Shown("m_layerMirror"));
@@ -521,8 +502,8 @@ public class Levels28Tests
 
         Game.Do("click m_zoneZoomArena", "seconds 1");
         Take("m_zoneTakeBrownPencil", "40_brown_pencil", "m_layerBrownPencil");
-        Give("16_crystal");
-        Apply("16_crystal", "m_zoneApplyCrystal");
+        Game.Give("16_crystal");
+        Game.Apply("16_crystal", "m_zoneApplyCrystal");
         Assert.True(GameState.Has("40_crystal_applied"));
         Game.Do("seconds 3");
         Assert.Equal("40_arena", Game.Top());
@@ -545,8 +526,8 @@ public class Levels28Tests
         Game.Load("40_zoom_laura");
         Game.Do("click m_zoneZoomHand", "seconds 1");
         Assert.Equal("40_zoom_hand", Game.Top());
-        Give("40_dreamcatcher");
-        Apply("40_dreamcatcher", "m_zoneApplyDreamcatcher");
+        Game.Give("40_dreamcatcher");
+        Game.Apply("40_dreamcatcher", "m_zoneApplyDreamcatcher");
         Assert.True(GameState.Has("40_dreamcatcher_applied"));
         Game.Do("seconds 2");
         Assert.Equal("77_outro", Application.loadedLevelName);

@@ -16,23 +16,6 @@ public class PlayTests
         Game.Do("seconds 1");
     }
 
-    static string SlotOf(string tool)
-    {
-        return InventoryPanel.instance.slots.First(s => s.tool != null && s.tool.name == tool).name;
-    }
-
-    // Found again (newest first in the inventory).
-    static void Give(params string[] tools)
-    {
-        foreach (string tool in tools)
-        {
-            if (Tools.Have(tool))
-                Tools.Get(tool).state = 0;
-            Tools.Add(tool);
-        }
-        InventoryPanel.Reload(true);
-    }
-
     static void MouseAt(float x, float y)
     {
         Host.MouseMove(new Vector2(x, y));
@@ -45,16 +28,17 @@ public class PlayTests
         Game.Load("101_laboratory");
         GameState.Remove("101_zoom_shelf_m_zoneApplyKey_102_small_key_done");
         GameState.Remove("101_zoom_shelf_101_shelf_unused_done");
-        Give("102_small_key", "102_drug");
+        Game.Give("102_small_key", "102_drug");
         Game.Screen("101_zoom_shelf");
 
-        Game.Do("drag " + SlotOf("102_drug") + " m_zoneApplyKey");
+        Game.Apply("102_drug", "m_zoneApplyKey");
         Assert.Equal(Localization.GetString("wrong_tool_1", "tips"), Game.Text("m_tipText"));
         Assert.True(Tools.HaveAlive("102_drug"));
         Assert.True(Game.Find("m_zoneApplyKey").GetComponent<ActiveZone>().visible);
         Assert.Null(InventoryPanel.instance.activeTool);
 
-        Game.Do("drag " + SlotOf("102_small_key") + " m_zoneApplyKey", "seconds 3");
+        Game.Apply("102_small_key", "m_zoneApplyKey");
+        Game.Do("seconds 2");
         Assert.False(Tools.HaveAlive("102_small_key"));
         Assert.False(Game.Find("m_zoneApplyKey").GetComponent<ActiveZone>().visible);
         Assert.True(Game.Find("m_zoneTakeObjective").GetComponent<ActiveZone>().visible);
@@ -66,9 +50,9 @@ public class PlayTests
         Game.Load("101_laboratory");
         GameState.Remove("101_mg_oscillograph_complete");
         GameState.Remove("101_mg_oscillograph_m_zone_apply_chip_102_microscheme_done");
-        Give("102_microscheme");
+        Game.Give("102_microscheme");
         Game.Load("101_mg_oscillograph");
-        Game.Do("drag " + SlotOf("102_microscheme") + " m_zone_apply_chip", "frames 5");
+        Game.Apply("102_microscheme", "m_zone_apply_chip");
 
         Game.Do("click button_skip");
         Assert.Equal("101_mg_oscillograph", Game.Top());
@@ -96,9 +80,9 @@ public class PlayTests
         Game.Do("click m_hintButton", "frames 5");
         Assert.True(Game.Shown("m_hintCircle"));
 
-        Give("102_drug");
+        Game.Give("102_drug");
         IngamePanel.instance.hintCooldown = 0f;
-        Game.Do("click " + SlotOf("102_drug"));
+        Game.Do("click " + Game.Slot("102_drug"));
         Game.Do("click m_hintButton", "frames 10");
         Assert.Equal("hint_screen", Game.Top());
         Game.Do("click hint_screen/m_btnClose", "seconds 1");
@@ -188,15 +172,16 @@ public class PlayTests
     public void TheCursorOverAZoneIsTheOneItsCodeSet()
     {
         GameState.Remove("101_zoom_bed_disabled");
+        GameState.Set("101_laura_first_dialog", true);
         Game.Load("101_laboratory");
         Game.Do("move m_zoneZoomBed");
         Assert.Equal(Cursor.Type.Zoom, App.currentCursor);
         Assert.True(Host.IsShown(App.CurrentCursor.gameObject));
 
-        Give("102_drug");
-        Game.Do("click " + SlotOf("102_drug"), "move m_zoneZoomBed");
+        Game.Give("102_drug");
+        Game.Do("click " + Game.Slot("102_drug"), "move m_zoneZoomBed");
         Assert.Equal(Cursor.Type.Hand, App.currentCursor);
-        Game.Do("click " + SlotOf("102_drug"), "move m_zoneZoomBed");
+        Game.Do("click " + Game.Slot("102_drug"), "move m_zoneZoomBed");
         Assert.Null(InventoryPanel.instance.activeTool);
         Assert.Equal(Cursor.Type.Zoom, App.currentCursor);
     }
@@ -214,9 +199,9 @@ public class PlayTests
         Game.Do("click m_zoneTakeTestTube", "seconds 2");
         Assert.Equal(1, Tools.Get("101_test_tube").piecesFound);
         Assert.DoesNotContain(Host.AllObjects, go => go.name == "m_layerTestTube" && Host.IsShown(go));
-        Assert.Equal("1/3", Game.Text(SlotOf("101_test_tube") + "/pctitle"));
+        Assert.Equal("1/3", Game.Text(Game.Slot("101_test_tube") + "/pctitle"));
 
-        Game.Do("click " + SlotOf("101_test_tube"), "seconds 1");
+        Game.Do("click " + Game.Slot("101_test_tube"), "seconds 1");
         Assert.Null(InventoryPanel.instance.activeTool);
         Assert.Equal(Localization.GetString("incomplete_tool", "tips"), Game.Text("m_tipText"));
     }
@@ -246,10 +231,15 @@ public class PlayTests
         object[] before = extra.Select(t => GameState.Get("tool_" + t, null)).ToArray();
         try
         {
-            Give(extra);
+            Game.Give(extra);
             Tool[] shown = InventoryPanel.instance.slots.Select(s => s.tool).ToArray();
             Game.Do("click m_buttonScrollRight", "seconds 1");
             Assert.Equal(shown.Skip(1), InventoryPanel.instance.slots.Take(6).Select(s => s.tool));
+            Assert.Equal(7, InventoryPanel.instance.slots.Select(s => Host.ScreenPointOf(s.gameObject)).Distinct().Count());
+            Tool last = InventoryPanel.instance.slots[6].tool;
+            Game.Do("click " + Game.Slot(last.name));
+            Assert.Equal(last, InventoryPanel.instance.activeTool);
+            Game.Do("click " + Game.Slot(last.name));
             Game.Do("click m_buttonScrollLeft", "seconds 1");
             Assert.Equal(shown, InventoryPanel.instance.slots.Select(s => s.tool));
         }

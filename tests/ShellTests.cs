@@ -66,7 +66,7 @@ public class ShellTests
 
         Assert.Equal((int)GameType.Expert, Profiles.current.options.gameType);
         Assert.Equal("01_laboratory", Scene.CurrentScene.name);
-        Assert.True(Game.Shown("ingame_panel/m_menuButton") && Game.Shown("inventory_panel/item_slot1"));
+        Assert.True(Game.Shown("m_menuButton") && Game.Shown("item_slot1"));
     }
 
     [Fact]
@@ -166,8 +166,27 @@ public class ShellTests
         Assert.Equal("diary_screen", Game.Top());
 
         Game.Load("101_zoom_bed");
-        Game.Do("click ingame_panel/m_menuButton", "frames 10");
+        Game.Do("seconds 0.5", "click m_menuButton", "seconds 0.5");
         Assert.Equal("main_menu", Game.Top());
+        Assert.False(OnScreen("m_menuButton") || OnScreen("m_hintButton") || OnScreen("m_zoneCatcher") || OnScreen("m_transitionButton"));
+    }
+
+    static bool OnScreen(string name)
+    {
+        return new Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height).Contains(Host.ScreenPointOf(Game.Find(name)));
+    }
+
+    [Fact]
+    public void AnOpenDialogTakesTheClicksMeantForTheMenuBeneathUntilItIsAnswered()
+    {
+        Game.Screen("main_menu");
+        Game.Do("click main_menu/m_exitButton", "frames 10", "click main_menu/m_optionsButton", "frames 10");
+        Assert.Equal("yesno_dialog", Game.Top());
+
+        Game.Do("click m_btnNo", "frames 10");
+        Assert.Equal("main_menu", Game.Top());
+        Game.Do("click main_menu/m_optionsButton", "frames 10");
+        Assert.Equal("options", Game.Top());
     }
 
     [Fact]

@@ -64,7 +64,9 @@ namespace UnityEngine
             get
             {
                 Vector3 s = Vector3.Scale(size, transform.lossyScale);
-                return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                Quaternion r = transform.rotation;
+                Vector3 x = r * new Vector3(s.x, 0f, 0f), y = r * new Vector3(0f, s.y, 0f), z = r * new Vector3(0f, 0f, s.z);
+                return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x), Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y), Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z)));
             }
         }
     }
@@ -96,7 +98,9 @@ namespace UnityEngine
         public float angularDrag { get; set; } = 0.05f;
         public RigidbodyConstraints constraints { get; set; }
 
-        public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
+        public float mass { get; set; } = 1f;
+
+        public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime / mass; }
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
@@ -247,7 +251,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if ((moving[i] || moving[j]) && a.gameObject != b.gameObject && Collides(a, b) && Touch(bounds[i], bounds[j]))
+                    if ((moving[i] || moving[j]) && a.gameObject != b.gameObject && Collides(a, b) && Touch(bounds[i], bounds[j]) && Touch(Corners(a), Corners(b)))
                     {
                         touching.Add(new KeyValuePair<Collider, Collider>(a, b));
                     }
@@ -262,6 +266,56 @@ namespace UnityEngine
                 Notify(pair, "Exit");
             }
             s_touching = touching;
+        }
+
+        // The eight corners of a box collider as its transform turns it, or of another collider's bounds.
+        static Vector3[] Corners(Collider c)
+        {
+            BoxCollider box = c as BoxCollider;
+            Bounds b = box == null ? c.bounds : new Bounds(box.center, box.size);
+            var p = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+            {
+                var k = new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z);
+                p[i] = box == null ? k : c.transform.TransformPoint(k);
+            }
+            return p;
+        }
+
+        // Turned boxes touch unless an axis separates them: their edges or the crossing of two edges.
+        static bool Touch(Vector3[] a, Vector3[] b)
+        {
+            Vector3[] edges = { a[1] - a[0], a[2] - a[0], a[4] - a[0], b[1] - b[0], b[2] - b[0], b[4] - b[0] };
+            for (int i = 0; i < 6; i++)
+            {
+                for (int j = i; j < 6; j++)
+                {
+                    if (Separates(i == j ? edges[i] : Vector3.Cross(edges[i], edges[j]), a, b))
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+
+        static bool Separates(Vector3 axis, Vector3[] a, Vector3[] b)
+        {
+            float length = axis.magnitude;
+            if (length < 1e-3f)
+            {
+                return false;
+            }
+            float aLo = float.MaxValue, aHi = float.MinValue, bLo = float.MaxValue, bHi = float.MinValue;
+            for (int k = 0; k < 8; k++)
+            {
+                float pa = Vector3.Dot(a[k], axis), pb = Vector3.Dot(b[k], axis);
+                aLo = Mathf.Min(aLo, pa);
+                aHi = Mathf.Max(aHi, pa);
+                bLo = Mathf.Min(bLo, pb);
+                bHi = Mathf.Max(bHi, pb);
+            }
+            return aHi < bLo - 0.01f * length || bHi < aLo - 0.01f * length;
         }
 
         static bool Touch(Bounds a, Bounds b)

@@ -115,7 +115,7 @@ namespace UnityEngine
                 if (next == null)
                 {
                     PlaceholderScene scene = root.gameObject.m_scene;
-                    if (scene == null)
+                    if (scene == null || scene.m_listed.Contains(t))
                     {
                         return null;
                     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ColorPlane : Sprite
+public class ColorPlane : SpriteBase
 {
     public static ColorPlane Create(string name, Vector2 size)
     {

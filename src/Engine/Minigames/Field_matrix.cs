@@ -25,7 +25,6 @@ namespace MG_Tools
         public int this[Point pos]
         {
             get { return m_map[pos.y, pos.x]; }
-            set { m_map[pos.y, pos.x] = value; }
         }
 
         public void Init(BoxCollider collider)

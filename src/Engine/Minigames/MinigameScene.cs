@@ -15,11 +15,13 @@ public class MinigameScene : Scene
     }
 
     // A minigame starts with its panel instead of the inventory; those that need a tool first swap them back.
+    // Its scene's portal_back (hidden by some minigames on their win) leads back to the location.
     public override void Start()
     {
         base.Start();
         GenericPanel<InventoryPanel>.Hide();
         GenericPanel<MinigamePanel>.Show();
+        CreateLevelLink("portal_back", m_returnLocationID, Cursor.Type.MoveDown);
     }
 
     public virtual void OnComplete()
@@ -47,10 +49,12 @@ public class MinigameScene : Scene
         base.OnDestroy();
     }
 
-    // The panel's scene is not in the program: it is built here the first time a minigame needs it.
+    // The panel's scene is not in the program: it is built here the first time a minigame needs it, at the in-game
+    // panel's depth (IngamePanel.Awake), its skip button over the hint button whose fill shows the cooldown.
     static void CreatePanel()
     {
         var go = new GameObject("minigame_panel");
+        go.transform.position = new Vector3(0f, 0f, -5000f);
         go.SetActive(false);
         DontDestroyOnLoad(go);
         var panel = go.AddComponent<MinigamePanel>();

@@ -4,14 +4,12 @@ using UnityEngine;
 public class mg15_labirinth_door : Sprite
 {
     bool m_open;
-    Bounds m_doorway;
 
     public void Open()
     {
         if (!m_open)
         {
             m_open = true;
-            m_doorway = collider.bounds;
             collider.isTrigger = true;
             FadeOutAndHide();
         }
@@ -37,7 +35,7 @@ public class mg15_labirinth_door : Sprite
             }
             foreach (Rigidbody body in transform.root.GetComponentsInChildren<Rigidbody>())
             {
-                if (body.GetComponent<mg15_labirinth_block>() == null && body.GetComponent<Collider>().bounds.Intersects(m_doorway))
+                if (body.GetComponent<mg15_labirinth_block>() == null && body.GetComponent<Collider>().bounds.Intersects(collider.bounds))
                 {
                     return true;
                 }

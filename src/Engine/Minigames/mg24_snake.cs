@@ -23,40 +23,20 @@ public class mg24_snake : MinigameScene
             return balls[0] == ball;
         }
 
-        // Puts the balls on cells again, the leading one on its nearest cell and each next one on the free cell
-        // beside the one before it that is nearest to it.
+        // Puts the balls on cells again: the leading one on its nearest cell and, when that is a new cell, each next one
+        // on the cell that the one before it has left (else on its own cell).
         public void UpdatePositions(bool fromBegin)
         {
-            var taken = new List<Point>();
-            mg24_ball previous = null;
+            mg24_ball leader = balls[fromBegin ? 0 : balls.Count - 1];
+            Point next = leader.GetCoordByCenter();
+            bool moved = next != leader.Coords;
             for (int i = 0; i < balls.Count; i++)
             {
                 mg24_ball ball = balls[fromBegin ? i : balls.Count - 1 - i];
-                Point cell = previous == null ? ball.GetCoordByCenter() : NearestFreeCellBeside(previous.Coords, ball, taken);
-                ball.CenteredPositionByNewCoord(cell);
-                taken.Add(cell);
-                previous = ball;
+                Point left = ball.Coords;
+                ball.CenteredPositionByNewCoord(moved ? next : left);
+                next = left;
             }
-        }
-
-        static Point NearestFreeCellBeside(Point cell, mg24_ball ball, List<Point> taken)
-        {
-            Point best = ball.GetCoordByCenter();
-            float bestDistance = float.MaxValue;
-            foreach (Direction dir in new[] { Direction.Left, Direction.Right, Direction.Up, Direction.Down })
-            {
-                Point p = cell + Field.GetShiftByDirection(dir);
-                if (Field.IsInBounds(p) && !taken.Contains(p) && (mg24_ball.Matrix[p.y, p.x] == 0 || mg24_ball.Matrix[p.y, p.x] == ball.type))
-                {
-                    float distance = (Field.GetNearestPos(p) - ball.pos).magnitude;
-                    if (distance < bestDistance)
-                    {
-                        best = p;
-                        bestDistance = distance;
-                    }
-                }
-            }
-            return best;
         }
     }
 

@@ -89,7 +89,7 @@ public class MonoBehaviourEx : MonoBehaviour
         }
     }
 
-    public T GetObject<T>(string name = "", bool recursive = false) where T : Component
+    public T GetObject<T>(string name = "", bool recursive = true) where T : Component
     {
         foreach (T obj in GetObjects<T>(recursive))
         {

@@ -6,7 +6,7 @@ public partial class Screen : GameElement
     const float s_fadeTime = 0.25f;
 
     protected internal ScreenStack m_screenStack;
-    protected ColorPlane m_inputBlocker;
+    protected internal ColorPlane m_inputBlocker;
 
     public ScreenStack screenStack
     {
@@ -62,10 +62,7 @@ public partial class Screen : GameElement
     {
         foreach (Sprite sprite in GetComponentsInChildren<Sprite>())
         {
-            if (!(sprite is ColorPlane))
-            {
-                sprite.gameObject.AddComponent<OpacityChanger>().Change(to, 0f, time, ChangeType.StartToEnd);
-            }
+            sprite.gameObject.AddComponent<OpacityChanger>().Change(to, 0f, time, ChangeType.StartToEnd);
         }
     }
 

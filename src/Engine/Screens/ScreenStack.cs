@@ -49,6 +49,7 @@ public class ScreenStack
         {
             return;
         }
+        screen.m_inputBlocker.Hide();
         screen.OnLeave();
         screen.FadeOut();
         screen.AddTimer(s_leaveTime, timer => screen.Destroy());
