@@ -46,7 +46,7 @@ public class AudioTests
         GameObject track = Game.Find("music_screen").GetComponentsInChildren<LocalizedText>().First(t => t.name == "name" && t.Text == title).transform.parent.gameObject;
         Game.Do("click " + track.name);
 
-        Assert.Equal(title, Game.Find("music_screen/m_currentTrackName").GetComponent<TextMesh>().text);
+        Assert.Equal(title, Game.Text("music_screen/m_currentTrackName"));
         Assert.True(Playing("26_lunapark").loop);
     }
 

@@ -53,7 +53,7 @@ public class ExtrasTests
         Game.Do("frames 10");
         string location = Scene.CurrentScene.name;
         Game.Do("click m_zoneCatcher", "frames 10");
-        var part = Game.Find("dreamcatcher_screen/dreamcatcher_part15").GetComponent<DreamcatcherItem>();
+        var part = Game.Get<DreamcatcherItem>("dreamcatcher_screen/dreamcatcher_part15");
         Assert.False(part.inRightPos);
 
         Host.MouseMove(Host.ScreenPointOf(part.gameObject));
@@ -119,7 +119,7 @@ public class ExtrasTests
         Game.Load("101_laboratory");
         StrategyGuideScreen.Load();
         Program.RunFrames(10);
-        Assert.False(Game.Find("strategy_guide/m_pageIndexText").GetComponent<Renderer>().enabled);
+        Assert.False(Game.Get<Renderer>("strategy_guide/m_pageIndexText").enabled);
 
         ClickText("The storage room");
 
@@ -140,6 +140,6 @@ public class ExtrasTests
 
         Game.Do("click more_solvelix_games/m_buttonClose", "frames 30");
 
-        Assert.Equal("main_menu", App.screenStack.Top().name);
+        Assert.Equal("main_menu", Game.Top());
     }
 }

@@ -126,6 +126,26 @@ static class Game
         Do("drag " + Slot(tool) + " " + zone, "seconds 1");
     }
 
+    // The in-game panel's tip, its word-wrapped lines joined.
+    public static string Tip()
+    {
+        return Text("m_tipText").Replace("\n", " ");
+    }
+
+    // Shown and, for a zone, offered; a found tool's sprite that flew to the inventory and was destroyed is not seen.
+    public static bool Seen(string name)
+    {
+        try
+        {
+            GameElement element = Find(name).GetComponent<GameElement>();
+            return Shown(name) && (element == null || element.visible);
+        }
+        catch (ArgumentException)
+        {
+            return false;
+        }
+    }
+
     // A zone draws nothing: whether it is offered (takes clicks) is its ActiveZone's own visible flag.
     public static bool ZoneVisible(string zone)
     {

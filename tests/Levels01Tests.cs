@@ -178,11 +178,6 @@ public class Levels01Tests
         Assert.Equal("05_head_street", Current());
     }
 
-    static string Tip()
-    {
-        return Game.Find("ingame_panel/m_tipText").GetComponent<TextMesh>().text;
-    }
-
     [Fact]
     public void CryptStreet04()
     {
@@ -195,7 +190,7 @@ public class Levels01Tests
         Assert.Equal(medals + 2, Game.Pieces("03_medals"));
         Game.Do("click 04_zoom_wall/zoom_border/close_zone", "seconds 1", "click 04_crypt_street/m_zoneMonument", "seconds 1",
             "click 04_zoom_monument/m_zoneTipMonument", "seconds 1");
-        Assert.Equal(Localization.GetString("04_zoom_monument", "tips"), Tip());
+        Assert.Equal(Localization.GetString("04_zoom_monument", "tips"), Game.Tip());
         Game.Do("click 04_zoom_monument/zoom_border/close_zone", "seconds 1", "click 04_crypt_street/m_zoneStones", "seconds 1",
             "click 04_zoom_stones/m_zoneTakePaperFigure", "seconds 2");
         Assert.True(Tools.Have("04_paper_father"));
@@ -419,7 +414,7 @@ public class Levels01Tests
         Assert.True(GameState.Has("09_wheel_off"));
         Game.Do("click " + Game.Slot("07_wheel"), "click 09_zoom_wheel/m_zoneWrongApplyWheel");
         Assert.True(Tools.HaveAlive("07_wheel"));
-        Assert.Equal(Localization.GetString("09_zoom_wheel_try_set_wheel_without_key", "tips"), Tip());
+        Assert.Equal(Localization.GetString("09_zoom_wheel_try_set_wheel_without_key", "tips"), Game.Tip());
         Game.Do("click 09_zoom_wheel/m_zoneTakeKeys", "seconds 2");
         Assert.True(Tools.Have("09_keys"));
         Game.Apply("07_wheel", "09_zoom_wheel/m_zoneApplyWheel");

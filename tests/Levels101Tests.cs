@@ -17,7 +17,7 @@ public class Levels101Tests
         int pieces = Game.Pieces("101_test_tube");
         Game.Do("click 101_zoom_bed/m_zoneTakeTestTube", "seconds 2");
         Assert.Equal(pieces + 1, Game.Pieces("101_test_tube"));
-        Assert.True(Gone("101_zoom_bed/m_layerTestTube"));
+        Assert.True(!Game.Seen("101_zoom_bed/m_layerTestTube"));
         Game.Do("click 101_zoom_bed/zoom_border/close_zone", "seconds 1");
 
         Game.Give("102_small_key");
@@ -88,7 +88,7 @@ public class Levels101Tests
         Assert.True(Game.ZoneVisible("103_dreamworld/m_zoneZoomLockRed"));
         Game.Do("click 103_dreamworld/m_zoneTakeStep1", "seconds 2", "click 103_dreamworld/m_zoneTakeStep2", "seconds 2");
         Assert.True(GameState.Has("103_take_step_1") && GameState.Has("103_take_step_2"));
-        Assert.True(Gone("103_dreamworld/m_layerStep2"));
+        Assert.True(!Game.Seen("103_dreamworld/m_layerStep2"));
 
         Game.Give("103_steps");
         Game.Do("click 103_dreamworld/m_zoneZoomLadder", "frames 20");
@@ -112,7 +112,7 @@ public class Levels101Tests
         Game.Give("109_key_green");
         Game.Do("click 103_dreamworld/m_zoneZoomLockGreen", "frames 20");
         Game.Apply("108_key_red", "103_zoom_lock_green/m_zoneApplyKey");
-        Assert.Equal(Localization.GetString("103_on_wrong_key", "tips"), Tip());
+        Assert.Equal(Localization.GetString("103_on_wrong_key", "tips"), Game.Tip());
         Assert.True(Tools.HaveAlive("108_key_red"));
         Game.Apply("109_key_green", "103_zoom_lock_green/m_zoneApplyKey");
         Game.Do("seconds 2", "click 103_zoom_lock_green/m_zoneTakeMatches", "seconds 3");
@@ -144,7 +144,7 @@ public class Levels101Tests
         GameState.Remove("103_professor_released");
         Game.Load("104_sandglass");
         Game.Do("click 104_sandglass/m_zoneProfessorDialog", "seconds 2");
-        Assert.Equal(Localization.GetString("104_after_professor_1", "tips"), Tip());
+        Assert.Equal(Localization.GetString("104_after_professor_1", "tips"), Game.Tip());
         Assert.True(Game.ZoneVisible("104_sandglass/m_zoneProfessorDialogFirst"));
         int pieces = Game.Pieces("103_steps");
         Game.Do("click 104_sandglass/m_zoneTakeStep", "seconds 2", "click 104_sandglass/m_zoneTakeMagnet", "seconds 2");
@@ -403,7 +403,7 @@ public class Levels101Tests
         Game.Do("click 110_house_inside/m_zoneZoomWindow", "frames 20", "click 110_zoom_window/m_zoneTakeDiaryPage", "seconds 2", "click postcard_CE_chapter_05", "seconds 2");
         Assert.Contains("CE_chapter_05", Profiles.current.journal.pages);
         Game.Do("click " + Game.Slot("108_nut"), "click 110_zoom_window/m_zoneTipSquirrel");
-        Assert.Equal(Localization.GetString("110_squirrel_by_nut", "tips"), Tip());
+        Assert.Equal(Localization.GetString("110_squirrel_by_nut", "tips"), Game.Tip());
         Assert.True(Tools.HaveAlive("108_nut"));
         Game.Apply("108_nut", "110_zoom_window/m_zoneApplyNut");
         Game.Do("seconds 4");
@@ -450,14 +450,14 @@ public class Levels101Tests
     {
         Game.Load("112_ufo_inside");
         Game.Do("click 112_ufo_inside/m_zonePushMedalPart", "frames 10");
-        Assert.Equal(Localization.GetString("112_push_medal", "tips"), Tip());
+        Assert.Equal(Localization.GetString("112_push_medal", "tips"), Game.Tip());
 
         Game.Give("107_benny_deaf");
         Game.Give("106_benny_silent");
         Game.Give("104_benny_blind");
         Game.Do("click 112_ufo_inside/m_zoneZoomTumbaLeft", "frames 20");
         Game.Apply("106_benny_silent", "112_tumba_left/m_zoneApplyBenny");
-        Assert.Contains(Tip(), new[] { 1, 2, 3 }.Select(i => Localization.GetString("wrong_tool_" + i, "tips")));
+        Assert.Contains(Game.Tip(), new[] { 1, 2, 3 }.Select(i => Localization.GetString("wrong_tool_" + i, "tips")));
         Assert.True(Tools.HaveAlive("106_benny_silent"));
         Game.Apply("104_benny_blind", "112_tumba_left/m_zoneApplyBenny");
         Game.Do("seconds 3", "click 112_ufo_inside/m_zoneZoomTumbaCenter", "frames 20");
@@ -489,23 +489,4 @@ public class Levels101Tests
         Host.MouseUp(0);
         Program.RunFrames(3);
     }
-
-    static string Tip()
-    {
-        return Game.Find("m_tipText").GetComponent<TextMesh>().text.Replace("\n", " ");
-    }
-
-    // Hidden, or flown away and destroyed.
-    static bool Gone(string name)
-    {
-        try
-        {
-            return !Game.Shown(name);
-        }
-        catch (System.ArgumentException)
-        {
-            return true;
-        }
-    }
-
 }

@@ -12,19 +12,6 @@ public class Levels13Tests
         Game.Load(level);
     }
 
-    // Shown; a found item that flew to the inventory is gone.
-    static bool Seen(string name)
-    {
-        try
-        {
-            return Game.Shown(name);
-        }
-        catch (System.ArgumentException)
-        {
-            return false;
-        }
-    }
-
     [Fact]
     public void Lake13()
     {
@@ -38,13 +25,13 @@ public class Levels13Tests
 
         Game.Do("click 13_lake/m_zoneBag", "seconds 1", "click 13_zoom_bag/m_zoneOpenBag", "seconds 1");
         Assert.True(GameState.Has("13_open_bag"));
-        Assert.True(Seen("13_zoom_bag/m_layerBagOpen"));
+        Assert.True(Game.Seen("13_zoom_bag/m_layerBagOpen"));
         Assert.Equal((Vector2)Game.Find("13_zoom_bag/m_zoneTakeNote").transform.position, ((Scene)App.screenStack.Top()).HintCandidate());
         Game.Do("click 13_zoom_bag/m_zoneTakeNote", "seconds 2", "click postcard_chapter_13", "seconds 2");
         Assert.True(Profiles.current.journal.pages.Contains("chapter_13"));
         Game.Do("click 13_zoom_bag/m_zoneTakePin", "seconds 3");
         Assert.True(Tools.HaveAlive("13_pin"));
-        Assert.False(Seen("13_zoom_bag/m_layerPin"));
+        Assert.False(Game.Seen("13_zoom_bag/m_layerPin"));
         Game.Do("click zoom_border/close_zone", "seconds 2");
 
         Game.Do("click 13_lake/m_zoneSnow", "seconds 1", "click 13_zoom_snow/m_zonePushBenny", "seconds 5");
@@ -56,7 +43,7 @@ public class Levels13Tests
         Assert.True(Tools.HaveAlive("13_lighter"));
         Assert.True(GameState.Has("13_find_lighter"));
         Game.Do("click zoom_border/close_zone", "seconds 2");
-        Assert.True(Seen("13_lake/m_layerGround"));
+        Assert.True(Game.Seen("13_lake/m_layerGround"));
 
         Game.Do("click 13_lake/m_zoneLaura", "seconds 2");
         Assert.Equal("13_zoom_laura", Game.Top());
@@ -86,7 +73,7 @@ public class Levels13Tests
         Assert.False(Game.ZoneVisible("14_boat_station/m_portalForward"));
         Game.Do("click 14_boat_station/m_zoneTakeGasoline", "seconds 2");
         Assert.True(Tools.HaveAlive("14_gasoline"));
-        Assert.False(Seen("14_boat_station/m_layerGasolineForTaking"));
+        Assert.False(Game.Seen("14_boat_station/m_layerGasolineForTaking"));
 
         Game.Do("click 14_boat_station/m_zoneZoomBoat", "seconds 1", "click 14_zoom_boat/m_zoneTakeWeight", "seconds 2",
             "click 14_zoom_boat/m_zoneTakeCup", "seconds 5", "click 14_zoom_boat/m_zoneTakeMugOfSnow", "seconds 2");
@@ -176,8 +163,8 @@ public class Levels13Tests
         Game.Do("click 15_zoom_control_panel/m_zonePushButton", "seconds 8");
         Assert.True(GameState.Has("15_boat_down"));
         Assert.Equal("15_boat_station_inside", Game.Top());
-        Assert.False(Seen("15_boat_station_inside/m_layerMaskController"));
-        Assert.False(Seen("15_boat_station_inside/m_layerPaperCat"));
+        Assert.False(Game.Seen("15_boat_station_inside/m_layerMaskController"));
+        Assert.False(Game.Seen("15_boat_station_inside/m_layerPaperCat"));
 
         Game.Do("click 15_boat_station_inside/m_zoneZoomBoat", "seconds 1", "click 15_zoom_boat/m_zoneTakeGasolineSaw", "seconds 2");
         Assert.True(Tools.HaveAlive("15_gasoline_saw"));
@@ -198,7 +185,7 @@ public class Levels13Tests
         Assert.True(GameState.Has("13_mailbox_find_all"));
         int batteryPieces = Tools.Get("17_battery").piecesFound;
         Game.Do("click zoom_border/close_zone", "seconds 1");
-        Assert.True(Seen("17_house_street/m_layerOpenMailbox"));
+        Assert.True(Game.Seen("17_house_street/m_layerOpenMailbox"));
 
         Game.Do("click 17_house_street/m_zoneTerrace", "seconds 1", "click 17_zoom_terrace/m_zoneTakeLadder", "seconds 2");
         Assert.True(Tools.HaveAlive("17_ladder"));
@@ -251,12 +238,12 @@ public class Levels13Tests
             "click 19_zoom_carpet/m_zoneCap", "seconds 1", "click 19_zoom_carpet/m_zoneTakeMask", "seconds 3");
         Assert.True(Tools.HaveAlive("19_mask"));
         Assert.Equal("19_father_room", Game.Top());
-        Assert.True(Seen("19_father_room/m_layerCarpetOpen"));
+        Assert.True(Game.Seen("19_father_room/m_layerCarpetOpen"));
 
         Game.Do("click 19_father_room/m_zoneZoomTable", "seconds 1", "click 19_zoom_table/m_zoneTakeBattery", "seconds 2");
         Assert.Equal(batteryPieces + 1, Tools.Get("17_battery").piecesFound);
         Game.Do("click 19_zoom_table/m_zoneTakeNote", "seconds 2");
-        Assert.True(Seen("19_zoom_table/m_layerNoteBig"));
+        Assert.True(Game.Seen("19_zoom_table/m_layerNoteBig"));
         Game.Do("click 19_zoom_table/m_layerNoteBig", "seconds 2");
         Assert.True(Game.ZoneVisible("19_zoom_table/m_zoneTakeNote"));
         Game.Do("click 19_zoom_table/m_portalMgTrafaret", "seconds 1");
@@ -288,7 +275,7 @@ public class Levels13Tests
         Game.Do("click 20_corridor/m_zoneTakeMilk", "seconds 2", "click 20_corridor/m_zoneTakeCaneHandle", "seconds 2");
         Assert.True(Tools.HaveAlive("20_milk"));
         Assert.True(Tools.HaveAlive("20_cane_handle"));
-        Assert.False(Seen("20_corridor/m_layerMilk"));
+        Assert.False(Game.Seen("20_corridor/m_layerMilk"));
 
         Game.Give("17_battery");
         Game.Do("click 20_corridor/m_zoneRemoteControl", "seconds 1", "click 20_zoom_remote_control/m_zoneOpenCover", "seconds 1");
@@ -361,7 +348,7 @@ public class Levels13Tests
         Game.Do("click 21_laura_room/m_zoneBox", "seconds 1", "click 21_zoom_box/m_zoneTakeOffCover", "seconds 1",
             "click 21_zoom_box/m_zoneTakeScheme", "seconds 2");
         Assert.True(GameState.Has("21_box_cover_off"));
-        Assert.True(Seen("21_zoom_box/m_layerSchemeBig"));
+        Assert.True(Game.Seen("21_zoom_box/m_layerSchemeBig"));
         Game.Do("click 21_zoom_box/m_layerSchemeBig", "seconds 2", "click zoom_border/close_zone", "seconds 1");
         foreach (string picture in new[] { "Family", "Sandman" })
         {
@@ -439,7 +426,7 @@ public class Levels13Tests
         Game.Do("click 23_living_tree/m_zoneZoomMushroom", "seconds 1", "click 23_zoom_mushroom/m_zoneTakeSpreader", "seconds 3");
         Assert.True(Tools.HaveAlive("23_spreader"));
         Assert.Equal("23_living_tree", Game.Top());
-        Assert.False(Seen("23_living_tree/m_layerSpreader"));
+        Assert.False(Game.Seen("23_living_tree/m_layerSpreader"));
         Game.Do("click 23_living_tree/m_zone_zoom_stump", "seconds 1");
         Assert.Equal("23_mg_bottle_glows", Game.Top());
 
@@ -529,7 +516,7 @@ public class Levels13Tests
         Assert.True(Tools.HaveAlive("25_mirror_shard"));
         Assert.True(Tools.HaveAlive("25_idol_sign"));
         Assert.Equal("25_dreamworld_5", Game.Top());
-        Assert.False(Seen("25_dreamworld_5/m_layerMirrorShard"));
+        Assert.False(Game.Seen("25_dreamworld_5/m_layerMirrorShard"));
         if (GameState.Has("25_mg_dynamite_complete"))
             Assert.False(Game.ZoneVisible("25_dreamworld_5/m_portalMgDynamite"));
         else
@@ -596,7 +583,7 @@ public class Levels13Tests
         Game.Screen("27_zoom_amusement");
         Game.Do("click 27_zoom_amusement/m_zoneTakeNailPin", "seconds 3");
         Assert.True(Tools.HaveAlive("27_nail_pin"));
-        Assert.False(Seen("27_zoom_amusement/m_layerNailPin"));
+        Assert.False(Game.Seen("27_zoom_amusement/m_layerNailPin"));
 
         Game.Screen("27_zoom_card_reader");
         Game.Do("click 27_zoom_card_reader/m_zoneTakeCoinCooper", "seconds 2");

@@ -10,12 +10,7 @@ public class Levels28Tests
         Game.Do("click " + zone, "seconds 3");
         Assert.True(Tools.HaveAlive(tool), tool);
         Assert.True(Tools.Get(tool).pieces == 1 || Tools.Get(tool).piecesFound == pieces + 1, tool);
-        Assert.False(Shown(layer), layer);
-    }
-
-    static string Tip
-    {
-        get { return Game.Find("m_tipText").GetComponent<TextMesh>().text; }
+        Assert.False(Game.Seen(layer), layer);
     }
 
     static string Tips(string key)
@@ -26,20 +21,6 @@ public class Levels28Tests
     static void Hinted(string zone)
     {
         Assert.Equal((Vector2)Game.Find(zone).transform.position, Scene.CurrentScene.HintCandidate());
-    }
-
-    // A found tool's sprite flies to the inventory and is destroyed there; a zone has no renderer.
-    static bool Shown(string name)
-    {
-        try
-        {
-            GameElement element = Game.Find(name).GetComponent<GameElement>();
-            return Game.Shown(name) && (element == null || element.visible);
-        }
-        catch (System.ArgumentException)
-        {
-            return false;
-        }
     }
 
     [Fact]
@@ -54,7 +35,7 @@ public class Levels28Tests
         Assert.Equal("28_zoom_glass", Game.Top());
         Game.Give("26_brick", "28_winch_handle");
         Game.Apply("28_winch_handle", "m_zoneApplyBrick");
-        Assert.Contains(Tip, new[] { Tips("wrong_tool_1"), Tips("wrong_tool_2"), Tips("wrong_tool_3") });
+        Assert.Contains(Game.Tip(), new[] { Tips("wrong_tool_1"), Tips("wrong_tool_2"), Tips("wrong_tool_3") });
         Assert.True(Tools.HaveAlive("28_winch_handle"));
         Hinted("m_zoneApplyBrick");
         Game.Apply("26_brick", "m_zoneApplyBrick");
@@ -63,8 +44,8 @@ public class Levels28Tests
         Take("m_zoneTakeBatOrnament", "28_bat_ornament", "m_layerBatOrnament");
         Game.Do("seconds 3");
         Assert.Equal("28_game_machines", Game.Top());
-        Assert.True(Shown("m_layerGlassSecond"));
-        Assert.False(Shown("m_zoneZoomGlass"));
+        Assert.True(Game.Seen("m_layerGlassSecond"));
+        Assert.False(Game.Seen("m_zoneZoomGlass"));
 
         Game.Do("click m_zoneZoomPlug", "seconds 1");
         Game.Give("27_wire");
@@ -72,8 +53,8 @@ public class Levels28Tests
         Assert.True(GameState.Has("28_wire_applied"));
         Game.Do("seconds 3");
         Assert.Equal("28_game_machines", Game.Top());
-        Assert.True(Shown("m_layerWire"));
-        Assert.True(Shown("m_portalMgMario"));
+        Assert.True(Game.Seen("m_layerWire"));
+        Assert.True(Game.Seen("m_portalMgMario"));
         Game.Do("click m_portalMgMario", "frames 10");
         Assert.Equal("28_mg_mario", Application.loadedLevelName);
 
@@ -83,11 +64,11 @@ public class Levels28Tests
         Game.Do("seconds 3", "click m_zoneZoomCash", "seconds 1");
         Assert.Equal("28_zoom_cash", Game.Top());
         Game.Do("click m_zoneOpenHandle", "seconds 1");
-        Assert.True(Shown("m_layerHandleOpened"));
+        Assert.True(Game.Seen("m_layerHandleOpened"));
         Take("m_zoneTakeDollar", "28_dollar", "m_layerDollar");
         Take("m_zoneTakeCoinGold", "28_gold_coin", "m_layerCoinGold");
         Assert.Equal("28_game_machines", Game.Top());
-        Assert.False(Shown("m_zoneZoomCash"));
+        Assert.False(Game.Seen("m_zoneZoomCash"));
         GameState.Remove("28_mg_mario_complete");
         Game.Do("click portal_back", "frames 10");
         Assert.Equal("26_amusement_entrance", Game.Top());
@@ -97,7 +78,7 @@ public class Levels28Tests
     public void ScaryRoom()
     {
         Game.Load("29_scary_room");
-        Assert.False(Shown("m_zoneZoomWinch"));
+        Assert.False(Game.Seen("m_zoneZoomWinch"));
         Game.Do("click m_zoneZoomSwitch", "seconds 1");
         Assert.Equal("29_zoom_switch", Game.Top());
         Game.Give("26_switch");
@@ -106,7 +87,7 @@ public class Levels28Tests
         Game.Do("click m_zonePushSwitch", "seconds 4");
         Assert.True(GameState.Has("29_light_switch_on"));
         Assert.Equal("29_scary_room", Game.Top());
-        Assert.True(Shown("m_zoneZoomWinch") && Shown("m_portalMgColorWays") && Shown("m_zoneZoomWall"));
+        Assert.True(Game.Seen("m_zoneZoomWinch") && Game.Seen("m_portalMgColorWays") && Game.Seen("m_zoneZoomWall"));
 
         Game.Do("click m_zoneZoomWinch", "seconds 1");
         Game.Give("28_winch_handle");
@@ -114,7 +95,7 @@ public class Levels28Tests
         Game.Do("click m_zonePushWinchHandle", "seconds 4");
         Assert.True(GameState.Has("29_sump_open"));
         Assert.Equal("29_scary_room", Game.Top());
-        Assert.True(Shown("m_zoneZoomWell"));
+        Assert.True(Game.Seen("m_zoneZoomWell"));
 
         Game.Do("click m_zoneZoomWell", "seconds 1");
         Take("m_zoneTakeArrow", "29_arrow", "29_zoom_well/m_layerArrow");
@@ -123,9 +104,9 @@ public class Levels28Tests
         Game.Do("click m_zonePushArrow", "seconds 3");
         Assert.True(GameState.Has("29_zoom_wall_done"));
         Assert.Equal("29_scary_room", Game.Top());
-        Assert.True(Shown("m_layerArrow"));
+        Assert.True(Game.Seen("m_layerArrow"));
         Game.Do("seconds 3");
-        Assert.True(Shown("m_zoneZoomCerber"));
+        Assert.True(Game.Seen("m_zoneZoomCerber"));
 
         Game.Do("click m_portalMgColorWays", "frames 10");
         Assert.Equal("29_mg_color_ways", Application.loadedLevelName);
@@ -143,7 +124,7 @@ public class Levels28Tests
         Assert.Equal("29_zoom_dracula", Game.Top());
         Game.Do("click portal_back", "frames 10");
         Assert.Equal("29_scary_room", Game.Top());
-        Assert.True(Shown("m_layerCoffinOpened"));
+        Assert.True(Game.Seen("m_layerCoffinOpened"));
 
         Game.Do("click m_zoneZoomWell", "seconds 1");
         Game.Apply("29_rope", "m_zoneApplyRope");
@@ -155,7 +136,7 @@ public class Levels28Tests
         Game.Do("seconds 4");
         Assert.True(Tools.HaveAlive("29_connectors"));
         Assert.Equal("29_scary_room", Game.Top());
-        Assert.True(Shown("m_layerLightBone"));
+        Assert.True(Game.Seen("m_layerLightBone"));
     }
 
     [Fact]
@@ -168,8 +149,8 @@ public class Levels28Tests
         Assert.True(GameState.Has("30_lantern_opened"));
         Take("m_zoneTakeWick", "30_wick", "m_layerWick");
         Assert.Equal("30_square", Game.Top());
-        Assert.True(Shown("m_layerLanternOpen"));
-        Assert.False(Shown("m_zoneZoomLantern"));
+        Assert.True(Game.Seen("m_layerLanternOpen"));
+        Assert.False(Game.Seen("m_zoneZoomLantern"));
 
         Game.Do("click m_zoneZoomCorner", "seconds 1");
         Game.Give("31_secateurs");
@@ -209,7 +190,7 @@ public class Levels28Tests
         Take("m_zoneTakeBolt", "31_bolt", "m_layerBolt");
         Assert.True(GameState.Has("31_zoom_block_unused"));
         Assert.Equal("31_scaffold", Game.Top());
-        Assert.True(Shown("m_zoneTipBlock"));
+        Assert.True(Game.Seen("m_zoneTipBlock"));
 
         Game.Give("34_acid");
         Game.Do("click m_zoneZoomGuillotine", "seconds 1");
@@ -217,7 +198,7 @@ public class Levels28Tests
         Assert.True(GameState.Has("31_guillotine_open"));
         Game.Do("seconds 2");
         Assert.Equal("31_scaffold", Game.Top());
-        Assert.False(Shown("m_layerIronBar"));
+        Assert.False(Game.Seen("m_layerIronBar"));
         Assert.True(GameState.Has("31_laura_saved"));
 
         Game.Do("click m_zoneZoomBasket", "seconds 1", "click m_zoneTakeDiaryPage", "seconds 1", "click postcard_chapter_10", "seconds 2");
@@ -236,10 +217,10 @@ public class Levels28Tests
         for (int i = 0; i < 3; i++)
             Hinted("m_zoneTakeOffStrawFirst");
         Game.Do("click m_zoneTakeOffStrawFirst", "frames 10", "click m_zoneTakeOffStrawSecond", "frames 10");
-        Assert.False(Shown("m_layerStrawFirst") || Shown("m_layerStrawSecond"));
+        Assert.False(Game.Seen("m_layerStrawFirst") || Game.Seen("m_layerStrawSecond"));
         Take("m_zoneTakeOilCan", "32_oil_can", "m_layerOilCan");
         Assert.Equal("32_broken_cart", Game.Top());
-        Assert.False(Shown("m_zoneZoomStraw"));
+        Assert.False(Game.Seen("m_zoneZoomStraw"));
         Follow("32_broken_cart", "portal_back", "30_square");
     }
 
@@ -247,7 +228,7 @@ public class Levels28Tests
     public void Basement()
     {
         Game.Load("33_basement");
-        Assert.False(Shown("m_portalForward"));
+        Assert.False(Game.Seen("m_portalForward"));
         Game.Do("click m_zoneZoomBrick", "seconds 1");
         Assert.Equal("33_zoom_brick", Game.Top());
         Take("m_zoneTakeFlint", "33_flintstone", "m_layerFlint");
@@ -260,12 +241,12 @@ public class Levels28Tests
         Game.Apply("32_oil_can", "m_zoneApplyOilCan");
         Assert.True(GameState.Has("33_rust_remove"));
         Game.Apply("31_bolt", "m_zoneApplyBolt");
-        Assert.True(Shown("33_zoom_lock/m_layerBolt"));
+        Assert.True(Game.Seen("33_zoom_lock/m_layerBolt"));
         Game.Do("click m_zoneOpenDoor", "seconds 3");
         Assert.True(GameState.Has("33_open_door"));
         Assert.Equal("33_basement", Game.Top());
-        Assert.False(Shown("m_layerLockRust"));
-        Assert.True(Shown("m_portalForward"));
+        Assert.False(Game.Seen("m_layerLockRust"));
+        Assert.True(Game.Seen("m_portalForward"));
         Game.Do("click m_portalForward", "frames 10");
         Assert.Equal("34_alchemy_room", Game.Top());
         Follow("33_basement", "portal_back", "30_square");
@@ -283,11 +264,11 @@ public class Levels28Tests
         Assert.Equal("34_zoom_table", Game.Top());
         Take("m_zoneTakePowderPink", "34_powder_pink", "34_zoom_table/m_layerPowderPink");
         Game.Do("click m_zoneScheme", "seconds 1");
-        Assert.True(Shown("m_layerScheme"));
+        Assert.True(Game.Seen("m_layerScheme"));
         Game.Do("click m_layerScheme", "seconds 1");
-        Assert.False(Shown("m_layerScheme"));
+        Assert.False(Game.Seen("m_layerScheme"));
         Game.Do("click close_zone", "seconds 2");
-        Assert.False(Shown("34_alchemy_room/m_layerPowderPink"));
+        Assert.False(Game.Seen("34_alchemy_room/m_layerPowderPink"));
         Game.Do("click m_zoneZoomWindow", "seconds 1");
         Take("m_zoneTakeGreenPencil", "34_green_pencil", "m_layerGreenPencil");
         Take("m_zoneTakePowderBlue", "34_powder_blue", "m_layerPowderBlue");
@@ -296,8 +277,8 @@ public class Levels28Tests
         Assert.True(GameState.Has("34_open_grate"));
         Game.Do("seconds 4");
         Assert.Equal("34_alchemy_room", Game.Top());
-        Assert.False(Shown("m_layerLock"));
-        Assert.True(Shown("m_portalMgAlchemy"));
+        Assert.False(Game.Seen("m_layerLock"));
+        Assert.True(Game.Seen("m_portalMgAlchemy"));
 
         Game.Do("click m_portalMgAlchemy", "seconds 1");
         Assert.Equal("34_mg_alchemy", Game.Top());
@@ -340,13 +321,13 @@ public class Levels28Tests
         Game.Do("click m_zoneZoomRollingStone", "seconds 1");
         Take("m_zoneTakeSeeds", "36_seeds", "m_layerSeeds");
         Assert.Equal("36_well", Game.Top());
-        Assert.False(Shown("m_zoneZoomRollingStone"));
+        Assert.False(Game.Seen("m_zoneZoomRollingStone"));
 
         Game.Do("click m_zoneZoomWell", "frames 10");
         Assert.Equal("36_zoom_well", Game.Top());
         Game.Give("38_rope", "38_lightning_stick");
         Game.Apply("38_rope", "m_zoneApplyLightningStick");
-        Assert.Equal(Tips("36_rope_for_tim"), Tip);
+        Assert.Equal(Tips("36_rope_for_tim"), Game.Tip());
         Game.Apply("38_lightning_stick", "m_zoneApplyLightningStick");
         Assert.True(GameState.Has("36_lightning_stick_applied"));
         Take("m_zoneTakeBeetle", "35_beetle", "m_layerBeetle");
@@ -356,12 +337,12 @@ public class Levels28Tests
         Game.Do("click m_zoneZoomRope", "seconds 1");
         Game.Apply("38_rope", "m_zoneApplyRope");
         Assert.True(GameState.Has("36_rope_applied"));
-        Assert.True(Shown("36_well/m_layerRope"));
+        Assert.True(Game.Seen("36_well/m_layerRope"));
         Game.Do("click m_zoneHelpTim", "seconds 2");
         Assert.True(GameState.Has("36_help_tim"));
         Game.Do("click m_zoneTim", "seconds 2");
         Assert.True(GameState.Has("36_tim_disappear"));
-        Assert.True(Shown("m_zoneZoomShovel"));
+        Assert.True(Game.Seen("m_zoneZoomShovel"));
 
         Game.Do("click m_zoneZoomWell", "frames 10");
         Game.Give("39_empty_bucket");
@@ -370,7 +351,7 @@ public class Levels28Tests
         Take("m_zoneTakeWater", "36_water", "m_layerBucketEmpty");
         Assert.True(GameState.Has("36_zoom_well_unused"));
         Assert.Equal("36_well", Game.Top());
-        Assert.False(Shown("m_zoneZoomWell"));
+        Assert.False(Game.Seen("m_zoneZoomWell"));
 
         Game.Do("click m_zoneZoomShovel", "seconds 1");
         Game.Do("click m_zoneTakeDreamcatcher", "seconds 2");
@@ -391,11 +372,11 @@ public class Levels28Tests
         Assert.True(GameState.Has("37_snake_getout"));
         Game.Do("seconds 2");
         Assert.Equal("37_tree", Game.Top());
-        Assert.True(Shown("m_zoneApplyWater") && Shown("m_animationLauraSitting"));
+        Assert.True(Game.Seen("m_zoneApplyWater") && Game.Seen("m_animationLauraSitting"));
         Game.Give("36_water");
         Hinted("m_zoneApplyWater");
         Game.Apply("36_water", "m_zoneApplyWater");
-        Assert.True(Shown("m_layerBucketWithWater") && Shown("m_layerDreamcatcher"));
+        Assert.True(Game.Seen("m_layerBucketWithWater") && Game.Seen("m_layerDreamcatcher"));
         Game.Do("click m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("37_take_dreamcatcher_part_10") && GameState.Has("dreamcatcher_part10"));
         Assert.Equal(GameState.Has("36_take_dreamcatcher_part_9") ? "24_dreamworld_4" : "37_tree", Game.Top());
@@ -406,7 +387,7 @@ public class Levels28Tests
     public void TuaregVillage()
     {
         Game.Load("38_tuareg_village");
-        Assert.False(Shown("m_portalForwardTuaregHouseInside"));
+        Assert.False(Game.Seen("m_portalForwardTuaregHouseInside"));
         Game.Do("click m_zoneZoomSnag", "seconds 1");
         Assert.Equal("38_zoom_snag", Game.Top());
         Take("m_zoneTakeFlask", "38_flask", "m_layerFlask");
@@ -423,8 +404,8 @@ public class Levels28Tests
         Assert.True(GameState.Has("38_open_door"));
         Game.Do("seconds 2");
         Assert.Equal("38_tuareg_village", Game.Top());
-        Assert.False(Shown("m_layerSand"));
-        Assert.True(Shown("m_portalForwardTuaregHouseInside"));
+        Assert.False(Game.Seen("m_layerSand"));
+        Assert.True(Game.Seen("m_portalForwardTuaregHouseInside"));
         Game.Do("click m_portalForwardTuaregHouseInside", "frames 10");
         Assert.Equal("39_tuareg_house_inside", Game.Top());
     }
@@ -433,12 +414,12 @@ public class Levels28Tests
     public void TuaregHouseInside()
     {
         Game.Load("39_tuareg_house_inside");
-        Assert.False(Shown("m_zoneZoomScheme"));
+        Assert.False(Game.Seen("m_zoneZoomScheme"));
         Take("m_zoneTakeEmptyBucket", "39_empty_bucket", "m_layerEmptyBucket");
         Assert.True(GameState.Has("39_take_empty_bucket"));
         Hinted("m_zoneTakeOffBlind");
         Game.Do("click m_zoneTakeOffBlind", "seconds 1");
-        Assert.True(Shown("m_layerBlindOpen") && Shown("m_zoneZoomScheme"));
+        Assert.True(Game.Seen("m_layerBlindOpen") && Game.Seen("m_zoneZoomScheme"));
 
         Game.Do("click m_zoneZoomScheme", "seconds 1");
         Assert.Equal("39_zoom_scheme", Game.Top());
@@ -448,8 +429,8 @@ public class Levels28Tests
         Take("m_zoneTakeBeetle", "35_beetle", "39_zoom_scheme/m_layerBeetle");
         Assert.True(GameState.Has("39_take_beetle"));
         Game.Do("click close_zone", "seconds 2");
-        Assert.True(Shown("m_layerHole"));
-        Assert.False(Shown("39_tuareg_house_inside/m_layerBeetle"));
+        Assert.True(Game.Seen("m_layerHole"));
+        Assert.False(Game.Seen("39_tuareg_house_inside/m_layerBeetle"));
 
         Game.Do("click m_zoneZoomTable", "frames 10");
         Assert.Equal("39_zoom_table", Game.Top());
@@ -461,7 +442,7 @@ public class Levels28Tests
         Game.Apply("38_flask", "m_zoneApplyFlask");
         Assert.True(GameState.Has("39_flask_applied"));
         Game.Apply("36_water", "m_zoneApplyFunnel");
-        Assert.Equal(Tips("39_wrong_water_apply"), Tip);
+        Assert.Equal(Tips("39_wrong_water_apply"), Game.Tip());
         Game.Apply("38_funnel", "m_zoneApplyFunnel");
         Game.Apply("36_water", "m_zoneApplyWater");
         Assert.True(GameState.Has("39_water_applied"));
@@ -479,7 +460,7 @@ public class Levels28Tests
         Game.Do("seconds 2", "click m_zoneTakeAntiSnakePotion", "seconds 3");
         Assert.True(Tools.HaveAlive("39_anti_snake_potion") && GameState.Has("39_zoom_table_unused"));
         Assert.Equal("39_tuareg_house_inside", Game.Top());
-        Assert.False(Shown("m_zoneZoomTable"));
+        Assert.False(Game.Seen("m_zoneZoomTable"));
         Follow("39_tuareg_house_inside", "portal_back", "38_tuareg_village");
     }
 
@@ -489,7 +470,7 @@ public class Levels28Tests
         Game.Load("40_arena");
         Game.Do("click m_zoneShowBenny", "seconds 3");
         Assert.True(GameState.Has("40_show_benny"));
-        Assert.True(Shown("m_animationBennyIdle") && Shown("m_zoneTipBenny"));
+        Assert.True(Game.Seen("m_animationBennyIdle") && Game.Seen("m_zoneTipBenny"));
 
         Game.Do("click m_zoneZoomMirror", "seconds 1");
         Assert.Equal("40_zoom_mirror", Game.Top());
@@ -497,8 +478,8 @@ public class Levels28Tests
         Game.Apply("25_mirror_shard", "m_zoneApplyMirrorShard");
         Assert.True(GameState.Has("40_mirror_shard_applied"));
         Assert.Equal("40_arena", Game.Top());
-        Assert.True(Shown("m_layerMirror"));
-        Assert.False(Shown("m_layerMirrorBroken"));
+        Assert.True(Game.Seen("m_layerMirror"));
+        Assert.False(Game.Seen("m_layerMirrorBroken"));
 
         Game.Do("click m_zoneZoomArena", "seconds 1");
         Take("m_zoneTakeBrownPencil", "40_brown_pencil", "m_layerBrownPencil");
@@ -508,20 +489,20 @@ public class Levels28Tests
         Game.Do("seconds 3");
         Assert.Equal("40_arena", Game.Top());
         Assert.True(GameState.Has("40_rocks_game_enable") && GameState.Has("40_stones_up"));
-        Assert.True(Shown("m_layerCrystal"));
+        Assert.True(Game.Seen("m_layerCrystal"));
 
         // The rocks' puzzle (each rock to its place, from the mirror's end) opens 40_zoom_laura and 40_zoom_benny.
         for (int i = 4; i >= 0; i--)
             Game.Do("drag m_rocks_" + i + " m_rocksZones_" + i, "seconds 1");
         Assert.True(GameState.Has("show_stone_light_0") && GameState.Has("40_show_benny_zone") && GameState.Has("40_show_laura_zone"));
         Game.Load("40_arena");
-        Assert.True(Shown("m_zoneZoomBenny"));
+        Assert.True(Game.Seen("m_zoneZoomBenny"));
         Game.Do("click m_zoneZoomBenny", "frames 10");
         Assert.Equal("40_zoom_benny", Game.Top());
         Game.Do("seconds 1", "click m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("40_zoom_benny_unused") && GameState.Has("dreamcatcher_part13"));
         Assert.Equal("40_arena", Game.Top());
-        Assert.False(Shown("m_zoneZoomBenny") || Shown("m_animationBennyIdle"));
+        Assert.False(Game.Seen("m_zoneZoomBenny") || Game.Seen("m_animationBennyIdle"));
 
         Game.Load("40_zoom_laura");
         Game.Do("click m_zoneZoomHand", "seconds 1");

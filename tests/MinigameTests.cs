@@ -4,19 +4,6 @@ using Xunit;
 
 public class MinigameTests
 {
-    // The inventory shows a few slots: the tools other tests left in it are used up first, so the one dragged is shown.
-    static void Drag(string tool, string zone, int pieces = 0)
-    {
-        foreach (Tool other in Tools.GetAllAlive().Where(t => t.name != tool))
-            other.state = 0;
-        for (int i = 1; i <= pieces; i++)
-            Tools.Add(tool + "#" + i);
-        if (pieces == 0 && !Tools.HaveAlive(tool))
-            Tools.Add(tool);
-        InventoryPanel.Reload(true);
-        Game.Do("frames 30", "drag tool_" + tool + " " + zone);
-    }
-
     static void DragTo(string name, Vector2 to)
     {
         Vector2 from = Host.ScreenPointOf(Game.Find(name));
@@ -62,8 +49,7 @@ public class MinigameTests
     public void Rotations04()
     {
         Load("04_mg_rotations");
-        Drag("03_medals", "04_mg_rotations/m_zoneApplyMedals", 4);
-        Game.Do("seconds 1");
+        Game.Apply("03_medals", "04_mg_rotations/m_zoneApplyMedals");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("04_mg_rotations/m_caps_0"));
         Game.Do("click m_caps_0", "click m_caps_1", "click m_caps_2");
@@ -98,8 +84,7 @@ public class MinigameTests
     public void Wheels07()
     {
         Load("07_mg_wheels");
-        Drag("06_ring", "07_mg_wheels/m_zoneApplyGears", 2);
-        Game.Do("seconds 1");
+        Game.Apply("06_ring", "07_mg_wheels/m_zoneApplyGears");
         Assert.True(GameState.Has("07_gears_solved"));
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         // The player turns the big gear by its teeth (120 px from its axle), anticlockwise, until the gears align.
@@ -124,8 +109,8 @@ public class MinigameTests
     public void Oscillograph101()
     {
         Load("101_mg_oscillograph");
-        Drag("102_microscheme", "101_mg_oscillograph/m_zone_apply_chip");
-        Game.Do("seconds 2");
+        Game.Apply("102_microscheme", "101_mg_oscillograph/m_zone_apply_chip");
+        Game.Do("seconds 1");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("101_mg_oscillograph/m_chip"));
         // A slider's knob sets its value by its x within the slider's range (200), and the value moves its circle along its path.
@@ -157,7 +142,7 @@ public class MinigameTests
     public void Magnets103()
     {
         Load("103_mg_magnets");
-        Drag("104_magnet", "103_mg_magnets/m_zoneApplyMagnet");
+        Game.Apply("104_magnet", "103_mg_magnets/m_zoneApplyMagnet");
         Game.Do("frames 5");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("103_mg_magnets/m_magnetsNeedToHide_0"));
@@ -203,11 +188,10 @@ public class MinigameTests
     public void Trafaret19()
     {
         Load("19_mg_trafaret");
-        Drag("19_mask", "19_mg_trafaret/m_zonePapper");
+        Game.Apply("19_mask", "19_mg_trafaret/m_zonePapper");
         Assert.False(GameState.Has("19_apply_mask"));
-        Drag("19_paper_sheet", "19_mg_trafaret/m_zonePapper");
-        Drag("19_mask", "19_mg_trafaret/m_zoneTrafaret");
-        Game.Do("seconds 1");
+        Game.Apply("19_paper_sheet", "19_mg_trafaret/m_zonePapper");
+        Game.Apply("19_mask", "19_mg_trafaret/m_zoneTrafaret");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         DragTo("19_mg_trafaret/m_trafaret", new Vector2(500f, 300f));
         Assert.False(GameState.Has("19_rebus_solve"));
@@ -228,7 +212,7 @@ public class MinigameTests
         Load("08_mg_bells");
         Game.Do("click 08_mg_bells/m_zoneTakeGardenShears", "seconds 2");
         Assert.True(Tools.HaveAlive("08_garden_shears"));
-        Drag("08_piano_key", "08_mg_bells/m_zoneApplyPianoKey");
+        Game.Apply("08_piano_key", "08_mg_bells/m_zoneApplyPianoKey");
         Game.Do("frames 5");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         // Each mark is struck, in turn, by the key of its colour while it passes under the hammers (x 400..620).
@@ -264,8 +248,8 @@ public class MinigameTests
         Load("15_mg_labirinth");
         Game.Do("seconds 1");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Drag("14_octopus", "15_mg_labirinth/m_zone_apply_octopus", 2);
-        Game.Do("seconds 2");
+        Game.Apply("14_octopus", "15_mg_labirinth/m_zone_apply_octopus");
+        Game.Do("seconds 1");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         // One quick move from above the wheel's centre to its left: the stand-in's physics meets the walls by their
         // axis-aligned bounds, exact only at quarter turns.
@@ -295,8 +279,8 @@ public class MinigameTests
         Load("24_mg_towers");
         GameState.Remove("24_right_wall_opened");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Drag("25_idol_sign", "24_mg_towers/m_zoneApplyIdolSign");
-        Game.Do("seconds 3");
+        Game.Apply("25_idol_sign", "24_mg_towers/m_zoneApplyIdolSign");
+        Game.Do("seconds 2");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         // The blocks as the player sees them: seven columns (x 90 + 140 * i) of block indexes, bottom first.
         var blocks = Enumerable.Range(0, 25).Select(i => Game.Get<MG22_Towers_Block>("24_mg_towers/m_blocks_" + i)).ToArray();
@@ -374,8 +358,8 @@ public class MinigameTests
     {
         Load("25_mg_dynamite");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Drag("24_dynamite", "25_mg_dynamite/m_zoneApplyDynamite");
-        Game.Do("seconds 2");
+        Game.Apply("24_dynamite", "25_mg_dynamite/m_zoneApplyDynamite");
+        Game.Do("seconds 1");
         // The wires start in colour order; each light wants its three slots plugged with the colours SwichLightBotton names.
         Game.Do("drag m_wires_2 m_zones_apply_wire_0", "seconds 1", "drag m_wires_6 m_zones_apply_wire_1", "seconds 1", "drag m_wires_7 m_zones_apply_wire_2", "seconds 1");
         Assert.True((bool)GameState.Get("25_dynamite_left_switch_on"));
@@ -390,8 +374,8 @@ public class MinigameTests
     {
         Load("102_mg_microcircuit");
         Assert.False(Game.Shown("102_mg_microcircuit/m_movableParts_0"));
-        Drag("101_broken_microscheme", "102_mg_microcircuit/m_zoneApplyBrokenChip");
-        Game.Do("seconds 2");
+        Game.Apply("101_broken_microscheme", "102_mg_microcircuit/m_zoneApplyBrokenChip");
+        Game.Do("seconds 1");
         Assert.True(Game.Shown("102_mg_microcircuit/m_movableParts_0"));
         // A cell of the board between the code's light borders (11x11, row 0 at the top); part 0 is the receiver, 1..4 turn the lights to it.
         System.Func<int, int, Vector2> cell = (x, y) => new Vector2(276.8f + (x + .5f) * 52.24f, 647.4f - (y + .5f) * 44.9f);
@@ -414,8 +398,8 @@ public class MinigameTests
     public void Fluids102()
     {
         Load("102_mg_fluids");
-        Drag("101_test_tube", "102_mg_fluids/m_zoneApplyTube", 3);
-        Game.Do("seconds 2");
+        Game.Apply("101_test_tube", "102_mg_fluids/m_zoneApplyTube");
+        Game.Do("seconds 1");
         Assert.True(GameState.Has("102_mg_tubes_inserted"));
         Game.Do("click 102_mg_fluids/m_tube_cyan", "click 102_mg_fluids/m_zoneColbe", "seconds 1");
         Assert.True(Game.Shown("102_mg_fluids/m_reactAnims_0"));
@@ -435,8 +419,8 @@ public class MinigameTests
     {
         Load("105_mg_slingshot");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Drag("104_slingshot_gum", "105_mg_slingshot/m_zoneApplySlingshot");
-        Game.Do("seconds 2");
+        Game.Apply("104_slingshot_gum", "105_mg_slingshot/m_zoneApplySlingshot");
+        Game.Do("seconds 1");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("105_mg_slingshot/m_angrySprite_5"));
         Assert.False(Game.Shown("105_mg_slingshot/m_angrySprite_6"));
@@ -480,10 +464,9 @@ public class MinigameTests
     public void Planets111()
     {
         Load("111_mg_planets");
-        Drag("106_planets", "111_mg_planets/m_applyPlanets", 3);
+        Game.Apply("106_planets", "111_mg_planets/m_applyPlanets");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Drag("106_sun", "111_mg_planets/m_applySun");
-        Game.Do("seconds 1");
+        Game.Apply("106_sun", "111_mg_planets/m_applySun");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         // The zones' indexes and places and the planets' indexes of the real scene; the planets stand at their places.
         var zones = Enumerable.Range(0, 8).Select(i => Game.Get<mg111_zone>("111_mg_planets/m_planetZones_" + i)).ToArray();
@@ -517,13 +500,11 @@ public class MinigameTests
         Load("23_mg_bottle_glows");
         Game.Do("click 23_mg_bottle_glows/m_zone_get_Clow_head_piece", "seconds 2");
         Assert.True(GameState.Has("23_take_clown_part"));
-        Drag("22_sleeping_benny", "23_mg_bottle_glows/m_zoneApplySleepingBenny");
-        Game.Do("seconds 1");
+        Game.Apply("22_sleeping_benny", "23_mg_bottle_glows/m_zoneApplySleepingBenny");
         Assert.True(GameState.Has("23_show_sleeping_benny"));
         Game.Do("click 23_mg_bottle_glows/m_zonePushLeaf", "seconds 10");
         Game.Do("click 23_mg_bottle_glows/m_zone_web", "seconds 3");
-        Drag("22_bottle", "23_mg_bottle_glows/m_zone_bottle");
-        Game.Do("seconds 1");
+        Game.Apply("22_bottle", "23_mg_bottle_glows/m_zone_bottle");
         // The bottle's inside, a trigger of the real scene, here over the whole placeholder.
         var bottle = new GameObject("BottleTrigger") { layer = 2 };
         bottle.transform.parent = Game.Find("23_mg_bottle_glows").transform;

@@ -33,8 +33,8 @@ public class MovieTests
         try
         {
             Game.Load("00_intro");
-            Assert.Equal("Once upon a time", Game.Find("Subtitle text").GetComponent<TextMesh>().text);
-            Assert.Equal("00_intro", App.screenStack.Top().name);
+            Assert.Equal("Once upon a time", Game.Text("Subtitle text"));
+            Assert.Equal("00_intro", Game.Top());
 
             Game.Do("click intro_w768", "frames 10");
 
@@ -54,13 +54,13 @@ public class MovieTests
         GameState.Remove("101_laura_first_dialog");
         GameState.Remove("101_laboratory_m_zoneLauraFirst_done");
         Game.Load("101_laboratory");
-        Assert.False(Game.Find("101_laboratory/m_portalForward").GetComponent<ActiveZone>().visible);
+        Assert.False(Game.ZoneVisible("101_laboratory/m_portalForward"));
 
         Game.Do("click 101_laboratory/m_zoneLauraFirst", "seconds 1");
 
         Assert.True(GameState.Has("101_laura_first_dialog"));
-        Assert.True(Game.Find("101_laboratory/m_portalForward").GetComponent<ActiveZone>().visible);
-        Assert.True(Game.Find("101_laboratory/m_zoneZoomShelf").GetComponent<ActiveZone>().visible);
+        Assert.True(Game.ZoneVisible("101_laboratory/m_portalForward"));
+        Assert.True(Game.ZoneVisible("101_laboratory/m_zoneZoomShelf"));
     }
 
     [Fact]
@@ -69,12 +69,12 @@ public class MovieTests
         Game.Load("77_outro");
         Game.Do("seconds 6");
         Assert.True(GameState.Has("STANDART_GAME_HAS_COMPLETE"));
-        Assert.Equal("credits", App.screenStack.Top().name);
+        Assert.Equal("credits", Game.Top());
 
         Game.Load("177_outro");
         Game.Do("seconds 1");
         Assert.True(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
-        Assert.Equal("credits", App.screenStack.Top().name);
+        Assert.Equal("credits", Game.Top());
         GameState.Remove("STANDART_GAME_HAS_COMPLETE");
         GameState.Remove("COLLECTORS_GAME_HAS_COMPLETE");
     }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isEditor { get { return false; } }
         public static string dataPath { get; private set; }
-        public static string persistentDataPath { get { return Path.Combine(Path.GetTempPath(), "UnityPersistentData"); } }
         public static string loadedLevelName { get; internal set; }
 
         internal static void Reset(string path)
@@ -70,7 +69,6 @@ namespace UnityEngine
         public static bool showCursor { get; set; }
 
         public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 
         internal static void Reset()
         {

@@ -44,7 +44,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
 
-        public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy { get { return !m_asset && m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public void SetActive(bool value) { Host.ChangeActive(this, () => m_activeSelf = value); }
@@ -327,12 +326,6 @@ namespace UnityEngine
             Host.s_invokes.Add(new Host.Invocation { m_owner = this, m_method = methodName, m_time = Time.time + time, m_repeat = repeatRate });
         }
 
-        public void CancelInvoke() { Host.s_invokes.RemoveAll(i => i.m_owner == this); }
-
-        public void CancelInvoke(string methodName) { Host.s_invokes.RemoveAll(i => i.m_owner == this && i.m_method == methodName); }
-
-        public bool IsInvoking(string methodName) { return Host.s_invokes.Any(i => i.m_owner == this && i.m_method == methodName); }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var c = new Coroutine { m_owner = this, m_routine = routine };
@@ -340,8 +333,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-
-        public void StopCoroutine(IEnumerator routine) { Host.s_coroutines.RemoveAll(c => c.m_owner == this && c.m_routine == routine); }
     }
 
     public class YieldInstruction { }

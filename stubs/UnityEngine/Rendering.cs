@@ -233,7 +233,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float aspect { get; set; } = 4f / 3f;
-        public float near { get; set; } = 0.3f;
         public float far { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
@@ -241,23 +240,7 @@ namespace UnityEngine
         public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }
 
-        float Scale { get { return 2f * orthographicSize / Screen.height; } }
-
         public void Render() { }
-
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            Vector3 c = transform.position;
-            return new Vector3(c.x + (p.x - Screen.width / 2f) * Scale, c.y + (p.y - Screen.height / 2f) * Scale, c.z + p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((p.x - c.x) / Scale + Screen.width / 2f, (p.y - c.y) / Scale + Screen.height / 2f, p.z - c.z);
-        }
-
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, near)), Vector3.forward); }
     }
 
     public static class GUI

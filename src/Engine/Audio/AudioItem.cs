@@ -76,7 +76,6 @@ public class AudioItem : MonoBehaviour
 
     void Update()
     {
-        Refresh();
         if (m_playing && !m_source.isPlaying)
         {
             m_playing = false;

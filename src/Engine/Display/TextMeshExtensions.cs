@@ -67,19 +67,7 @@ public static class TextMeshExtensions
     public static List<T> GetObjects<T>(this TextMesh textMesh, bool recursive) where T : Component
     {
         var result = new List<T>();
-        Collect(textMesh.transform, recursive, result);
+        MonoBehaviourEx.CollectObjects(textMesh.transform, recursive, result);
         return result;
-    }
-
-    static void Collect<T>(Transform parent, bool recursive, List<T> result) where T : Component
-    {
-        foreach (Transform child in parent)
-        {
-            T component = child.GetComponent<T>();
-            if (component != null)
-                result.Add(component);
-            if (recursive)
-                Collect(child, true, result);
-        }
     }
 }

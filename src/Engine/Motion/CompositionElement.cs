@@ -21,7 +21,7 @@ public class CompositionElement : Sprite
         CompositionElement element = new GameObject(texture.Substring(texture.LastIndexOf('/') + 1)).AddComponent<CompositionElement>();
         element.width = size.x;
         element.height = size.y;
-        element.Init(Shader.Find("evnodor/Sprites/Normal"), Resources.Load(texture) as Texture);
+        element.Init(Shader.Find(c_defaultShader), Resources.Load(texture) as Texture);
         return element;
     }
 }

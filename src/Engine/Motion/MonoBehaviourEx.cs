@@ -76,7 +76,7 @@ public class MonoBehaviourEx : MonoBehaviour
         return objects;
     }
 
-    static void CollectObjects<T>(Transform parent, bool recursive, List<T> objects) where T : Component
+    internal static void CollectObjects<T>(Transform parent, bool recursive, List<T> objects) where T : Component
     {
         for (int i = 0; i < parent.childCount; i++)
         {

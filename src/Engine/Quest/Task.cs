@@ -216,6 +216,7 @@ public class CompositeTask : Task
     }
 }
 
+// Namespaces that first-commit scenes import (using Tasks; using TI;) and nothing else declares.
 namespace Tasks
 {
 }

@@ -14,12 +14,15 @@ public class MessageDialog : Dialog
     public override void Awake()
     {
         base.Awake();
-        m_text.text = (string)m_args[0];
+        string text = (string)m_args[0];
+        float time = (float)m_args[1];
+        float fade = (float)m_args[2];
+        m_text.text = text;
         m_btnOk.onMouseClick += ok => Close();
-        FadeIn((float)m_args[2]);
-        if ((float)m_args[1] > 0f)
+        FadeIn(fade);
+        if (time > 0f)
         {
-            AddTimer((float)m_args[1], timer => Close());
+            AddTimer(time, timer => Close());
         }
     }
 }
