@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Program
 {
     const string HELP =
-        "commands: click NAME | drag NAME TARGET | rclick NAME | move NAME | key KEYCODE | type TEXT | frames N | seconds S | show | find NAME | quit\n" +
+        "commands: click NAME | drag NAME TARGET | rclick NAME | move NAME | key KEYCODE | type TEXT | focus off|on | frames N | seconds S | show | find NAME | quit\n" +
         "NAME is an object's name or the end of its path (a/b); the shown, nearest one is taken.";
 
     public static int Main(string[] args)
@@ -31,7 +31,10 @@ public static class Program
                 System.Console.WriteLine(e.Message);
             }
         }
-        System.Console.WriteLine(Host.quitRequested ? "the game quit" : "end of input");
+        bool ended = !Host.quitRequested;
+        if (ended)
+            Host.Quit();
+        System.Console.WriteLine(ended ? "end of input" : "the game quit");
         return 0;
     }
 
@@ -68,6 +71,7 @@ public static class Program
                 RunFrames(2);
                 break;
             case "type": Host.TypeText(rest); RunFrames(2); break;
+            case "focus": Host.Focus(rest != "off"); RunFrames(2); break;
             case "frames": RunFrames(int.Parse(rest)); break;
             case "seconds": RunFrames((int)(float.Parse(rest) * 60)); break;
             case "show": Show(); break;
@@ -75,7 +79,7 @@ public static class Program
                 foreach (var go in Matches(rest))
                     System.Console.WriteLine(PathOf(go) + (Host.IsShown(go) ? "" : " (hidden)"));
                 break;
-            case "quit": Host.quitRequested = true; break;
+            case "quit": Host.Quit(); break;
             default: throw new ArgumentException(HELP);
         }
     }

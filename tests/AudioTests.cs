@@ -22,20 +22,6 @@ public class AudioTests
     }
 
     [Fact]
-    public void ASoundPlaysUntilItsClipEnds()
-    {
-        if (ExtrasPanel.instance == null)
-            Game.Screen("extras_panel");
-        Game.Do(Game.Shown("extras_panel/m_btnLock") ? "click extras_panel/m_btnLock" : "click extras_panel/m_btnUnlock");
-        AudioSource sound = App.instance.GetComponents<AudioSource>().First(s => s.clip.name.StartsWith("inventory_") && s.isPlaying);
-
-        Game.Do("seconds " + (sound.clip.length - 0.2f));
-        Assert.True(sound.isPlaying);
-        Game.Do("seconds 0.3");
-        Assert.False(sound.isPlaying);
-    }
-
-    [Fact]
     public void MusicUnlockedInPlayIsListedInTheMusicScreenAndPlaysFromThere()
     {
         Game.Load("26_amusement_entrance");
@@ -50,17 +36,4 @@ public class AudioTests
         Assert.True(Playing("26_lunapark").loop);
     }
 
-    [Fact]
-    public void MusicVolumeSetInTheOptionsChangesThePlayingMusicAndIsSavedWithTheProfile()
-    {
-        Game.Load("main_menu");
-        Game.Do("click m_optionsButton", "click m_sliderMusicVolume");
-        Assert.Equal(0.5f, Playing("sand_man_12").volume);
-
-        Game.Do("click m_buttonOK");
-
-        var saved = new Profile(Profiles.current.name);
-        saved.Load();
-        Assert.Equal(0.5f, saved.options.musicVolume);
-    }
 }

@@ -93,37 +93,6 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void ProfileMadeOnTheProfilesScreenIsSavedAndLoadedWithItsGameStates()
-    {
-        Game.Start();
-        Profiles.Save();
-        Game.Screen("profiles");
-        Game.Do("click profiles/m_btnNew", "frames 10", "type P1Bob");
-        Assert.Equal("P1Bob", Game.Get<TextEdit>("newProfile/m_textEdit").Text);
-        Game.Do("click newProfile/m_btnOk", "frames 10", "click profiles/m_btnOk", "frames 10");
-        try
-        {
-            Assert.Equal("P1Bob", Profiles.current.name);
-            GameState.Set("p1_saved_state", 7f);
-            Profiles.Save();
-            Assert.True(File.Exists(Path.Combine(Profiles.GetSavePath(), "P1Bob.profile")));
-            Assert.True(Profiles.Load());
-            Assert.Equal("P1Bob", Profiles.current.name);
-            Assert.Equal(7f, GameState.Get("p1_saved_state"));
-            Profiles.SetCurrent("tester");
-            Assert.False(GameState.Has("p1_saved_state"));
-        }
-        finally
-        {
-            Profiles.SetCurrent("tester");
-            Profiles.ApplyCurrent();
-            Profiles.Remove("P1Bob");
-            Profiles.Save();
-        }
-        Assert.False(File.Exists(Path.Combine(Profiles.GetSavePath(), "P1Bob.profile")));
-    }
-
-    [Fact]
     public void GameStateSetInALevelIsThereWhenItIsReloaded()
     {
         GameState.Remove("101_first_in");

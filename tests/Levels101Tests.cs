@@ -7,10 +7,13 @@ public class Levels101Tests
     [Fact]
     public void Laboratory101()
     {
+        GameState.Remove("101_laura_first_dialog");
+        GameState.Remove("101_laboratory_m_zoneLauraFirst_done");
         Game.Load("101_laboratory");
+        Assert.False(Game.ZoneVisible("101_laboratory/m_portalForward"));
         Game.Do("click 101_laboratory/m_zoneLauraFirst", "seconds 2");
         Assert.True(GameState.Has("101_laura_first_dialog"));
-        Assert.True(Game.ZoneVisible("101_laboratory/m_zoneZoomShelf"));
+        Assert.True(Game.ZoneVisible("101_laboratory/m_portalForward") && Game.ZoneVisible("101_laboratory/m_zoneZoomShelf"));
 
         Game.Do("click 101_laboratory/m_zoneZoomBed", "frames 20");
         Assert.Equal((Vector2)Game.Find("101_zoom_bed/m_zoneTakeTestTube").transform.position, Scene.CurrentScene.HintCandidate().Value);

@@ -48,22 +48,6 @@ public class MovieTests
     }
 
     [Fact]
-    public void LaurasFirstDialogShowsTheLaboratorysZonesAtItsEnd()
-    {
-        Game.Play();
-        GameState.Remove("101_laura_first_dialog");
-        GameState.Remove("101_laboratory_m_zoneLauraFirst_done");
-        Game.Load("101_laboratory");
-        Assert.False(Game.ZoneVisible("101_laboratory/m_portalForward"));
-
-        Game.Do("click 101_laboratory/m_zoneLauraFirst", "seconds 1");
-
-        Assert.True(GameState.Has("101_laura_first_dialog"));
-        Assert.True(Game.ZoneVisible("101_laboratory/m_portalForward"));
-        Assert.True(Game.ZoneVisible("101_laboratory/m_zoneZoomShelf"));
-    }
-
-    [Fact]
     public void OutrosGoOnToTheCredits()
     {
         Game.Load("77_outro");

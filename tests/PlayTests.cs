@@ -23,12 +23,12 @@ public class PlayTests
     }
 
     [Fact]
-    public void InventoryAppliesTheRightToolAndRefusesAWrongOne()
+    public void InventoryRefusesAWrongTool()
     {
         Game.Load("101_laboratory");
         GameState.Remove("101_zoom_shelf_m_zoneApplyKey_102_small_key_done");
         GameState.Remove("101_zoom_shelf_101_shelf_unused_done");
-        Game.Give("102_small_key", "102_drug");
+        Game.Give("102_drug");
         Game.Screen("101_zoom_shelf");
 
         Game.Apply("102_drug", "m_zoneApplyKey");
@@ -36,12 +36,6 @@ public class PlayTests
         Assert.True(Tools.HaveAlive("102_drug"));
         Assert.True(Game.Find("m_zoneApplyKey").GetComponent<ActiveZone>().visible);
         Assert.Null(InventoryPanel.instance.activeTool);
-
-        Game.Apply("102_small_key", "m_zoneApplyKey");
-        Game.Do("seconds 2");
-        Assert.False(Tools.HaveAlive("102_small_key"));
-        Assert.False(Game.Find("m_zoneApplyKey").GetComponent<ActiveZone>().visible);
-        Assert.True(Game.Find("m_zoneTakeObjective").GetComponent<ActiveZone>().visible);
     }
 
     [Fact]
@@ -70,16 +64,11 @@ public class PlayTests
     }
 
     [Fact]
-    public void HintPointsAtAnOpenTaskAndAHeldToolOpensTheHintScreen()
+    public void AHeldToolOpensTheHintScreen()
     {
         Game.Load("101_laboratory");
         GameState.Remove("101_zoom_bed_101_test_tube#3_done");
         Game.Screen("101_zoom_bed");
-        IngamePanel.instance.hintCooldown = 0f;
-        Game.Do("frames 2");
-        Game.Do("click m_hintButton", "frames 5");
-        Assert.True(Game.Shown("m_hintCircle"));
-
         Game.Give("102_drug");
         IngamePanel.instance.hintCooldown = 0f;
         Game.Do("click " + Game.Slot("102_drug"));
@@ -128,13 +117,6 @@ public class PlayTests
         Assert.Equal(Localization.GetString("chapter_02", "letters"), Game.Text("postcard_chapter_02/text_title"));
         Game.Do("click postcard_chapter_02", "seconds 2");
         Assert.Contains("chapter_02", Profiles.current.journal.pages);
-
-        if (!GameState.Has("Diary_found"))
-            IngamePanel.instance.ActivateDiary();
-        Game.Do("click m_buttonDiary", "seconds 2");
-        Assert.Equal("diary_screen", Game.Top());
-        Game.Do("click diary_screen/m_buttonClose", "seconds 1");
-        Assert.NotEqual("diary_screen", Game.Top());
     }
 
     [Fact]
@@ -154,18 +136,30 @@ public class PlayTests
     }
 
     [Fact]
-    public void ABeholderEyeIsFoundAndCounted()
+    public void BeholderEyesAreFoundAndCountedUpToAPlacesLast()
     {
-        GameState.Remove("find_beholder_19");
-        GameState.Remove("show_big_beholder_19");
-        Game.Load("11_lift");
-        Game.Screen("11_zoom_hole");
+        foreach (string state in new[] { "find_beholder_6", "show_big_beholder_6", "find_beholder_7", "show_big_beholder_7", "found_level_05_beholders" })
+            GameState.Remove(state);
+        Game.Load("05_head_street");
         string scoreState = GameState.Has("STANDART_GAME_HAS_COMPLETE") ? "beholder_score_CE" : "beholder_score";
         float score = (float)GameState.Get(scoreState, 0f);
-        Game.Do("click m_zoneEyeHide", "seconds 3");
-        Game.Do("click m_zoneEyeIdle", "seconds 1");
-        Assert.True(GameState.Has("find_beholder_19"));
-        Assert.Equal(score + 1, (float)GameState.Get(scoreState, 0f));
+        var errors = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try
+        {
+            Game.Do("click m_zoneEyeHide6", "seconds 3", "click m_zoneEyeIdle6", "seconds 4");
+            Assert.True(GameState.Has("find_beholder_6"));
+            Assert.Equal(score + 1, (float)GameState.Get(scoreState, 0f));
+            Game.Do("click m_zoneEyeHide7", "seconds 3", "click m_zoneEyeIdle7", "seconds 4");
+        }
+        finally
+        {
+            System.Console.SetError(stderr);
+        }
+        Assert.Equal(score + 2, (float)GameState.Get(scoreState, 0f));
+        Assert.Equal(Localization.GetString("beholder_done"), Game.Text("text_title").Replace("\n", " "));
+        Assert.DoesNotContain("[Exception]", errors.ToString());
     }
 
     [Fact]

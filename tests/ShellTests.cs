@@ -53,12 +53,13 @@ public class ShellTests
     }
 
     [Fact]
-    public void PlayerGoesFromThePublisherLogoToTheFirstLevelByClicks()
+    public void PlayerGoesFromThePublisherLogoToTheFirstLevelByClicksAndPlayGoesOnThereLater()
     {
         Game.Screen("publisher_logo");
         Profiles.current.options.gameType = -1;
         Profiles.current.lastLevel = string.Empty;
         GameState.Remove("01_laboratory_m_zoneFinalTakeHelmet_done");
+        GameState.Remove("show_yesno_dialog");
         Game.Do("seconds 1", "click m_playButton", "frames 10");
         Assert.Equal("mode_select", Game.Top());
 
@@ -67,16 +68,10 @@ public class ShellTests
         Assert.Equal((int)GameType.Expert, Profiles.current.options.gameType);
         Assert.Equal("01_laboratory", Scene.CurrentScene.name);
         Assert.True(Game.Shown("m_menuButton") && Game.Shown("item_slot1"));
-    }
 
-    [Fact]
-    public void PlayGoesOnAtTheProfilesLastLevel()
-    {
-        Game.Screen("main_menu");
-        Profiles.current.options.gameType = (int)GameType.Regular;
-        Profiles.current.lastLevel = "101_zoom_bed";
-        Game.Do("click m_playButton", "frames 10");
-        Assert.Equal("101_zoom_bed", Scene.CurrentScene.name);
+        Game.Do("seconds 1.5", "click m_btnNo", "frames 10", "click m_menuButton", "seconds 0.5", "click m_playButton", "frames 30");
+        Assert.Equal("01_laboratory", Scene.CurrentScene.name);
+        Assert.Equal("01_laboratory", Game.Top());
     }
 
     [Fact]
@@ -98,6 +93,25 @@ public class ShellTests
         Game.Do("click main_menu/m_exitButton", "frames 10", "click m_btnYes");
         Assert.True(Host.quitRequested);
         Host.quitRequested = false;
+    }
+
+    [Fact]
+    public void ATakenToolIsStillInTheInventoryAfterQuittingThroughTheMainMenuAndStartingAgain()
+    {
+        foreach (string state in new[] { "tool_02_hammer", "02_take_hammer", "02_zoom_board_m_zoneTakeHammer_done", "02_zoom_board_disabled" })
+            GameState.Remove(state);
+        Game.Load("02_storage_room");
+        Game.Do("click 02_storage_room/m_zoneBoard", "seconds 1", "click 02_zoom_board/m_zoneTakeHammer", "seconds 3");
+        Assert.True(Tools.HaveAlive("02_hammer"));
+        Game.Do("click m_menuButton", "seconds 0.5", "click main_menu/m_exitButton", "frames 10", "click m_btnYes");
+        Assert.True(Host.quitRequested);
+        Host.quitRequested = false;
+
+        // A new start reads the profiles saved in the folder (App's statics outlive a start in one process, so not App).
+        Profiles.Load();
+        Game.Load("02_storage_room");
+        Assert.True(GameState.Has("02_take_hammer"));
+        Assert.Equal("02_hammer", Game.Find(Game.Slot("02_hammer")).GetComponent<InventorySlot>().tool.name);
     }
 
     [Fact]
@@ -125,21 +139,24 @@ public class ShellTests
     public void OptionsAreAppliedAtOnceSavedByOkAndUndoneByCancel()
     {
         float sound = AudioSystem.SoundVolume;
+        bool full = UnityEngine.Screen.fullScreen;
         Game.Screen("main_menu");
         Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderMusicVolume", "click m_fullScreenCheckBox", "click m_customCursorCheckBox");
-        Assert.Equal(0.5f, AudioSystem.MusicVolume);
-        Assert.False(UnityEngine.Screen.fullScreen);
+        Assert.Equal(0.5f, App.instance.GetComponents<AudioSource>().First(s => s.clip.name == "sand_man_12" && s.isPlaying).volume);
+        Assert.Equal(!full, UnityEngine.Screen.fullScreen);
         Assert.True(App.useSystemCursor);
 
         Game.Do("click m_buttonOK", "frames 10");
         var saved = new Profile(Profiles.current.name);
         saved.Load();
         Assert.Equal(0.5f, saved.options.musicVolume);
-        Assert.False(saved.options.fullScreen || saved.options.customCursor);
+        Assert.Equal(!full, saved.options.fullScreen);
+        Assert.False(saved.options.customCursor);
 
         Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_fullScreenCheckBox", "click m_customCursorCheckBox", "click m_buttonOK", "frames 10");
         Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderSoundVolume", "click m_fullScreenCheckBox", "key Escape", "frames 10");
-        Assert.True(UnityEngine.Screen.fullScreen && !App.useSystemCursor);
+        Assert.Equal(full, UnityEngine.Screen.fullScreen);
+        Assert.False(App.useSystemCursor);
         Assert.Equal(sound, AudioSystem.SoundVolume);
         Assert.Equal("main_menu", Game.Top());
     }
@@ -149,12 +166,10 @@ public class ShellTests
     {
         Game.Load("101_zoom_bed");
         IngamePanel.SetHintButtonIgnoreMouse(false);
-        Host.Focus(false);
-        Game.Do("frames 10", "click m_zoneTakeTestTube");
+        Game.Do("focus off", "frames 10", "click m_zoneTakeTestTube");
         Assert.Equal("pause_screen", Game.Top());
         Assert.False(Tools.Have("101_test_tube#3"));
-        Host.Focus(true);
-        Game.Do("frames 10");
+        Game.Do("focus on", "frames 10");
         Assert.Equal("101_zoom_bed", Game.Top());
 
         Game.Do("click m_hintButton", "frames 5");
@@ -173,7 +188,8 @@ public class ShellTests
 
     static bool OnScreen(string name)
     {
-        return new Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height).Contains(Host.ScreenPointOf(Game.Find(name)));
+        Vector2 point = Host.ScreenPointOf(Game.Find(name));
+        return point.x >= 0f && point.x < UnityEngine.Screen.width && point.y >= 0f && point.y < UnityEngine.Screen.height;
     }
 
     [Fact]

@@ -27,11 +27,11 @@ namespace UnityEngine
             s_logCallback = null;
         }
 
-        public static void Quit() { Host.quitRequested = true; }
+        public static void Quit() { Host.Quit(); }
 
         public static void CancelQuit() { Host.quitRequested = false; }
 
-        public static void OpenURL(string url) { Host.openedURL = url; }
+        public static void OpenURL(string url) { }  // no browser here
 
         public static void CaptureScreenshot(string filename) { File.WriteAllBytes(filename, new byte[0]); }
 
@@ -91,24 +91,20 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static float fixedDeltaTime { get; set; }
         public static float fixedTime { get; internal set; }
 
         internal static void Reset()
         {
-            time = deltaTime = realtimeSinceStartup = fixedTime = 0f;
+            time = deltaTime = fixedTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
             fixedDeltaTime = 0.02f;
         }
 
         internal static void Advance(float dt)
         {
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
-            realtimeSinceStartup += dt;
             frameCount++;
         }
     }

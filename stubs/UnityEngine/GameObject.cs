@@ -102,8 +102,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() where T : Component { return m_components.OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>() where T : Component { return GetComponentsInChildren<T>().FirstOrDefault(); }
-
         public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
@@ -147,9 +145,7 @@ namespace UnityEngine
 
         internal T Get<T>() where T : Component { return m_components.OfType<T>().FirstOrDefault(); }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value)
+        internal void SendMessage(string methodName, object value)
         {
             foreach (Component c in m_components.ToArray())
             {
@@ -157,15 +153,6 @@ namespace UnityEngine
                 {
                     Host.Call(c, methodName, value);
                 }
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value);
-            foreach (Transform child in transform.m_children.ToArray())
-            {
-                child.gameObject.BroadcastMessage(methodName, value);
             }
         }
 
@@ -263,14 +250,9 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() where T : Component { return m_gameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName, null); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-        public void BroadcastMessage(string methodName, object value) { m_gameObject.BroadcastMessage(methodName, value); }
 
         internal override void DestroyNow()
         {

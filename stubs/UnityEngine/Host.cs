@@ -25,7 +25,6 @@ namespace UnityEngine
         internal static Component s_caller;
 
         public static bool quitRequested;
-        public static string openedURL;
 
         public static IEnumerable<GameObject> AllObjects { get { return s_objects.Where(o => !o.m_destroyed).ToList(); } }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_unstarted.Clear();
             quitRequested = false;
-            openedURL = null;
             Time.Reset();
             Input.Reset();
             Screen.Reset();
@@ -126,11 +124,21 @@ namespace UnityEngine
         public static void TypeText(string text) { Input.inputString += text; }
 
         // The player's window losing or regaining the focus.
-        public static void Focus(bool focus)
+        public static void Focus(bool focus) { SendToAll("OnApplicationFocus", focus); }
+
+        // The player quitting (Application.Quit, or its window closed): every live behaviour hears it first and may
+        // cancel it (Application.CancelQuit).
+        public static void Quit()
+        {
+            quitRequested = true;
+            SendToAll("OnApplicationQuit", null);
+        }
+
+        static void SendToAll(string message, object arg)
         {
             foreach (MonoBehaviour b in s_objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components).OfType<MonoBehaviour>().ToArray())
             {
-                Call(b, "OnApplicationFocus", focus);
+                Call(b, message, arg);
             }
         }
 

@@ -217,7 +217,7 @@ namespace UnityEngine
     {
         string m_text = "";
         public string text { get { return m_text; } set { m_text = value ?? ""; } }
-        public Font font { get; set; }
+        public Font font { get; set; } = new Font();
         public int fontSize { get; set; }
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }

@@ -169,8 +169,6 @@ public class GameElement : MouseResponder
         return copy.GetComponent<GameElement>();
     }
 
-    public virtual void Destroy()
-    {
-        Destroy(gameObject);
-    }
+    // Where a MoveTo under way takes the element, until it is there.
+    public Vector2? destination { get; set; }
 }

@@ -26,6 +26,11 @@ public class MonoBehaviourEx : MonoBehaviour
     {
     }
 
+    public virtual void Destroy()
+    {
+        Destroy(gameObject);
+    }
+
     public void Freeze()
     {
         if (!m_frozen)

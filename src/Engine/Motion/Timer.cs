@@ -29,6 +29,9 @@ public class Timer : MonoBehaviourEx
         {
             Destroy(this);
         }
-        m_onFire(this);
+        if (m_onFire != null)
+        {
+            m_onFire(this);
+        }
     }
 }

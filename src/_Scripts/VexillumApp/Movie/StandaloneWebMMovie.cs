@@ -139,7 +139,6 @@ public class StandaloneWebMMovie : Movie
         StandaloneWebMMovie movie = video.gameObject.AddComponent<StandaloneWebMMovie>();
 		movie.m_videoMovie = video;
         movie.m_player = video_player;
-        movie.m_subtitleFont = Resources.Load("gui/font/nrkis") as Font;
         if (onFinish != null)
         {
             movie.m_onFinish = onFinish;

@@ -104,17 +104,6 @@ public class InventorySlot : Sprite {
 		OnAwake();
 	}
 	
-	Vector2? m_destination;
-	
-	public Vector2? destination {
-		get { return m_destination; }
-	}
-	
-	public void MoveTo(Vector2 to, float delay, float time) {
-		m_destination = to;
-		gameObject.AddComponent<LocalPositionChanger>().Change(new Vector3(to.x, to.y, z), delay, time).onFinish += () => m_destination = null;
-	}
-	
 	public Sprite toolIcon {
 		get { return m_toolIcon; }
 	}

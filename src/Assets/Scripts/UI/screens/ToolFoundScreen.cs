@@ -25,11 +25,7 @@ public class ToolFoundScreen : Screen
 		
 	}
 	
-	public static void FlyToPanel(GameElement obj) {
-		FlyToPanel(obj, null, null);
-	}
-	
-	public static void FlyToPanel(GameElement obj, Action<ToolFoundScreen> onFinishCallback) {
+	public static void FlyToPanel(GameElement obj, Action<ToolFoundScreen> onFinishCallback = null) {
 		FlyToPanel(obj, null, onFinishCallback);
 	}
 	

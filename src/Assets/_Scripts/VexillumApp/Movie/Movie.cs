@@ -36,11 +36,6 @@ public abstract class Movie : MonoBehaviourEx
     public abstract void SetSubtitles (string text);
     public abstract void ClearSubtitles();
 
-    public virtual void Destroy()
-    {
-        GameObject.Destroy(gameObject);
-    }
-
     bool m_skipped=false;
 
     protected void Skipped()
