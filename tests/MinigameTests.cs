@@ -20,12 +20,6 @@ public class MinigameTests
         Game.Do("frames 2");
     }
 
-    // A serialized value of the real scene that the placeholder leaves at its default.
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     static void Skip()
     {
         Game.Do("seconds 121", "click button_skip", "frames 10", "click m_btnYes", "seconds 4");
@@ -37,6 +31,16 @@ public class MinigameTests
         Game.Play();
         GameState.Remove(level + "_complete");
         Game.Load(level);
+    }
+
+    // As a player opens it: the location loaded, then its link to the minigame clicked.
+    static void Open(string location, string link, string level)
+    {
+        Game.Play();
+        GameState.Remove(level + "_complete");
+        Game.Load(location);
+        Game.Do("seconds 2", "click " + location + "/" + link, "seconds 1");
+        Assert.Equal(level, Scene.CurrentScene.name);
     }
 
     static void Completed(string level, string location)
@@ -62,11 +66,11 @@ public class MinigameTests
     public void Advertising07()
     {
         GameState.Remove("07_mg_adv_facecomplit");
-        Load("07_mg_advertising");
+        Open("07_zoom_graves", "m_zone_cherub", "07_mg_advertising");
         // Each prism turns itself and its neighbours by a face; all five must show the same face.
-        Game.Do("click 07_mg_advertising/m_items_1", "seconds 1");
+        Game.Do("click 07_mg_advertising/m_items_0", "seconds 1", "click 07_mg_advertising/m_items_2", "seconds 1", "click 07_mg_advertising/m_items_2", "seconds 1");
         Assert.False(GameState.Has("07_mg_adv_facecomplit"));
-        Game.Do("click 07_mg_advertising/m_items_3", "seconds 1");
+        Game.Do("click 07_mg_advertising/m_items_4", "seconds 1");
         Assert.True(GameState.Has("07_mg_adv_facecomplit"));
         Assert.True(Game.Shown("07_mg_advertising/m_zonePushBenny"));
         Game.Do("seconds 3");
@@ -141,16 +145,22 @@ public class MinigameTests
     [Fact]
     public void Magnets103()
     {
-        Load("103_mg_magnets");
+        Game.Play();
+        // Where the player has got to: the left door's scene seen, the ladder set under the magnets' portal.
+        GameState.Set("103_dreamworld_m_zoneDoorLeft_done", true);
+        GameState.Set("103_stairs_set", true);
+        Open("103_dreamworld", "m_portalMgMagnets", "103_mg_magnets");
         Game.Apply("104_magnet", "103_mg_magnets/m_zoneApplyMagnet");
         Game.Do("frames 5");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("103_mg_magnets/m_magnetsNeedToHide_0"));
-        // The pushing magnet drives the ball along the floor to the wall under the goal, the pulling one lifts it in.
+        // Alone, the pulling magnet holds the ball under the shelf; the pushing one drives it along the floor to the far wall,
+        // from where the pulling one draws it up past the shelf's end into the goal.
+        Hold("m_allMagnets_1/switch", 1.5f);
         Hold("m_allMagnets_0/switch", 1.5f);
         Assert.False(GameState.Has("103_mg_magnets_complete"));
-        Hold("m_allMagnets_1/switch", 1.5f);
-        Game.Do("seconds 2");
+        Hold("m_allMagnets_1/switch", 2.5f);
+        Game.Do("seconds 1");
         Completed("103_mg_magnets", "103_dreamworld");
         Assert.False(Game.ZoneVisible("103_dreamworld/m_portalMgMagnets"));
     }
@@ -417,7 +427,7 @@ public class MinigameTests
     [Fact]
     public void Slingshot105()
     {
-        Load("105_mg_slingshot");
+        Open("105_shaft", "m_portalMgSlingshot", "105_mg_slingshot");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Game.Apply("104_slingshot_gum", "105_mg_slingshot/m_zoneApplySlingshot");
         Game.Do("seconds 1");
@@ -450,7 +460,10 @@ public class MinigameTests
         Game.Do("seconds 0.7");
         Vector3 at = all.First(c => c.charVisible).transform.position;
         DragTo("105_mg_slingshot/m_zoneTake", new Vector2(1024f - at.x, (900f - at.y) / 1.8f));
-        Game.Do("seconds 1");
+        Game.Do("seconds 0.4");
+        // The shot is made: the aim mark shown while the holder is pulled goes.
+        Assert.False(Game.Shown("105_mg_slingshot/m_layerGunpoint_0"));
+        Game.Do("seconds 0.6");
     }
 
     // A shot misses when its character ducks while it flies: shots until the smile or heart goes out.
@@ -463,30 +476,18 @@ public class MinigameTests
     [Fact]
     public void Planets111()
     {
-        Load("111_mg_planets");
+        Open("111_ufo_street", "m_portalMgPlanets", "111_mg_planets");
         Game.Apply("106_planets", "111_mg_planets/m_applyPlanets");
         Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Game.Apply("106_sun", "111_mg_planets/m_applySun");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        // The zones' indexes and places and the planets' indexes of the real scene; the planets stand at their places.
-        var zones = Enumerable.Range(0, 8).Select(i => Game.Get<mg111_zone>("111_mg_planets/m_planetZones_" + i)).ToArray();
+        // The planets start at random places, lit at their own; each one dragged onto its own place swaps with the one there.
+        var zones = Enumerable.Range(0, 8).Select(i => Game.Find("111_mg_planets/m_planetZones_" + i)).ToArray();
         var planets = Enumerable.Range(0, 8).Select(i => Game.Get<mg111_planet>("111_mg_planets/m_planets_" + i)).ToArray();
+        Assert.Contains(planets, p => !p.lightOn);
         for (int i = 0; i < 8; i++)
         {
-            SetField(zones[i], "m_index", i);
-            SetField(zones[i], "m_posForPlanet", (Vector2)zones[i].transform.position);
-            SetField(planets[i], "m_index", i);
-            SetField(planets[i], "m_winPos", new Vector3(zones[i].transform.position.x, zones[i].transform.position.y, -100f));
-        }
-        foreach (mg111_planet planet in planets)
-        {
-            planet.transform.position = new Vector3(zones[planet.placeIndex].posForPlanet.x, zones[planet.placeIndex].posForPlanet.y, -100f);
-            foreach (Transform part in planet.transform)
-                part.localPosition = new Vector3(0f, 0f, 1f);
-        }
-        for (int i = 0; i < 8; i++)
-        {
-            if (planets[i].placeIndex != i)
+            if (!planets[i].lightOn)
                 DragTo("111_mg_planets/m_planets_" + i, zones[i].transform.position);
             Game.Do("seconds 1");
         }

@@ -283,7 +283,7 @@ public class minigame_111_planets : MinigameScene
 
             while (!random)
             {
-                if (loop < 30)
+                if (loop < 300)
                 {
                     loop++;
                 }
