@@ -45,16 +45,45 @@ public class MinigameTests
         Assert.Equal(location, Scene.CurrentScene.name);
     }
 
+    // From the location, through its link, as a player opens the minigame.
+    static void Open(string level, string location, string link)
+    {
+        Game.Play();
+        GameState.Remove(level + "_complete");
+        Game.Load(location);
+        Game.Do("click " + location + "/" + link, "seconds 1");
+        Assert.Equal(level, Scene.CurrentScene.name);
+    }
+
     [Fact]
     public void Rotations04()
     {
-        Load("04_mg_rotations");
+        Open("04_mg_rotations", "04_crypt_street", "m_portalMiniGame");
         Game.Apply("03_medals", "04_mg_rotations/m_zoneApplyMedals");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("04_mg_rotations/m_caps_0"));
-        Game.Do("click m_caps_0", "click m_caps_1", "click m_caps_2");
+        // The player watches a turning cap and clicks it when its mark is at the top (within 10 degrees) or far from it.
+        float FromTop(string cap)
+        {
+            float z = Game.Find("04_mg_rotations/" + cap).transform.localEulerAngles.z;
+            return Mathf.Min(z, 360f - z);
+        }
+        void StopCap(string cap, bool inPlace)
+        {
+            for (int i = 0; i < 3000 && FromTop(cap) > (inPlace ? 10f : 90f) == inPlace; i++)
+                Game.Do("frames 1");
+            Game.Do("click " + cap);
+        }
+        StopCap("m_caps_0", false);
+        StopCap("m_caps_1", true);
+        StopCap("m_caps_2", true);
+        StopCap("m_caps_3", true);
+        Game.Do("seconds 1");
         Assert.False(GameState.Has("04_mg_rotations_complete"));
-        Game.Do("click m_caps_3", "seconds 4");
+        Assert.True(FromTop("m_caps_0") > 20f);
+        Game.Do("click m_caps_0");
+        StopCap("m_caps_0", true);
+        Game.Do("seconds 4");
         Completed("04_mg_rotations", "04_crypt_street");
     }
 
@@ -243,31 +272,37 @@ public class MinigameTests
     [Fact]
     public void Labirinth15()
     {
-        // The scene's blocks and ball lie on ledges of the wheel: a quarter turn drops the blocks onto both switches, which
-        // opens the door; the next one drops the ball through it.
-        Load("15_mg_labirinth");
-        Game.Do("seconds 1");
-        Assert.False(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Game.Apply("14_octopus", "15_mg_labirinth/m_zone_apply_octopus");
-        Game.Do("seconds 1");
-        Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        // One quick move from above the wheel's centre to its left: the stand-in's physics meets the walls by their
+        // The ball and blocks lie in the wheel and fall as it turns. Left, back and right: the blocks slide onto the two
+        // switches in a corner as the ball comes to the door on the middle ledge.
+        Open("15_mg_labirinth", "15_boat_station_inside", "m_zoneZoomMGLabirinth");
+        Transform wheel = Game.Find("15_mg_labirinth/wheel").transform;
+        // One quick move from above the wheel's centre to its side: the stand-in's physics meets the walls by their
         // axis-aligned bounds, exact only at quarter turns.
-        void TurnAnticlockwise()
+        void Turn(float toX)
         {
             Host.MouseMove(new Vector2(512, 614));
             Game.Do("frames 2");
             Host.MouseDown(0);
             Game.Do("frames 2");
-            Host.MouseMove(new Vector2(282, 384));
+            Host.MouseMove(new Vector2(toX, 384));
             Game.Do("frames 3");
             Host.MouseUp(0);
             Game.Do("seconds 2");
         }
-        TurnAnticlockwise();
-        Assert.False(Game.Shown("15_mg_labirinth/door"));
+        const float anticlockwise = 282f, clockwise = 742f;
+        // The box's halves cover the wheel until the octopus opens them.
+        Game.Do("seconds 1");
+        Turn(anticlockwise);
+        Assert.Equal(0f, wheel.eulerAngles.z);
+        Game.Apply("14_octopus", "15_mg_labirinth/m_zone_apply_octopus");
+        Game.Do("seconds 1");
+        Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
+        Turn(anticlockwise);
+        Assert.Equal(90f, wheel.eulerAngles.z, 1);
+        Turn(clockwise);
+        Assert.True(Game.Shown("15_mg_labirinth/wheel/door"));
         Assert.False(GameState.Has("15_mg_labirinth_complete"));
-        TurnAnticlockwise();
+        Turn(clockwise);
         Game.Do("seconds 1");
         Completed("15_mg_labirinth", "15_boat_station_inside");
         Assert.False(Game.ZoneVisible("15_boat_station_inside/m_zoneZoomMGLabirinth"));
@@ -497,7 +532,7 @@ public class MinigameTests
     [Fact]
     public void BottleGlows23()
     {
-        Load("23_mg_bottle_glows");
+        Open("23_mg_bottle_glows", "23_living_tree", "m_zone_zoom_stump");
         Game.Do("click 23_mg_bottle_glows/m_zone_get_Clow_head_piece", "seconds 2");
         Assert.True(GameState.Has("23_take_clown_part"));
         Game.Apply("22_sleeping_benny", "23_mg_bottle_glows/m_zoneApplySleepingBenny");
@@ -505,15 +540,32 @@ public class MinigameTests
         Game.Do("click 23_mg_bottle_glows/m_zonePushLeaf", "seconds 10");
         Game.Do("click 23_mg_bottle_glows/m_zone_web", "seconds 3");
         Game.Apply("22_bottle", "23_mg_bottle_glows/m_zone_bottle");
-        // The bottle's inside, a trigger of the real scene, here over the whole placeholder.
-        var bottle = new GameObject("BottleTrigger") { layer = 2 };
-        bottle.transform.parent = Game.Find("23_mg_bottle_glows").transform;
-        bottle.transform.position = new Vector3(512f, 384f, -100f);
-        var inside = bottle.AddComponent<BoxCollider>();
-        inside.size = new Vector3(1e6f, 1e6f, 1e6f);
-        inside.isTrigger = true;
-        Game.Do("seconds 1");
-        Game.Do("click 23_mg_bottle_glows/m_zone_get_bottle", "seconds 3");
+        // The cursor's glow drives the others away. The player comes at the glow nearest the bottle from the side that sends
+        // it on, slowing it as it comes: round the bottle, over the mouth, then down into it.
+        Vector2 mouth = Game.Find("23_mg_bottle_glows/enterence_trigger").transform.position;
+        Bounds bottle = Game.Find("23_mg_bottle_glows/BottleTrigger").collider.bounds;
+        Transform[] glows = Enumerable.Range(0, 8).Select(i => Game.Find("23_mg_bottle_glows/m_glows_" + i).transform).ToArray();
+        Vector2[] seen = glows.Select(g => (Vector2)g.position).ToArray();
+        for (int frame = 0; frame < 60 * 180 && !Game.ZoneVisible("23_mg_bottle_glows/m_zone_get_bottle"); frame++)
+        {
+            int i = Enumerable.Range(0, 8).Where(g => !bottle.Contains(new Vector3(glows[g].position.x, glows[g].position.y, bottle.center.z)))
+                .OrderBy(g => ((Vector2)glows[g].position - mouth).magnitude).DefaultIfEmpty(-1).First();
+            if (i >= 0)
+            {
+                Vector2 at = glows[i].position, to;
+                float dx = at.x - mouth.x;
+                if (at.y < mouth.y + 30f)
+                    to = Mathf.Abs(dx) < 110f ? new Vector2(mouth.x + Mathf.Sign(dx) * 150f, at.y) : new Vector2(at.x, mouth.y + 100f);
+                else
+                    to = Mathf.Abs(dx) > 15f ? new Vector2(mouth.x, at.y) : mouth;
+                Vector2 want = (to - at) * 2f, push = want * Mathf.Min(1f, 100f / want.magnitude) - (at - seen[i]) * 60f;
+                Vector2 cursor = at - push.normalized * 60f;
+                Host.MouseMove(new Vector2(Mathf.Clamp(cursor.x, 0f, 1024f), Mathf.Clamp(cursor.y, 0f, 768f)));
+            }
+            seen = glows.Select(g => (Vector2)g.position).ToArray();
+            Game.Do("frames 1");
+        }
+        Game.Do("seconds 2", "click 23_mg_bottle_glows/m_zone_get_bottle", "seconds 3");
         Completed("23_mg_bottle_glows", "23_living_tree");
     }
 
@@ -591,6 +643,33 @@ public class MinigameTests
         Game.Do("seconds 3");
         Completed("28_mg_mario", "28_game_machines");
         Assert.False(Game.Shown("28_game_machines/m_layerCashCover"));
+    }
+
+    [Fact]
+    public void MarioGameOver28()
+    {
+        // The machine is on, as the wire put in at 28_zoom_plug leaves it (Levels28Tests plays that; cleared below).
+        Game.Play();
+        GameState.Set("28_wire_applied", true);
+        GameState.Set("28_switch_on_monitor", true);
+        GameState.Remove("28_mg_player_lives");
+        Open("28_mg_mario", "28_game_machines", "m_portalMgMario");
+        // Three lives, then the fourth fall into the hole ends the game.
+        for (int fall = 1; fall <= 4; fall++)
+        {
+            Assert.Equal("28_mg_mario", Scene.CurrentScene.name);
+            Host.KeyDown(KeyCode.RightArrow);
+            Game.Do("seconds 6");
+            Host.KeyUp(KeyCode.RightArrow);
+            Game.Do("seconds 3");
+        }
+        Assert.Equal("28_game_machines", Scene.CurrentScene.name);
+        Assert.False(GameState.Has("28_mg_mario_complete"));
+        Game.Do("click m_portalMgMario", "frames 10");
+        Assert.Equal("28_mg_mario", Scene.CurrentScene.name);
+        Assert.True(Game.Shown("28_mg_mario/m_hearts_2"));
+        GameState.Remove("28_wire_applied");
+        GameState.Remove("28_switch_on_monitor");
     }
 
     [Fact]

@@ -38,13 +38,14 @@ public class GameElement : MouseResponder
         set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
     }
 
+    // Clockwise, as the callers turn it: from -360 to 0.
     public float angle
     {
-        get { return transform.localEulerAngles.z; }
+        get { return -transform.localEulerAngles.z; }
         set
         {
             Vector3 e = transform.localEulerAngles;
-            transform.localEulerAngles = new Vector3(e.x, e.y, value);
+            transform.localEulerAngles = new Vector3(e.x, e.y, -value);
         }
     }
 

@@ -37,6 +37,12 @@ public class MinigameScene : Scene
         OnComplete();
     }
 
+    // A lost game: back to the location, the minigame not completed, to be played again.
+    public void ReturnToParentLocation()
+    {
+        App.LoadLevel(m_returnLocationID);
+    }
+
     public void PlayInternoise(string name)
     {
         AudioSystem.PlayInternoise(name);
