@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Microsoft.Win32;
 using UnityEngine;
 using Xunit;
@@ -70,25 +73,50 @@ public class ExtrasTests
         Assert.Equal(location, Scene.CurrentScene.name);
     }
 
+    [DllImport("user32.dll")]
+    static extern int SystemParametersInfo(uint action, uint param, StringBuilder value, uint winIni);
+
+    // The desktop wallpaper's file, as Windows gives it (SPI_GETDESKWALLPAPER).
+    static string Wallpaper()
+    {
+        var path = new StringBuilder(260);
+        SystemParametersInfo(0x73, 260, path, 0);
+        return path.ToString();
+    }
+
     [Fact]
-    public void WallpaperAndScreensaverAreSetAndSaySo()
+    public void ViewersPageTheirImagesAndSetOrSaveTheOneShown()
     {
         Game.Load("wallpaper_screen");
+        Assert.True(Game.Shown("m_viewer/wallpaper_0"));
+        Game.Do("click wallpaper_screen/m_btnRight", "seconds 1");
+        Assert.False(Game.Shown("m_viewer/wallpaper_0"));
+        Assert.True(Game.Shown("m_viewer/wallpaper_1"));
         Game.Do("click wallpaper_screen/m_btnSet");
         Assert.Equal(Localization.GetString("WALLPAPER_SET", "common"), Game.Text("message_dialog/m_text"));
         Assert.Equal("2", Registry.GetValue(Desktop, "WallpaperStyle", null));
+        Assert.Equal(Application.dataPath + "/extra_data/wallpapers/wallpaper_1.bmp", Wallpaper());
         Game.Do("click message_dialog/m_btnOk", "frames 30", "click m_buttonScreensaver");
 
-        Game.Do("click screensaver_screen/m_btnSet");
+        Game.Do("click screensaver_screen/m_btnRight", "seconds 1", "click screensaver_screen/m_btnSet");
 
         Assert.Equal(Localization.GetString("SCREENSAVER_SET", "common"), Game.Text("message_dialog/m_text"));
         Assert.Equal(Application.dataPath + "/extra_data/screensaver/Dreamscapes_TheSandman.scr", Registry.GetValue(Desktop, "SCRNSAVE.EXE", null));
         Assert.Equal("1", Registry.GetValue(Desktop, "ScreenSaveActive", null));
         var config = new StringTable();
         config.Load(Path.Combine(Profiles.GetSavePath(), "app.config"));
-        Assert.EndsWith(".ogv", config.GetString("current_scr"));
+        Assert.Equal("screensaver_1.ogv", config.GetString("current_scr"));
         Game.Do("click message_dialog/m_btnOk", "frames 30");
         Assert.Equal("screensaver_screen", Game.Top());
+
+        // The player's Pictures folder, which Windows always has.
+        string pictures = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+        Directory.CreateDirectory(pictures);
+        Game.Do("click m_buttonConceptArt", "frames 10", "click concept_art_screen/m_btnRight", "seconds 1", "click concept_art_screen/m_btnRight", "seconds 1");
+        Assert.True(Game.Shown("m_viewer/concept_2"));
+        Game.Do("click concept_art_screen/m_btnSave");
+        Assert.StartsWith(Localization.GetString("SAVED_TO", "common"), Game.Text("message_dialog/m_text"));
+        Assert.True(File.Exists(Path.Combine(pictures, "concept_2.jpg")));
     }
 
     [Fact]

@@ -410,6 +410,18 @@ public class Levels28Tests
         Assert.Equal("39_tuareg_house_inside", Game.Top());
     }
 
+    // A click outside the zoom's picture, on a zone of the location beneath, closes the zoom and opens nothing.
+    [Fact]
+    public void TuaregVillageZoomClosesOnAClickAroundIt()
+    {
+        Game.Load("38_tuareg_village");
+        Game.Do("click m_zoneZoomSnag", "seconds 1");
+        Assert.Equal("38_zoom_snag", Game.Top());
+        Game.Do("click 38_tuareg_village/m_zoneZoomWall", "seconds 1");
+        Assert.Equal("38_tuareg_village", Game.Top());
+        Assert.DoesNotContain(Host.AllObjects, go => go.name == "38_zoom_wall" || go.name == "38_zoom_snag");
+    }
+
     [Fact]
     public void TuaregHouseInside()
     {

@@ -36,6 +36,15 @@ public partial class Screen : GameElement
         App.screenStack.Push(this);
     }
 
+    public override void Start()
+    {
+        base.Start();
+        if (m_screenStack != null)
+        {
+            m_screenStack.PlaceInFront(this);
+        }
+    }
+
     public virtual void OnBecameTop()
     {
     }

@@ -24,13 +24,23 @@ public class ScreenStack
         Screen top = Top();
         if (top != null)
         {
-            Vector3 pos = screen.transform.position;
-            pos.z = Mathf.Min(pos.z, top.transform.position.z - s_depthStep);
-            screen.transform.position = pos;
             top.OnResignTop();
         }
         m_screens.Add(screen);
         screen.m_screenStack = this;
+    }
+
+    // A screen steps in front of the one beneath when it starts, so that what its Awake placed at world depths
+    // (ZoomScene's close zone) moves along.
+    internal void PlaceInFront(Screen screen)
+    {
+        int index = m_screens.IndexOf(screen);
+        if (index > 0)
+        {
+            Vector3 pos = screen.transform.position;
+            pos.z = Mathf.Min(pos.z, m_screens[index - 1].transform.position.z - s_depthStep);
+            screen.transform.position = pos;
+        }
     }
 
     public void Pop()
