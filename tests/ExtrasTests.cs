@@ -15,12 +15,7 @@ public class ExtrasTests
     static void ClickText(string text)
     {
         GameObject go = Host.AllObjects.First(o => Host.IsShown(o) && o.GetComponent<TextMesh>() != null && o.GetComponent<TextMesh>().text == text);
-        Host.MouseMove(Host.ScreenPointOf(go));
-        Program.RunFrames(2);
-        Host.MouseDown(0);
-        Program.RunFrames(1);
-        Host.MouseUp(0);
-        Program.RunFrames(2);
+        Game.Press(Host.ScreenPointOf(go));
     }
 
     [Fact]
@@ -59,13 +54,7 @@ public class ExtrasTests
         var part = Game.Get<DreamcatcherItem>("dreamcatcher_screen/dreamcatcher_part15");
         Assert.False(part.inRightPos);
 
-        Host.MouseMove(Host.ScreenPointOf(part.gameObject));
-        Program.RunFrames(2);
-        Host.MouseDown(0);
-        Program.RunFrames(3);
-        Host.MouseMove((Vector2)part.getWinPos - InventoryPanel.iconSeek);
-        Program.RunFrames(3);
-        Host.MouseUp(0);
+        Game.Drag(Host.ScreenPointOf(part.gameObject), (Vector2)part.getWinPos - InventoryPanel.iconSeek);
         Game.Do("seconds 12");
 
         Assert.Equal(2f, GameState.Get("dreamcatcher_part15"));

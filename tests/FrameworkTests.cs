@@ -4,30 +4,13 @@ using Xunit;
 
 public class FrameworkTests
 {
-    static void Press(string name)
-    {
-        Host.MouseMove(Host.ScreenPointOf(Game.Find(name)));
-        Game.Do("frames 2");
-        Host.MouseDown(0);
-        Game.Do("frames 1");
-    }
-
-    static void Release(string name)
-    {
-        Host.MouseMove(Host.ScreenPointOf(Game.Find(name)));
-        Game.Do("frames 2");
-        Host.MouseUp(0);
-        Game.Do("frames 10");
-    }
-
     [Fact]
     public void AClickIsAPressAndReleaseOnTheSameShownZone()
     {
         GameState.Remove("101_zoom_bed_disabled");
         GameState.Set("101_laura_first_dialog", true);
         Game.Load("101_laboratory");
-        Press("m_zoneZoomBed");
-        Release("m_layerDarkFocus");
+        Game.Drag(Game.At("m_zoneZoomBed"), Game.At("m_layerDarkFocus"));
         Assert.Equal("101_laboratory", Game.Top());
 
         Game.Get<ActiveZone>("m_zoneZoomBed").ignoreMouse = true;
@@ -37,8 +20,7 @@ public class FrameworkTests
         Game.Do("click m_portalForward");
         Assert.Equal("101_laboratory", Game.Top());
 
-        Press("m_zoneZoomBed");
-        Release("m_zoneZoomBed");
+        Game.Press(Game.At("m_zoneZoomBed"));
         Assert.Equal("101_zoom_bed", Game.Top());
     }
 

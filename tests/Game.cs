@@ -126,6 +126,42 @@ static class Game
         Do("drag " + Slot(tool) + " " + zone, "seconds 1");
     }
 
+    // Where the start points the mouse to act on the object.
+    public static Vector2 At(string name)
+    {
+        return Host.ScreenPointOf(Find(name));
+    }
+
+    // A player's drag: pressed at the first point, moved a step a frame through the others, released at the last.
+    public static void Drag(params Vector2[] points)
+    {
+        Host.MouseMove(points[0]);
+        Do("frames 2");
+        Host.MouseDown(0);
+        for (int i = 1; i < points.Length; i++)
+        {
+            for (int step = 1; step <= 10; step++)
+            {
+                Do("frames 1");
+                Host.MouseMove(Vector2.Lerp(points[i - 1], points[i], step / 10f));
+            }
+        }
+        Do("frames 2");
+        Host.MouseUp(0);
+        Do("frames 2");
+    }
+
+    // A player's press at the point, held for the seconds given (a click when none), then released.
+    public static void Press(Vector2 at, float seconds = 0f)
+    {
+        Host.MouseMove(at);
+        Do("frames 2");
+        Host.MouseDown(0);
+        Do(seconds > 0f ? "seconds " + seconds : "frames 1");
+        Host.MouseUp(0);
+        Do("frames 2");
+    }
+
     // The in-game panel's tip, its word-wrapped lines joined.
     public static string Tip()
     {

@@ -207,7 +207,7 @@ public class Levels101Tests
         Game.Do("seconds 2");
         Assert.True(GameState.Has("105_ring_bell_applied"));
         // the minute hand past twelve backwards (an hour back, to four) and on to ten to five
-        DragPath("105_zoom_alarm_clock/m_layerArrowMinutes", new Vector2(501.5f, 484f), new Vector2(522.5f, 484f), new Vector2(685.2f, 484f));
+        Game.Drag(Game.At("105_zoom_alarm_clock/m_layerArrowMinutes"), new Vector2(501.5f, 484f), new Vector2(522.5f, 484f), new Vector2(685.2f, 484f));
         Assert.True(GameState.Has("105_bell_is_ringing"));
         Game.Do("seconds 5", "click 105_shaft/m_portalForwardClockRoom", "seconds 1");
         Assert.Equal("108_clock_room", Game.Top());
@@ -247,7 +247,7 @@ public class Levels101Tests
         Assert.Equal(pieces + 1, Game.Pieces("106_planets"));
         Game.Apply("104_arrow", "106_zoom_arrow/m_zoneApplyArrow");
         Assert.True(GameState.Has("106_can_lift"));
-        DragPath("106_zoom_arrow/m_layerArrow", new Vector2(300f, 360f));
+        Game.Drag(Game.At("106_zoom_arrow/m_layerArrow"), new Vector2(300f, 360f));
         Game.Do("seconds 15");
         Assert.Equal(0f, (float)GameState.Get("106_current_level", 1f));
 
@@ -267,7 +267,7 @@ public class Levels101Tests
         Assert.False(Game.ZoneVisible("106_lift_bottom/m_zoneZoomCrystal"));
 
         Game.Do("seconds 8", "click 106_lift_bottom/m_zoneZoomArrow", "frames 20");
-        DragPath("106_zoom_arrow/m_layerArrow", new Vector2(750f, 360f));
+        Game.Drag(Game.At("106_zoom_arrow/m_layerArrow"), new Vector2(750f, 360f));
         Game.Do("seconds 20", "click 106_lift_bottom/m_portalForwardRoof", "seconds 1");
         Assert.Equal("107_roof", Game.Top());
     }
@@ -476,20 +476,5 @@ public class Levels101Tests
         Assert.Equal(pieces + 1, Game.Pieces("104_medal_parts"));
         Game.Do("click 112_ufo_inside/portal_back", "seconds 1");
         Assert.Equal("111_ufo_street", Game.Top());
-    }
-
-    static void DragPath(string name, params Vector2[] points)
-    {
-        Host.MouseMove(Host.ScreenPointOf(Game.Find(name)));
-        Program.RunFrames(2);
-        Host.MouseDown(0);
-        Program.RunFrames(3);
-        foreach (Vector2 point in points)
-        {
-            Host.MouseMove(point);
-            Program.RunFrames(3);
-        }
-        Host.MouseUp(0);
-        Program.RunFrames(3);
     }
 }

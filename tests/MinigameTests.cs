@@ -4,22 +4,6 @@ using Xunit;
 
 public class MinigameTests
 {
-    static void DragTo(string name, Vector2 to)
-    {
-        Vector2 from = Host.ScreenPointOf(Game.Find(name));
-        Host.MouseMove(from);
-        Game.Do("frames 2");
-        Host.MouseDown(0);
-        for (int step = 1; step <= 10; step++)
-        {
-            Game.Do("frames 1");
-            Host.MouseMove(Vector2.Lerp(from, to, step / 10f));
-        }
-        Game.Do("frames 2");
-        Host.MouseUp(0);
-        Game.Do("frames 2");
-    }
-
     static void Skip()
     {
         Game.Do("seconds 121", "click button_skip", "frames 10", "click m_btnYes", "seconds 4");
@@ -49,20 +33,10 @@ public class MinigameTests
         Assert.Equal(location, Scene.CurrentScene.name);
     }
 
-    // From the location, through its link, as a player opens the minigame.
-    static void Open(string level, string location, string link)
-    {
-        Game.Play();
-        GameState.Remove(level + "_complete");
-        Game.Load(location);
-        Game.Do("click " + location + "/" + link, "seconds 1");
-        Assert.Equal(level, Scene.CurrentScene.name);
-    }
-
     [Fact]
     public void Rotations04()
     {
-        Open("04_mg_rotations", "04_crypt_street", "m_portalMiniGame");
+        Open("04_crypt_street", "m_portalMiniGame", "04_mg_rotations");
         Game.Apply("03_medals", "04_mg_rotations/m_zoneApplyMedals");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
         Assert.True(Game.Shown("04_mg_rotations/m_caps_0"));
@@ -150,7 +124,7 @@ public class MinigameTests
         void Slide(int i, float value)
         {
             Transform slider = Game.Find("101_mg_oscillograph/m_sliders_" + i).transform;
-            DragTo("m_sliders_" + i + "/m_sliderSprite", new Vector2(slider.position.x + (value - 0.5f) * 200f, Game.Find("m_sliders_" + i + "/m_sliderSprite").transform.position.y));
+            Game.Drag(Game.At("m_sliders_" + i + "/m_sliderSprite"), new Vector2(slider.position.x + (value - 0.5f) * 200f, Game.Find("m_sliders_" + i + "/m_sliderSprite").transform.position.y));
         }
         Slide(0, 0.5f);
         Assert.Equal(0.5f, Game.Get<mg101_slider>("101_mg_oscillograph/m_sliders_0").Value, 2);
@@ -185,23 +159,13 @@ public class MinigameTests
         Assert.True(Game.Shown("103_mg_magnets/m_magnetsNeedToHide_0"));
         // Alone, the pulling magnet holds the ball under the shelf; the pushing one drives it along the floor to the far wall,
         // from where the pulling one draws it up past the shelf's end into the goal.
-        Hold("m_allMagnets_1/switch", 1.5f);
-        Hold("m_allMagnets_0/switch", 1.5f);
+        Game.Press(Game.At("m_allMagnets_1/switch"), 1.5f);
+        Game.Press(Game.At("m_allMagnets_0/switch"), 1.5f);
         Assert.False(GameState.Has("103_mg_magnets_complete"));
-        Hold("m_allMagnets_1/switch", 2.5f);
+        Game.Press(Game.At("m_allMagnets_1/switch"), 2.5f);
         Game.Do("seconds 1");
         Completed("103_mg_magnets", "103_dreamworld");
         Assert.False(Game.ZoneVisible("103_dreamworld/m_portalMgMagnets"));
-    }
-
-    static void Hold(string name, float seconds)
-    {
-        Host.MouseMove(Host.ScreenPointOf(Game.Find(name)));
-        Game.Do("frames 2");
-        Host.MouseDown(0);
-        Game.Do("seconds " + seconds);
-        Host.MouseUp(0);
-        Game.Do("frames 2");
     }
 
     [Fact]
@@ -232,9 +196,9 @@ public class MinigameTests
         Game.Apply("19_paper_sheet", "19_mg_trafaret/m_zonePapper");
         Game.Apply("19_mask", "19_mg_trafaret/m_zoneTrafaret");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        DragTo("19_mg_trafaret/m_trafaret", new Vector2(500f, 300f));
+        Game.Drag(Game.At("19_mg_trafaret/m_trafaret"), new Vector2(500f, 300f));
         Assert.False(GameState.Has("19_rebus_solve"));
-        DragTo("19_mg_trafaret/m_trafaret", new Vector2(590f, 350f));
+        Game.Drag(Game.At("19_mg_trafaret/m_trafaret"), new Vector2(590f, 350f));
         Assert.True(GameState.Has("19_rebus_solve"));
         Assert.True(Game.Shown("19_mg_trafaret/m_lights_0"));
         // Its win leaves the player in it: back through its portal, the father's table shows the stencil on the paper.
@@ -284,7 +248,7 @@ public class MinigameTests
     {
         // The ball and blocks lie in the wheel and fall as it turns. Left, back and right: the blocks slide onto the two
         // switches in a corner as the ball comes to the door on the middle ledge.
-        Open("15_mg_labirinth", "15_boat_station_inside", "m_zoneZoomMGLabirinth");
+        Open("15_boat_station_inside", "m_zoneZoomMGLabirinth", "15_mg_labirinth");
         Transform wheel = Game.Find("15_mg_labirinth/wheel").transform;
         // One quick move from above the wheel's centre to its side: the stand-in's physics meets the walls by their
         // axis-aligned bounds, exact only at quarter turns.
@@ -341,7 +305,7 @@ public class MinigameTests
         }
         void Move(int from, int to)
         {
-            DragTo("24_mg_towers/m_blocks_" + Columns()[from].Last(), new Vector2(90f + 140f * to, 400f));
+            Game.Drag(Game.At("24_mg_towers/m_blocks_" + Columns()[from].Last()), new Vector2(90f + 140f * to, 400f));
             Game.Do("frames 10");
         }
         // The player's plan: a column's top run goes onto an empty column or onto a smaller top of its colour (at most seven
@@ -391,7 +355,7 @@ public class MinigameTests
             Move(move[0], move[1]);
         // Each tower goes to its colour's slot.
         for (int color = 1; color <= 5; color++)
-            DragTo("24_mg_towers/m_blocks_" + Columns().First(c => c.Count == 5 && Code(c[0]) / 10 == color).Last(), Host.ScreenPointOf(Game.Find("24_mg_towers/m_zones_figures_slots_" + (color - 1))));
+            Game.Drag(Game.At("24_mg_towers/m_blocks_" + Columns().First(c => c.Count == 5 && Code(c[0]) / 10 == color).Last()), Host.ScreenPointOf(Game.Find("24_mg_towers/m_zones_figures_slots_" + (color - 1))));
         Game.Do("seconds 3");
         Completed("24_mg_towers", "24_dreamworld_4");
         Assert.True(GameState.Has("24_right_wall_opened"));
@@ -424,15 +388,15 @@ public class MinigameTests
         Assert.True(Game.Shown("102_mg_microcircuit/m_movableParts_0"));
         // A cell of the board between the code's light borders (11x11, row 0 at the top); part 0 is the receiver, 1..4 turn the lights to it.
         System.Func<int, int, Vector2> cell = (x, y) => new Vector2(276.8f + (x + .5f) * 52.24f, 647.4f - (y + .5f) * 44.9f);
-        DragTo("m_movableParts_0", cell(5, 5));
-        DragTo("m_movableParts_1", cell(9, 5));
-        DragTo("m_movableParts_4", cell(1, 5));
-        DragTo("m_movableParts_3", cell(5, 7));
+        Game.Drag(Game.At("m_movableParts_0"), cell(5, 5));
+        Game.Drag(Game.At("m_movableParts_1"), cell(9, 5));
+        Game.Drag(Game.At("m_movableParts_4"), cell(1, 5));
+        Game.Drag(Game.At("m_movableParts_3"), cell(5, 7));
         // The board's wall at (3,4) stops the part a cell short.
-        DragTo("m_movableParts_2", cell(3, 4));
+        Game.Drag(Game.At("m_movableParts_2"), cell(3, 4));
         Assert.Equal(new Point(3, 3), Game.Get<mg102_movableParts>("m_movableParts_2").currentPos);
         Assert.Equal(3, Game.Get<mg102_movableParts>("m_movableParts_0").counter);
-        DragTo("m_movableParts_2", cell(5, 3));
+        Game.Drag(Game.At("m_movableParts_2"), cell(5, 3));
         Game.Do("seconds 3");
         Completed("102_mg_microcircuit", "102_storage_room");
         Assert.True(Tools.Have("102_microscheme"));
@@ -494,7 +458,7 @@ public class MinigameTests
             Game.Do("frames 2");
         Game.Do("seconds 0.7");
         Vector3 at = all.First(c => c.charVisible).transform.position;
-        DragTo("105_mg_slingshot/m_zoneTake", new Vector2(1024f - at.x, (900f - at.y) / 1.8f));
+        Game.Drag(Game.At("105_mg_slingshot/m_zoneTake"), new Vector2(1024f - at.x, (900f - at.y) / 1.8f));
         Game.Do("seconds 0.4");
         // The shot is made: the aim mark shown while the holder is pulled goes.
         Assert.False(Game.Shown("105_mg_slingshot/m_layerGunpoint_0"));
@@ -523,7 +487,7 @@ public class MinigameTests
         for (int i = 0; i < 8; i++)
         {
             if (!planets[i].lightOn)
-                DragTo("111_mg_planets/m_planets_" + i, zones[i].transform.position);
+                Game.Drag(Game.At("111_mg_planets/m_planets_" + i), zones[i].transform.position);
             Game.Do("seconds 1");
         }
         Game.Do("seconds 3");
@@ -533,7 +497,7 @@ public class MinigameTests
     [Fact]
     public void BottleGlows23()
     {
-        Open("23_mg_bottle_glows", "23_living_tree", "m_zone_zoom_stump");
+        Open("23_living_tree", "m_zone_zoom_stump", "23_mg_bottle_glows");
         Game.Do("click 23_mg_bottle_glows/m_zone_get_Clow_head_piece", "seconds 2");
         Assert.True(GameState.Has("23_take_clown_part"));
         Game.Apply("22_sleeping_benny", "23_mg_bottle_glows/m_zoneApplySleepingBenny");
@@ -547,16 +511,17 @@ public class MinigameTests
         Bounds bottle = Game.Find("23_mg_bottle_glows/BottleTrigger").collider.bounds;
         Transform[] glows = Enumerable.Range(0, 8).Select(i => Game.Find("23_mg_bottle_glows/m_glows_" + i).transform).ToArray();
         Vector2[] seen = glows.Select(g => (Vector2)g.position).ToArray();
+        bool InBottle(Vector3 p) => p.x >= bottle.min.x && p.x <= bottle.max.x && p.y >= bottle.min.y && p.y <= bottle.max.y;
         for (int frame = 0; frame < 60 * 180 && !Game.ZoneVisible("23_mg_bottle_glows/m_zone_get_bottle"); frame++)
         {
-            int i = Enumerable.Range(0, 8).Where(g => !bottle.Contains(new Vector3(glows[g].position.x, glows[g].position.y, bottle.center.z)))
+            int i = Enumerable.Range(0, 8).Where(g => !InBottle(glows[g].position))
                 .OrderBy(g => ((Vector2)glows[g].position - mouth).magnitude).DefaultIfEmpty(-1).First();
             if (i >= 0)
             {
                 Vector2 at = glows[i].position, to;
                 float dx = at.x - mouth.x;
                 if (at.y < mouth.y + 30f)
-                    to = Mathf.Abs(dx) < 110f ? new Vector2(mouth.x + Mathf.Sign(dx) * 150f, at.y) : new Vector2(at.x, mouth.y + 100f);
+                    to = Mathf.Abs(dx) < 110f ? new Vector2(mouth.x + (dx < 0f ? -150f : 150f), at.y) : new Vector2(at.x, mouth.y + 100f);
                 else
                     to = Mathf.Abs(dx) > 15f ? new Vector2(mouth.x, at.y) : mouth;
                 Vector2 want = (to - at) * 2f, push = want * Mathf.Min(1f, 100f / want.magnitude) - (at - seen[i]) * 60f;
@@ -654,7 +619,7 @@ public class MinigameTests
         GameState.Set("28_wire_applied", true);
         GameState.Set("28_switch_on_monitor", true);
         GameState.Remove("28_mg_player_lives");
-        Open("28_mg_mario", "28_game_machines", "m_portalMgMario");
+        Open("28_game_machines", "m_portalMgMario", "28_mg_mario");
         // Three lives, then the fourth fall into the hole ends the game.
         for (int fall = 1; fall <= 4; fall++)
         {
@@ -706,7 +671,7 @@ public class MinigameTests
         int[] solved = { 499, 500, 383, 395, 549, 312, 158, 249, 549, 496, 679, 415, 850, 637, 404, 555, 365, 453, 823, 321, 865, 242, 772, 396, 706, 540, 262, 371, 175, 636 };
         for (int i = 0; i < 15; i++)
         {
-            DragTo("111_mg_vertex/Items/item" + i, new Vector2(solved[2 * i], solved[2 * i + 1]));
+            Game.Drag(Game.At("111_mg_vertex/Items/item" + i), new Vector2(solved[2 * i], solved[2 * i + 1]));
             Game.Do("seconds 0.5");
         }
         Game.Do("seconds 2");

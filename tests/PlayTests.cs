@@ -8,11 +8,7 @@ public class PlayTests
     static void ClickOnScreenPart(string name)
     {
         Bounds b = Game.Find(name).collider.bounds;
-        Host.MouseMove(new Vector2((Mathf.Max(b.min.x, 0f) + Mathf.Min(b.max.x, 1024f)) / 2f, (Mathf.Max(b.min.y, 0f) + Mathf.Min(b.max.y, 768f)) / 2f));
-        Game.Do("frames 2");
-        Host.MouseDown(0);
-        Game.Do("frames 1");
-        Host.MouseUp(0);
+        Game.Press(new Vector2((Mathf.Max(b.min.x, 0f) + Mathf.Min(b.max.x, 1024f)) / 2f, (Mathf.Max(b.min.y, 0f) + Mathf.Min(b.max.y, 768f)) / 2f));
         Game.Do("seconds 1");
     }
 
