@@ -355,7 +355,7 @@ public class MinigameTests
             Move(move[0], move[1]);
         // Each tower goes to its colour's slot.
         for (int color = 1; color <= 5; color++)
-            Game.Drag(Game.At("24_mg_towers/m_blocks_" + Columns().First(c => c.Count == 5 && Code(c[0]) / 10 == color).Last()), Host.ScreenPointOf(Game.Find("24_mg_towers/m_zones_figures_slots_" + (color - 1))));
+            Game.Drag(Game.At("24_mg_towers/m_blocks_" + Columns().First(c => c.Count == 5 && Code(c[0]) / 10 == color).Last()), Game.At("24_mg_towers/m_zones_figures_slots_" + (color - 1)));
         Game.Do("seconds 3");
         Completed("24_mg_towers", "24_dreamworld_4");
         Assert.True(GameState.Has("24_right_wall_opened"));
@@ -544,7 +544,7 @@ public class MinigameTests
         // Dragging a chain's end ball moves the chain, led by its other end, one cell per 68 px (in moves under 50 px).
         void Crawl(string ball, int cells)
         {
-            Vector2 from = Host.ScreenPointOf(Game.Find("24_mg_snake/" + ball));
+            Vector2 from = Game.At("24_mg_snake/" + ball);
             Host.MouseMove(from);
             Game.Do("frames 2");
             Host.MouseDown(0);

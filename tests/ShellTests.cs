@@ -188,7 +188,7 @@ public class ShellTests
 
     static bool OnScreen(string name)
     {
-        Vector2 point = Host.ScreenPointOf(Game.Find(name));
+        Vector2 point = Game.At(name);
         return point.x >= 0f && point.x < UnityEngine.Screen.width && point.y >= 0f && point.y < UnityEngine.Screen.height;
     }
 

@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public static void CancelQuit() { Host.quitRequested = false; }
 
-        public static void OpenURL(string url) { }  // no browser here
+        public static void OpenURL(string url) { Debug.Log("open URL " + url); }  // no browser here: the host's log shows it
 
         public static void CaptureScreenshot(string filename) { File.WriteAllBytes(filename, new byte[0]); }
 
