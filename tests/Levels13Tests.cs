@@ -442,6 +442,8 @@ public class Levels13Tests
         }
         Assert.Equal(Tools.Registered()["23_termites"].pieces, Game.Pieces("23_termites"));
         Assert.True(GameState.Has("23_get_termites_tool"));
+        // The last termite flies to the inventory, which reloads when it lands: a drag held then is dropped.
+        Game.Do("seconds 2");
         Game.Apply("23_bottle_of_glows", "23_zoom_hollow/m_zoneApplyBottleOfGlows");
         Game.Do("click 23_zoom_hollow/m_zoneOpenBottle", "seconds 8");
         Assert.True(GameState.Has("23_hollow_done"));
