@@ -4,18 +4,6 @@ using Xunit;
 
 public class Levels01Tests
 {
-    // A found item flies to the inventory and is destroyed there.
-    static bool Gone(string name)
-    {
-        return !Host.AllObjects.Any(go => go.name == name && Host.IsShown(go));
-    }
-
-    // A zone has no renderer: its own visible flag says whether it is offered.
-    static bool Visible(string name)
-    {
-        return Game.Find(name).GetComponent<GameElement>().visible;
-    }
-
     // The states a test set in place of a minigame or of a later location, or that end a location for good, are taken
     // back so that the other tests find the world as before.
     static void Forget(params string[] states)
@@ -40,7 +28,7 @@ public class Levels01Tests
         Assert.True(GameState.Has("show_yesno_dialog"));
         Game.Do("click 01_laboratory/m_zoneProfessorFirst", "seconds 20");
         Assert.True(GameState.Has("01_professor_first_dialog"));
-        Assert.True(Visible("01_laboratory/m_zoneProfessorSecond"));
+        Assert.True(Game.ZoneVisible("01_laboratory/m_zoneProfessorSecond"));
 
         Game.Do("click 01_laboratory/m_zoneTable", "seconds 1");
         Assert.Equal("01_zoom_table", Current());
@@ -48,7 +36,7 @@ public class Levels01Tests
         Assert.True(GameState.Has("01_take_diary"));
         Game.Do("click 01_zoom_table/m_zoneTakeFuse", "seconds 3");
         Assert.True(Tools.Have("01_fuse_yellow"));
-        Assert.True(Gone("m_layerFuse"));
+        Assert.False(Game.Seen("m_layerFuse"));
         Assert.Equal("01_laboratory", Current());
 
         Game.Do("click 01_laboratory/m_zonePoster", "seconds 1");
@@ -64,7 +52,7 @@ public class Levels01Tests
         Assert.Equal((Vector2)Game.Find("01_zoom_machine/m_zoneApplyScrewdriver").transform.position, Scene.CurrentScene.HintCandidate().Value);
         Game.Apply("02_fuse_red", "01_zoom_machine/m_zoneApplyScrewdriver");
         Assert.True(Tools.HaveAlive("02_fuse_red"));
-        Assert.True(Visible("01_zoom_machine/m_zoneApplyScrewdriver"));
+        Assert.True(Game.ZoneVisible("01_zoom_machine/m_zoneApplyScrewdriver"));
         Game.Apply("02_screwdriver", "01_zoom_machine/m_zoneApplyScrewdriver");
         Game.Do("seconds 5", "click 01_zoom_machine/m_zoneCoverUp", "seconds 2");
         Assert.True(GameState.Has("01_cover_removed"));
@@ -88,7 +76,7 @@ public class Levels01Tests
         Game.Load("02_storage_room");
         Game.Do("click 02_storage_room/m_zoneBoard", "seconds 1", "click 02_zoom_board/m_zoneTakeHammer", "seconds 3");
         Assert.True(Tools.Have("02_hammer") && GameState.Has("02_take_hammer"));
-        Assert.True(Gone("m_layerHammer"));
+        Assert.False(Game.Seen("m_layerHammer"));
         Game.Do("click 02_zoom_board/zoom_border/close_zone", "seconds 1", "click 02_storage_room/m_zoneTable", "seconds 1");
         Assert.Equal("02_zoom_table", Current());
         Game.Apply("02_hammer", "02_zoom_table/m_zoneApllyHammer");
@@ -123,7 +111,7 @@ public class Levels01Tests
         Assert.True(GameState.Has("02_shelf_opened"));
         Game.Do("seconds 5");
         Assert.Equal("02_storage_room", Current());
-        Assert.True(Visible("02_storage_room/m_zoneShelf"));
+        Assert.True(Game.ZoneVisible("02_storage_room/m_zoneShelf"));
 
         Game.Do("click 02_storage_room/m_zoneShelf", "seconds 1", "click m_zoneMovePounder", "seconds 1", "click m_zoneMoveBottle", "seconds 1",
             "click m_zoneMoveJar", "seconds 1", "click 02_zoom_shelf/m_zoneTakeFuse", "seconds 3");
@@ -141,7 +129,7 @@ public class Levels01Tests
         Assert.Equal(Game.Find("03_dreamworld/m_zoneLaura").transform.position.x, Scene.CurrentScene.HintCandidate().Value.x);
         Game.Do("click 03_dreamworld/m_zoneLaura", "seconds 3");
         Assert.True(GameState.Has("03_laura_getout"));
-        Assert.True(Visible("03_dreamworld/m_portalCryptForward"));
+        Assert.True(Game.ZoneVisible("03_dreamworld/m_portalCryptForward"));
         Game.Do("click 03_dreamworld/m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("03_take_dreamcatcher"));
         Assert.Equal(1f, GameState.Get("dreamcatcher_part1"));
@@ -163,7 +151,7 @@ public class Levels01Tests
         Game.Do("seconds 11");
         Game.Do("click 03_dreamworld_green/m_zonePushRabbit", "click 03_dreamworld_green/m_zoneLaura", "seconds 3");
         Assert.True(GameState.Has("03_hide_rebbit"));
-        Assert.True(Visible("03_dreamworld_green/m_portalLiftForward"));
+        Assert.True(Game.ZoneVisible("03_dreamworld_green/m_portalLiftForward"));
         Game.Give("02_key", "05_scoop_net");
         Game.Apply("02_key", "03_dreamworld_green/m_zoneTakeButterfly");
         Assert.False(GameState.Has("03_get_butterfly"));
@@ -185,7 +173,7 @@ public class Levels01Tests
         int medals = Game.Pieces("03_medals");
         Game.Do("seconds 1", "click 04_crypt_street/m_zonePushRaven", "seconds 2", "click 04_crypt_street/m_zoneTakeMedal", "seconds 3");
         Assert.Equal(medals + 1, Game.Pieces("03_medals"));
-        Assert.True(Gone("m_layerMedal"));
+        Assert.False(Game.Seen("m_layerMedal"));
         Game.Do("click 04_crypt_street/m_zoneWall", "seconds 1", "click 04_zoom_wall/m_zoneTakeMedal", "seconds 3");
         Assert.Equal(medals + 2, Game.Pieces("03_medals"));
         Game.Do("click 04_zoom_wall/zoom_border/close_zone", "seconds 1", "click 04_crypt_street/m_zoneMonument", "seconds 1",
@@ -207,7 +195,7 @@ public class Levels01Tests
         Game.Load("04_crypt_street");
         Game.Do("seconds 3");
         Assert.True(GameState.Has("04_door_is_open"));
-        Assert.False(Visible("04_crypt_street/m_portalMiniGame"));
+        Assert.False(Game.ZoneVisible("04_crypt_street/m_portalMiniGame"));
         Game.Do("click 04_crypt_street/m_portalForward", "seconds 1");
         Assert.Equal("06_cemetry", Current());
         Forget("04_mg_rotations_complete", "04_door_is_open");
@@ -236,7 +224,7 @@ public class Levels01Tests
         Game.Do("seconds 2", "click 05_zoom_benny/m_zoneTakeElectricCap", "seconds 3");
         Assert.True(GameState.Has("05_zoom_benny_complete"));
         Assert.Equal(caps + 2, Game.Pieces("06_electric_caps"));
-        Assert.False(Visible("05_head_street/m_zoneBenny"));
+        Assert.False(Game.ZoneVisible("05_head_street/m_zoneBenny"));
 
         Game.Do("click 05_head_street/m_zoneForehead", "seconds 1");
         Game.Apply("23_clown_part", "05_zoom_forehead/m_zoneApplyClownPart");
@@ -268,7 +256,7 @@ public class Levels01Tests
         Game.Do("seconds 2", "click 06_zoom_door/m_zoneBarOpen", "seconds 3");
         Assert.True(GameState.Has("06_door_opened"));
         Assert.Equal("06_cemetry", Current());
-        Assert.True(Visible("06_cemetry/m_portalForwardGarage"));
+        Assert.True(Game.ZoneVisible("06_cemetry/m_portalForwardGarage"));
         Game.Do("click 06_cemetry/m_portalForwardGarage", "seconds 1");
         Assert.Equal("09_garage", Current());
 
@@ -287,7 +275,7 @@ public class Levels01Tests
         Game.Do("click 06_zoom_gate/m_zoneTakeWrench", "seconds 3");
         Assert.True(Tools.Have("06_wrench"));
         Assert.Equal("06_cemetry", Current());
-        Assert.False(Visible("06_cemetry/m_zoneGate"));
+        Assert.False(Game.ZoneVisible("06_cemetry/m_zoneGate"));
 
         GameState.Set("10_car_out", true);
         Game.Load("06_cemetry");
@@ -369,7 +357,7 @@ public class Levels01Tests
         Game.Give("07_ornament");
         Game.Do("seconds 1", "click 08_chapel_inside/m_zoneTakeRustRemover", "seconds 3");
         Assert.True(Tools.Have("08_rust_remover"));
-        Assert.True(Gone("m_layerRustRemover"));
+        Assert.False(Game.Seen("m_layerRustRemover"));
         Game.Do("click 08_chapel_inside/m_zonePedestal", "seconds 1");
         Assert.Equal("08_zoom_pedestal", Current());
         Game.Apply("07_ornament", "08_zoom_pedestal/m_zoneApplyOrnament");
@@ -379,7 +367,7 @@ public class Levels01Tests
         Assert.True(GameState.Has("find_beholder_13"));
         Assert.True(GameState.Has("08_zoom_pedestal_disable"));
         Assert.Equal("08_chapel_inside", Current());
-        Assert.False(Visible("08_chapel_inside/m_zonePedestal"));
+        Assert.False(Game.ZoneVisible("08_chapel_inside/m_zonePedestal"));
         Game.Do("click 08_chapel_inside/m_zoneBells", "seconds 1");
         Assert.Equal("08_zoom_bells", Current());
         Game.Do("click 08_zoom_bells/portal_back", "seconds 1", "click 08_chapel_inside/m_zoneRopes", "seconds 1");
@@ -481,7 +469,7 @@ public class Levels01Tests
         Game.Do("click 11_zoom_hole/m_zoneEyeHide", "seconds 2", "click 11_zoom_hole/m_zoneEyeIdle", "seconds 3");
         Assert.True(GameState.Has("find_beholder_19"));
         Assert.Equal("11_lift", Current());
-        Assert.False(Visible("11_lift/m_zoneZoomHole"));
+        Assert.False(Game.ZoneVisible("11_lift/m_zoneZoomHole"));
 
         GameState.Set("11_mg_electric_way_complete", true);
         Game.Load("11_lift");
@@ -551,7 +539,7 @@ public class Levels01Tests
             "click 12_zoom_apple/m_zoneTakeDreamcatcher", "seconds 3");
         Assert.True(GameState.Has("12_take_apple") && Tools.Have("12_apple") && GameState.Has("12_zoom_apple_unused"));
         Assert.Equal(1f, GameState.Get("dreamcatcher_part11"));
-        Assert.False(Visible("12_dreamworld_2_green/m_zoneApple"));
+        Assert.False(Game.ZoneVisible("12_dreamworld_2_green/m_zoneApple"));
         Game.Do("click 12_dreamworld_2_green/m_portalForwardDreamworld3", "seconds 1");
         Assert.Equal("16_dreamworld_3", Current());
         Forget("22_finished");

@@ -20,7 +20,7 @@ public class Levels101Tests
         int pieces = Game.Pieces("101_test_tube");
         Game.Do("click 101_zoom_bed/m_zoneTakeTestTube", "seconds 2");
         Assert.Equal(pieces + 1, Game.Pieces("101_test_tube"));
-        Assert.True(!Game.Seen("101_zoom_bed/m_layerTestTube"));
+        Assert.False(Game.Seen("101_zoom_bed/m_layerTestTube"));
         Game.Do("click 101_zoom_bed/zoom_border/close_zone", "seconds 1");
 
         Game.Give("102_small_key");
@@ -91,7 +91,7 @@ public class Levels101Tests
         Assert.True(Game.ZoneVisible("103_dreamworld/m_zoneZoomLockRed"));
         Game.Do("click 103_dreamworld/m_zoneTakeStep1", "seconds 2", "click 103_dreamworld/m_zoneTakeStep2", "seconds 2");
         Assert.True(GameState.Has("103_take_step_1") && GameState.Has("103_take_step_2"));
-        Assert.True(!Game.Seen("103_dreamworld/m_layerStep2"));
+        Assert.False(Game.Seen("103_dreamworld/m_layerStep2"));
 
         Game.Give("103_steps");
         Game.Do("click 103_dreamworld/m_zoneZoomLadder", "frames 20");
