@@ -4,14 +4,6 @@ using Xunit;
 
 public class PlayTests
 {
-    // A player clicks the part of an object that is on the screen (the start clicks its middle).
-    static void ClickOnScreenPart(string name)
-    {
-        Bounds b = Game.Find(name).collider.bounds;
-        Game.Press(new Vector2((Mathf.Max(b.min.x, 0f) + Mathf.Min(b.max.x, 1024f)) / 2f, (Mathf.Max(b.min.y, 0f) + Mathf.Min(b.max.y, 768f)) / 2f));
-        Game.Do("seconds 1");
-    }
-
     static void MouseAt(float x, float y)
     {
         Host.MouseMove(new Vector2(x, y));
@@ -127,7 +119,8 @@ public class PlayTests
         Game.Do("seconds 2");
         Game.Do("click m_btnYes", "seconds 1");
         Assert.Equal(Localization.GetString("01_dialog", "tutorial"), Game.Text("tutorial/window/text_area"));
-        ClickOnScreenPart("tutorial/skip_button");
+        // The button lies partly off the screen: the start clicks the part that is on it.
+        Game.Do("click skip_button", "seconds 1");
         Assert.True((bool)GameState.Get("tutorial_closed", false));
     }
 

@@ -148,10 +148,19 @@ namespace UnityEngine
             return go.activeInHierarchy && (r == null || r.enabled && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0f));
         }
 
+        // Where a player points at the object: the centre of the part of its collider's box that lies on the screen (the
+        // box's centre when none of it does).
         public static Vector2 ScreenPointOf(GameObject go)
         {
             Collider c = go.collider;
-            return c != null ? c.bounds.center : go.transform.position;
+            if (c == null)
+            {
+                return go.transform.position;
+            }
+            Bounds b = c.bounds;
+            Vector2 lo = new Vector2(Mathf.Max(b.min.x, 0f), Mathf.Max(b.min.y, 0f));
+            Vector2 hi = new Vector2(Mathf.Min(b.max.x, Screen.width), Mathf.Min(b.max.y, Screen.height));
+            return lo.x <= hi.x && lo.y <= hi.y ? (lo + hi) * 0.5f : (Vector2)b.center;
         }
 
         static void RunStarts()

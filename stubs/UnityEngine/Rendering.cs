@@ -218,7 +218,6 @@ namespace UnityEngine
         string m_text = "";
         public string text { get { return m_text; } set { m_text = value ?? ""; } }
         public Font font { get; set; } = new Font();
-        public int fontSize { get; set; }
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
