@@ -246,38 +246,27 @@ public class MinigameTests
     [Fact]
     public void Labirinth15()
     {
-        // The ball and blocks lie in the wheel and fall as it turns. Left, back and right: the blocks slide onto the two
-        // switches in a corner as the ball comes to the door on the middle ledge.
+        // The ball lies on the upper ledge and the blocks on the middle one, and they fall as the wheel turns. A drag from its
+        // top wall (wall1) to its left (wall2) or right (wall3) side turns it a quarter that way.
         Open("15_boat_station_inside", "m_zoneZoomMGLabirinth", "15_mg_labirinth");
         Transform wheel = Game.Find("15_mg_labirinth/wheel").transform;
-        // One quick move from above the wheel's centre to its side: the stand-in's physics meets the walls by their
-        // axis-aligned bounds, exact only at quarter turns.
-        void Turn(float toX)
-        {
-            Host.MouseMove(new Vector2(512, 614));
-            Game.Do("frames 2");
-            Host.MouseDown(0);
-            Game.Do("frames 2");
-            Host.MouseMove(new Vector2(toX, 384));
-            Game.Do("frames 3");
-            Host.MouseUp(0);
-            Game.Do("seconds 2");
-        }
-        const float anticlockwise = 282f, clockwise = 742f;
         // The box's halves cover the wheel until the octopus opens them.
-        Game.Do("seconds 1");
-        Turn(anticlockwise);
+        Game.Do("seconds 1", "drag wall1 wall2", "seconds 2");
         Assert.Equal(0f, wheel.eulerAngles.z);
         Game.Apply("14_octopus", "15_mg_labirinth/m_zone_apply_octopus");
         Game.Do("seconds 1");
         Assert.True(((MinigameScene)Scene.CurrentScene).readyToPlay);
-        Turn(anticlockwise);
+        // Left: the ball and the blocks slide off their ledges to the left side; one turn does not win.
+        Game.Do("drag wall1 wall2", "seconds 2");
         Assert.Equal(90f, wheel.eulerAngles.z, 1);
-        Turn(clockwise);
+        Assert.False(GameState.Has("15_mg_labirinth_complete"));
+        // Back: the blocks fall to the floor at the left side, the ball onto one of them.
+        Game.Do("drag wall1 wall3", "seconds 2");
         Assert.True(Game.Shown("15_mg_labirinth/wheel/door"));
         Assert.False(GameState.Has("15_mg_labirinth_complete"));
-        Turn(clockwise);
-        Game.Do("seconds 1");
+        // Right: the blocks slide under the middle ledge onto the switches in the corner, which opens the door that the
+        // ball, carried at the ledge's height, comes to.
+        Game.Do("drag wall1 wall3", "seconds 3");
         Completed("15_mg_labirinth", "15_boat_station_inside");
         Assert.False(Game.ZoneVisible("15_boat_station_inside/m_zoneZoomMGLabirinth"));
     }
@@ -443,6 +432,8 @@ public class MinigameTests
         Game.Do("seconds 1");
         Assert.True(Game.Shown("105_mg_slingshot/m_heartz_2"));
         Assert.True(Game.Shown("105_mg_slingshot/m_angrySprite_5"));
+        // A release over a standing character fires too: the characters, hearts and faces take no mouse.
+        Shoot("m_badChars", 6, true);
         ShootUntilHidden("m_badChars", 6, "m_angrySprite_0");
         Game.Do("seconds 2");
         Completed("105_mg_slingshot", "105_shaft");
@@ -451,14 +442,16 @@ public class MinigameTests
 
     // Aims at a character once they have changed and stood up (they stay till their next change): the shot lands opposite
     // the holder through the aiming point (512, 325), the holder's height counted 1.8 times less 250 (minigame_105_slingshot.holder).
-    static void Shoot(string chars, int count)
+    // Or releases the holder over the character.
+    static void Shoot(string chars, int count, bool overIt = false)
     {
         var all = Enumerable.Range(0, count).Select(n => Game.Get<mg105_character>("105_mg_slingshot/" + chars + "_" + n)).ToArray();
         for (int i = 0; i < 400 && !all.Any(c => c.isAnimate); i++)
             Game.Do("frames 2");
         Game.Do("seconds 0.7");
-        Vector3 at = all.First(c => c.charVisible).transform.position;
-        Game.Drag(Game.At("105_mg_slingshot/m_zoneTake"), new Vector2(1024f - at.x, (900f - at.y) / 1.8f));
+        mg105_character target = all.First(c => c.charVisible);
+        Vector3 at = target.transform.position;
+        Game.Drag(Game.At("105_mg_slingshot/m_zoneTake"), overIt ? Game.At("105_mg_slingshot/" + target.name) : new Vector2(1024f - at.x, (900f - at.y) / 1.8f));
         Game.Do("seconds 0.4");
         // The shot is made: the aim mark shown while the holder is pulled goes.
         Assert.False(Game.Shown("105_mg_slingshot/m_layerGunpoint_0"));

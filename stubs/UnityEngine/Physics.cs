@@ -1,4 +1,5 @@
-// Stand-in for Unity: colliders, rigidbodies and Physics (ray casts over collider bounds, plain box physics with triggers and collisions).
+// Stand-in for Unity: colliders, rigidbodies and Physics (ray casts over collider bounds, plain physics of boxes turned
+// about z, with friction, triggers and collisions).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -213,22 +214,17 @@ namespace UnityEngine
                 {
                     foreach (Collider other in colliders.Where(o => o.gameObject != body.gameObject && !o.isTrigger && Collides(own, o)))
                     {
-                        Bounds a = own.bounds, b = other.bounds;
-                        if (!a.Intersects(b))
+                        Vector3 push;
+                        if (!own.bounds.Intersects(other.bounds) || !Overlap(Corners(own), Corners(other), out push))
                         {
                             continue;
                         }
-                        float px = Mathf.Min(a.max.x - b.min.x, b.max.x - a.min.x), py = Mathf.Min(a.max.y - b.min.y, b.max.y - a.min.y);
-                        if (px < py)
-                        {
-                            body.transform.position += new Vector3(a.center.x < b.center.x ? -px : px, 0f, 0f);
-                            v.x = 0f;
-                        }
-                        else
-                        {
-                            body.transform.position += new Vector3(0f, a.center.y < b.center.y ? -py : py, 0f);
-                            v.y = 0f;
-                        }
+                        body.transform.position += push;
+                        float into = Vector3.Dot(v, push.normalized);
+                        v -= push.normalized * into;
+                        // Friction (Unity's default material, 0.6): the speed along the surface falls by 0.6 of the speed
+                        // taken against it.
+                        v *= into < 0f && v.magnitude > 0f ? Mathf.Max(0f, 1f + 0.6f * into / v.magnitude) : 1f;
                     }
                 }
                 body.velocity = v;
@@ -282,6 +278,37 @@ namespace UnityEngine
             return p;
         }
 
+        // How far to move box a out of box b in the screen's plane (boxes turned about z): along the edge axis where they
+        // overlap least, away from b; false when an axis separates them.
+        static bool Overlap(Vector3[] a, Vector3[] b, out Vector3 push)
+        {
+            push = Vector3.zero;
+            float least = float.MaxValue;
+            foreach (Vector3 edge in new[] { a[1] - a[0], a[2] - a[0], b[1] - b[0], b[2] - b[0] })
+            {
+                Vector3 axis = new Vector3(edge.x, edge.y, 0f);
+                if (axis.magnitude < 1e-3f)
+                {
+                    continue;
+                }
+                axis = axis.normalized;
+                float aLo, aHi, bLo, bHi;
+                Project(a, axis, out aLo, out aHi);
+                Project(b, axis, out bLo, out bHi);
+                float depth = Mathf.Min(aHi - bLo, bHi - aLo);
+                if (depth <= 0f)
+                {
+                    return false;
+                }
+                if (depth < least)
+                {
+                    least = depth;
+                    push = axis * (aLo + aHi < bLo + bHi ? -depth : depth);
+                }
+            }
+            return least < float.MaxValue;
+        }
+
         // Turned boxes touch unless an axis separates them: their edges or the crossing of two edges.
         static bool Touch(Vector3[] a, Vector3[] b)
         {
@@ -306,16 +333,21 @@ namespace UnityEngine
             {
                 return false;
             }
-            float aLo = float.MaxValue, aHi = float.MinValue, bLo = float.MaxValue, bHi = float.MinValue;
-            for (int k = 0; k < 8; k++)
-            {
-                float pa = Vector3.Dot(a[k], axis), pb = Vector3.Dot(b[k], axis);
-                aLo = Mathf.Min(aLo, pa);
-                aHi = Mathf.Max(aHi, pa);
-                bLo = Mathf.Min(bLo, pb);
-                bHi = Mathf.Max(bHi, pb);
-            }
+            float aLo, aHi, bLo, bHi;
+            Project(a, axis, out aLo, out aHi);
+            Project(b, axis, out bLo, out bHi);
             return aHi < bLo - 0.01f * length || bHi < aLo - 0.01f * length;
+        }
+
+        static void Project(Vector3[] corners, Vector3 axis, out float lo, out float hi)
+        {
+            lo = float.MaxValue;
+            hi = float.MinValue;
+            foreach (Vector3 corner in corners)
+            {
+                lo = Mathf.Min(lo, Vector3.Dot(corner, axis));
+                hi = Mathf.Max(hi, Vector3.Dot(corner, axis));
+            }
         }
 
         static bool Touch(Bounds a, Bounds b)

@@ -1,9 +1,10 @@
 using UnityEngine;
 
-// The labyrinth's exit: opened while both switches are on; won when the ball reaches it open.
+// The labyrinth's exit: opened (a trigger, faded out) while both switches are on; won when the ball reaches it open.
 public class mg15_labirinth_door : Sprite
 {
     bool m_open;
+    bool m_won;
 
     public void Open()
     {
@@ -11,7 +12,7 @@ public class mg15_labirinth_door : Sprite
         {
             m_open = true;
             collider.isTrigger = true;
-            FadeOutAndHide();
+            FadeOut();
         }
     }
 
@@ -20,6 +21,7 @@ public class mg15_labirinth_door : Sprite
         if (m_open)
         {
             m_open = false;
+            m_won = false;
             collider.isTrigger = false;
             ShowAndFadeIn();
         }
@@ -27,20 +29,17 @@ public class mg15_labirinth_door : Sprite
 
     public bool isWin
     {
-        get
-        {
-            if (!m_open)
-            {
-                return false;
-            }
-            foreach (Rigidbody body in transform.root.GetComponentsInChildren<Rigidbody>())
-            {
-                if (body.GetComponent<mg15_labirinth_block>() == null && body.GetComponent<Collider>().bounds.Intersects(collider.bounds))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
+        get { return m_won; }
+    }
+
+    // The ball (the body that is not a block) in the open door's trigger.
+    void OnTriggerStay(Collider other)
+    {
+        m_won |= m_open && other.attachedRigidbody != null && other.GetComponent<mg15_labirinth_block>() == null;
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        OnTriggerStay(other);
     }
 }
