@@ -215,7 +215,7 @@ namespace UnityEngine
                     foreach (Collider other in colliders.Where(o => o.gameObject != body.gameObject && !o.isTrigger && Collides(own, o)))
                     {
                         Vector3 push;
-                        if (!own.bounds.Intersects(other.bounds) || !Overlap(Corners(own), Corners(other), out push))
+                        if (!own.bounds.Intersects(other.bounds) || !Overlap(Corners(own), Corners(other), 0f, out push))
                         {
                             continue;
                         }
@@ -247,7 +247,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if ((moving[i] || moving[j]) && a.gameObject != b.gameObject && Collides(a, b) && Touch(bounds[i], bounds[j]) && Touch(Corners(a), Corners(b)))
+                    Vector3 push;
+                    if ((moving[i] || moving[j]) && a.gameObject != b.gameObject && Collides(a, b) && Touch(bounds[i], bounds[j]) && Overlap(Corners(a), Corners(b), 0.01f, out push))
                     {
                         touching.Add(new KeyValuePair<Collider, Collider>(a, b));
                     }
@@ -279,8 +280,8 @@ namespace UnityEngine
         }
 
         // How far to move box a out of box b in the screen's plane (boxes turned about z): along the edge axis where they
-        // overlap least, away from b; false when an axis separates them.
-        static bool Overlap(Vector3[] a, Vector3[] b, out Vector3 push)
+        // overlap least, away from b; false when an axis separates them by more than the margin (touching boxes are within it).
+        static bool Overlap(Vector3[] a, Vector3[] b, float margin, out Vector3 push)
         {
             push = Vector3.zero;
             float least = float.MaxValue;
@@ -296,7 +297,7 @@ namespace UnityEngine
                 Project(a, axis, out aLo, out aHi);
                 Project(b, axis, out bLo, out bHi);
                 float depth = Mathf.Min(aHi - bLo, bHi - aLo);
-                if (depth <= 0f)
+                if (depth <= -margin)
                 {
                     return false;
                 }
@@ -307,36 +308,6 @@ namespace UnityEngine
                 }
             }
             return least < float.MaxValue;
-        }
-
-        // Turned boxes touch unless an axis separates them: their edges or the crossing of two edges.
-        static bool Touch(Vector3[] a, Vector3[] b)
-        {
-            Vector3[] edges = { a[1] - a[0], a[2] - a[0], a[4] - a[0], b[1] - b[0], b[2] - b[0], b[4] - b[0] };
-            for (int i = 0; i < 6; i++)
-            {
-                for (int j = i; j < 6; j++)
-                {
-                    if (Separates(i == j ? edges[i] : Vector3.Cross(edges[i], edges[j]), a, b))
-                    {
-                        return false;
-                    }
-                }
-            }
-            return true;
-        }
-
-        static bool Separates(Vector3 axis, Vector3[] a, Vector3[] b)
-        {
-            float length = axis.magnitude;
-            if (length < 1e-3f)
-            {
-                return false;
-            }
-            float aLo, aHi, bLo, bHi;
-            Project(a, axis, out aLo, out aHi);
-            Project(b, axis, out bLo, out bHi);
-            return aHi < bLo - 0.01f * length || bHi < aLo - 0.01f * length;
         }
 
         static void Project(Vector3[] corners, Vector3 axis, out float lo, out float hi)
