@@ -30,6 +30,10 @@ public static class Program
             {
                 System.Console.WriteLine(e.Message);
             }
+            catch (FormatException e)
+            {
+                System.Console.WriteLine(e.Message);
+            }
         }
         bool ended = !Host.quitRequested;
         if (ended)
