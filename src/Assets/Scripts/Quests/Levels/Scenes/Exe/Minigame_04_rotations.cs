@@ -64,7 +64,7 @@ public class MG04ROT_cap : GameElement
 
 	public bool IsCapWin()
 	{
-		if ((0f - angle < 20f) || (0f - angle > 340f))
+		if ((Mathf.Repeat(angle, 360f) < 20f) || (Mathf.Repeat(angle, 360f) > 340f))
 		{
 			if (!keepRotationg)
 			{
