@@ -228,6 +228,10 @@ public class MinigameTests
         }
         Strike(marks[0], marks[0].getMarkColor);
         Assert.True(Game.Shown("08_mg_bells/m_lamps_0"));
+        // The same key again, while the struck mark is still under the hammers, is no wrong key.
+        Game.Do("click 08_mg_bells/ar_KeyBoard_" + marks[0].getMarkColor);
+        Assert.True(marks[0].pos.x > 400f && marks[0].pos.x < 620f);
+        Assert.True(Game.Shown("08_mg_bells/m_lamps_0"));
         // A wrong key rewinds the film: the lamps go out and the melody starts again.
         Strike(marks[1], (marks[1].getMarkColor + 1) % 5);
         Assert.False(Game.Shown("08_mg_bells/m_lamps_0"));

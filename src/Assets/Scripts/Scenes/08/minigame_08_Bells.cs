@@ -353,7 +353,7 @@ public class minigame_08_Bells : MinigameScene
 					            m_lastMarkIndex = i;
 					        }
 					    }
-					    else
+					    else if (s_marks[i].getMarkColor != mr.GetComponent<mg08_keys>().getIndex)
 					    {
 					    	m_wrongComb = true;
 					    	s_marks[i].m_isRight = -1;
@@ -590,7 +590,7 @@ public class minigame_08_Bells : MinigameScene
 
     public override void OnUnFreeze()
     {
-		if(m_timerPub!= null)
+		if(m_timerPub!= null && !m_wrongComb)
     		m_timerPub.UnFreeze();
     	base.OnUnFreeze ();
     }
