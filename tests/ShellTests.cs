@@ -153,11 +153,12 @@ public class ShellTests
         Assert.Equal(!full, saved.options.fullScreen);
         Assert.False(saved.options.customCursor);
 
-        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_fullScreenCheckBox", "click m_customCursorCheckBox", "click m_buttonOK", "frames 10");
-        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderSoundVolume", "click m_fullScreenCheckBox", "key Escape", "frames 10");
+        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_fullScreenCheckBox", "click m_customCursorCheckBox", "click m_regularModeCheckBox", "click m_buttonOK", "frames 10");
+        Game.Do("click main_menu/m_optionsButton", "frames 10", "click m_sliderSoundVolume", "click m_fullScreenCheckBox", "click m_expertModeCheckBox", "key Escape", "frames 10");
         Assert.Equal(full, UnityEngine.Screen.fullScreen);
         Assert.False(App.useSystemCursor);
         Assert.Equal(sound, AudioSystem.SoundVolume);
+        Assert.Equal((int)GameType.Regular, Profiles.current.options.gameType);
         Assert.Equal("main_menu", Game.Top());
     }
 

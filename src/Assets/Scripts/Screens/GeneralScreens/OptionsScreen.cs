@@ -52,6 +52,7 @@ public class OptionsScreen : Screen
         public float voice;
         public bool  fullScreen;
         public bool  customCursor;
+        public int   gameType;
     }
 
     override public void Awake()
@@ -85,6 +86,7 @@ public class OptionsScreen : Screen
         m_optionValues.voice = m_sliderVoiceVolume.Value;
         m_optionValues.fullScreen = m_fullScreenCheckBox.Value;
         m_optionValues.customCursor = m_customCursorCheckBox.Value;
+        m_optionValues.gameType = Profiles.current.options.gameType;
 
         m_sliderSound = AudioItem.Create("sounds/common/options_slider", this.gameObject, () => 1);
 
@@ -224,6 +226,7 @@ public class OptionsScreen : Screen
         Profiles.current.options.voiceVolume = m_optionValues.voice;
         Profiles.current.options.fullScreen = m_optionValues.fullScreen;
         Profiles.current.options.customCursor = m_optionValues.customCursor;
+        Profiles.current.options.gameType = m_optionValues.gameType;
         Profiles.current.Apply();
         Close(null);
     }
