@@ -48,6 +48,7 @@ public class ToolFoundScreen : Screen
 		
 		FlyToPanel(obj, flyTime, pos, onFinishCallback);
 		
+		if(GenericPanel<InventoryPanel>.instance != null)
 		GenericPanel<InventoryPanel>.instance.AddTimer(flyTime + 0.25f, delegate(Timer t) {
 			InventoryPanel.DoClose();
 		});
