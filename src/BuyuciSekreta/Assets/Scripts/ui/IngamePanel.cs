@@ -563,7 +563,7 @@ public class IngamePanel : MouseResponder
                     }
                 }
                 
-                if (App.COLLECTORS_EDITION && !(currentScene is MinigameScene || currentScene is ZoomScene) && GlobalHint.Available && GameState.Has("106_can_lift") )
+                if (App.COLLECTORS_EDITION && !(currentScene is MinigameScene || currentScene is ZoomScene) && GlobalHint.Available && GameState.Has("106_can_lift") && !(bool)GameState.Get("106_can_lift", false) )
                 {
                     GameState.Set("106_can_lift", true);
                     ActivateHint(currentScene);
