@@ -25,7 +25,7 @@ public class MG02_Lock_Wheel : GameElement
 	public void RotationDown()
 	{
 		isReadyToClick = false;
-		gameObject.AddComponent<RotationChanger3D>().Change(72, Vector3.up, 0, ANIM_TIME, TransformSpace.Parent, ChangeType.StartToEnd).onFinish += delegate
+		gameObject.AddComponent<RotationChanger3D>().Change(72, Vector3.left, 0, ANIM_TIME, TransformSpace.Parent, ChangeType.StartToEnd).onFinish += delegate
 		{
 			isReadyToClick = true;
 		};
