@@ -570,6 +570,7 @@ public class MinigameTests
     public void Mario28()
     {
         Game.Play();
+        Vector3 gravity = Physics.gravity;
         GameState.Remove("28_mg_player_lives");
         Load("28_mg_mario");
         var player = Game.Get<mg28_player>("28_mg_mario/m_Player");
@@ -606,6 +607,7 @@ public class MinigameTests
         Game.Do("seconds 3");
         Completed("28_mg_mario", "28_game_machines");
         Assert.False(Game.Shown("28_game_machines/m_layerCashCover"));
+        Assert.Equal(gravity, Physics.gravity);
     }
 
     [Fact]

@@ -70,7 +70,6 @@ public class mg28_mario : MinigameScene
         m_is_ios = false;
 
         InitPlayerButton();
-        m_gravitiRestore = Physics.gravity;
         Physics.gravity = new Vector3(0, -700, 0);
 
 
