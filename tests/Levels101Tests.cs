@@ -267,6 +267,10 @@ public class Levels101Tests
         Assert.False(Game.ZoneVisible("106_lift_bottom/m_zoneZoomCrystal"));
 
         Game.Do("seconds 8", "click 106_lift_bottom/m_zoneZoomArrow", "frames 20");
+        // A click on the arrow that stands at the bottom leaves the lift there.
+        Game.Do("click 106_zoom_arrow/m_layerArrow", "seconds 2");
+        Assert.Equal("106_zoom_arrow", Game.Top());
+        Assert.Equal(0f, (float)GameState.Get("106_new_level", 1f));
         Game.Drag(Game.At("106_zoom_arrow/m_layerArrow"), new Vector2(750f, 360f));
         Game.Do("seconds 20", "click 106_lift_bottom/m_portalForwardRoof", "seconds 1");
         Assert.Equal("107_roof", Game.Top());

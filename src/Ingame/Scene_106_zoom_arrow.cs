@@ -83,7 +83,7 @@ public class Scene_106_zoom_arrow : ZoomScene
                 float zRot = m_layerArrow.transform.eulerAngles.z;
                 float level;
 
-                if( zRot > 300f )
+                if( zRot > 300f || zRot < 60f )
                 {
                     level = 0f;
                     m_layerArrow.transform.eulerAngles = Vector3.zero;
