@@ -461,7 +461,9 @@ public class ZoomScene : Scene
             {
                 if (!m_hintIgnoredTasks.Contains(task.name) && task is ApplyToolTask && !task.complete && !((task as ApplyToolTask).trigger.ignoreMouse) && Tools.GetAllAliveNames().Contains((task as ApplyToolTask).toolName))
                 {
-                    applyCandidates.Add(GetResponderByName(item.Key));
+                    var responder = GetResponderByName(item.Key);
+                    if (responder != null)
+                        applyCandidates.Add(responder);
                     break;
                 }
             }
