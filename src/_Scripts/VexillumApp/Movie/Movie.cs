@@ -131,7 +131,7 @@ public class MovieSubtitles
     
             while ((line = reader.ReadLine()) != null)
             {
-                if (isNumberExpected)
+                if (isNumberExpected && line.Length > 0)
                 {
                     // parse id:
                     int num = int.Parse(line);
@@ -180,8 +180,8 @@ public class MovieSubtitles
             System.Xml.XmlNode itemNode = subtitleNodes[i];
             Subtitle sub = new Subtitle();
             sub.id = int.Parse(itemNode.Attributes.GetNamedItem("id").Value);
-            sub.startTime = float.Parse(itemNode.Attributes.GetNamedItem("timeStart").Value);
-            sub.endTime = float.Parse(itemNode.Attributes.GetNamedItem("timeEnd").Value);
+            sub.startTime = float.Parse(itemNode.Attributes.GetNamedItem("timeStart").Value, System.Globalization.CultureInfo.InvariantCulture);
+            sub.endTime = float.Parse(itemNode.Attributes.GetNamedItem("timeEnd").Value, System.Globalization.CultureInfo.InvariantCulture);
             sub.text = itemNode.Attributes.GetNamedItem("text").Value;
             m_subtitles.Add(sub.id, sub);
         }
