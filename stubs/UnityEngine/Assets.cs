@@ -49,6 +49,8 @@ namespace UnityEngine
                 Directory.GetFiles(folder).Select(f => Load(path + "/" + Path.GetFileNameWithoutExtension(f), typeof(TextAsset))).ToArray();
         }
 
+        public static Object GetBuiltinResource(Type type, string path) { return Placeholder(type, path); }
+
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(null); }
 
         static string FindFile(string path)

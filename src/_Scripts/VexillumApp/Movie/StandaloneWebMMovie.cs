@@ -29,6 +29,10 @@ public class StandaloneWebMMovie : Movie
         {
             tm.font = m_subtitleFont;
         }
+        else
+        {
+            tm.font = (Font)Resources.GetBuiltinResource(typeof(Font), "Arial.ttf");
+        }
         mr.material = tm.font.material;
         tm.characterSize = m_subtitleFontSize;
         tm.anchor = TextAnchor.MiddleCenter;
