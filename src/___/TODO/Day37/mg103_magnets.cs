@@ -43,7 +43,7 @@ public class mg103_magnets : GameElement {
             } else {
                 m_normDirec = ((Vector2)m_ball.transform.position - m_CentralMagnetPos);
             }
-            m_ball.rigidbody.AddForce(new Vector3(m_normDirec.x, m_normDirec.y, m_ball.transform.position.z).normalized * 1600f);
+            m_ball.rigidbody.AddForce(new Vector3(m_normDirec.x, m_normDirec.y, 0f).normalized * 1600f);
         }
     }
 
