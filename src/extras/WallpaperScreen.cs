@@ -55,6 +55,14 @@ public class WallpaperScreen : Screen
 	
 	public bool SetWallpaper(string filename)
 	{
+		if (Application.platform == RuntimePlatform.OSXPlayer ||
+			Application.platform == RuntimePlatform.OSXEditor)
+		{
+			System.Diagnostics.Process.Start("osascript",
+				"-e 'tell application \"Finder\" to set desktop picture to POSIX file \"" + filename + "\"'");
+			return true;
+		}
+		
 		Registry.SetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "WallpaperStyle", "2", RegistryValueKind.String); 
 		Registry.SetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "TileWallpaper", "0", RegistryValueKind.String);
 		SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, filename, SPIF_UPDATEINIFILE);
