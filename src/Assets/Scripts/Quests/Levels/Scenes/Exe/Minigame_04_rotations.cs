@@ -64,7 +64,7 @@ public class MG04ROT_cap : GameElement
 
 	public bool IsCapWin()
 	{
-		if ((Mathf.Repeat(angle, 360f) < 20f) || (Mathf.Repeat(angle, 360f) > 340f))
+		if ((Mathf.Repeat(angle, 360f) < dopusk) || (Mathf.Repeat(angle, 360f) > 360f - dopusk))
 		{
 			if (!keepRotationg)
 			{
@@ -84,8 +84,8 @@ public class MG04ROT_cap : GameElement
 		}
 		if (keepRotationg)
 		{
-			float num = timeDelta * 5f / speeds[speedRotation];
-			angle += ((!m_rotDir) ? (0f - num) : num);
+			float step = timeDelta * ROTATION_ANGLE / speeds[speedRotation];
+			angle += ((!m_rotDir) ? (0f - step) : step);
 			if (angle < -360f)
 			{
 				angle += 360f;
@@ -149,8 +149,7 @@ public class Minigame_04_rotations : MinigameScene
 
 	private void Init()
 	{
-		Sprite[] caps = m_caps;
-		foreach (Sprite sprite in caps)
+		foreach (Sprite sprite in m_caps)
 		{
 			sprite.onMouseClick = OnCapClick;
 			sprite.GetComponent<MG04ROT_cap>().StartRotation();
@@ -163,8 +162,7 @@ public class Minigame_04_rotations : MinigameScene
 		if (component.keepRotation)
 		{
 			StopSound("04/mg/roll_speed_" + (component.speedRotation + 1));
-			Sprite[] caps = m_caps;
-			foreach (Sprite sprite in caps)
+			foreach (Sprite sprite in m_caps)
 			{
 				sprite.GetComponent<MG04ROT_cap>().IncreaseSpeed();
 			}
@@ -187,8 +185,7 @@ public class Minigame_04_rotations : MinigameScene
 			}
 			if (TestForDecrising())
 			{
-				Sprite[] caps = m_caps;
-				foreach (Sprite sprite2 in caps)
+				foreach (Sprite sprite2 in m_caps)
 				{
 					sprite2.GetComponent<MG04ROT_cap>().DecreaseSpeed();
 				}
@@ -200,10 +197,9 @@ public class Minigame_04_rotations : MinigameScene
 		if (IsWin())
 		{
 			StopSound("04/mg/roll_speed_" + (component.speedRotation + 1));
-			Sprite[] caps = m_caps;
-			for (int i = 0; i < caps.Length; i++)
+			for (int i = 0; i < m_caps.Length; i++)
 			{
-				caps[i].GetComponent<MG04ROT_cap>().Align();
+				m_caps[i].GetComponent<MG04ROT_cap>().Align();
 			}
 			PlaySound("04/04_minigame", loop: false);
 			GameState.Set(base.name + "_complete", value: true);
@@ -216,8 +212,7 @@ public class Minigame_04_rotations : MinigameScene
 
 	public bool IsWin()
 	{
-		Sprite[] caps = m_caps;
-		foreach (Sprite sprite in caps)
+		foreach (Sprite sprite in m_caps)
 		{
 			if (!sprite.GetComponent<MG04ROT_cap>().IsCapWin())
 			{
@@ -230,16 +225,15 @@ public class Minigame_04_rotations : MinigameScene
 
 	public bool TestForDecrising()
 	{
-		int num = 0;
-		Sprite[] caps = m_caps;
-		foreach (Sprite sprite in caps)
+		int rotatingCount = 0;
+		foreach (Sprite sprite in m_caps)
 		{
 			if (sprite.GetComponent<MG04ROT_cap>().keepRotation)
 			{
-				num++;
+				rotatingCount++;
 			}
 		}
-		if (num <= m_caps.Length)
+		if (rotatingCount <= m_caps.Length)
 		{
 			return true;
 		}
