@@ -290,7 +290,7 @@ public class minigame_08_Bells : MinigameScene
 
 	public bool IsWin()
 	{
-		if(m_winIndex >= 19)
+		if(m_winIndex >= m_countDings)
 		{
 			this.GetObject<ActiveZone>("portal_back").Hide();
 			return true;

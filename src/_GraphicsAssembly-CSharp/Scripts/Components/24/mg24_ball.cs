@@ -411,7 +411,7 @@ public class mg24_ball : GameElement
 		{
 			for(int i = 1; i < chain.balls.Count; i++)
 			{
-				if((chain.balls[i].pos - chain.balls[i - 1].pos).magnitude >= BALL_RADIUS * 2 - 10f)
+				if((chain.balls[i].pos - chain.balls[i - 1].pos).magnitude >= BALL_DIAMETER - 10f)
 				{
 					chain.balls[i].MoveBall(chain.balls[i].ball_dir, distanced);
 				}
@@ -421,7 +421,7 @@ public class mg24_ball : GameElement
 		{
 			for(int i = chain.balls.Count - 2; i >= 0; i--)
 			{
-				if((chain.balls[i].pos - chain.balls[i + 1].pos).magnitude >= BALL_RADIUS * 2 - 10f)
+				if((chain.balls[i].pos - chain.balls[i + 1].pos).magnitude >= BALL_DIAMETER - 10f)
 				{
 					chain.balls[i].MoveBall(chain.balls[i].ball_dir, distanced);
 				}
