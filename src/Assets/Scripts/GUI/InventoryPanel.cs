@@ -568,8 +568,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
     {
         get
         {
-            Vector3 titleSeek = Vector3.zero;
-            return titleSeek;
+            return Vector3.zero;
         }
     }
 

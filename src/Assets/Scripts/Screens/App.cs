@@ -2309,8 +2309,7 @@ public class App : MonoBehaviourEx
     {
         get
         {
-            bool hardcore = false;
-            return hardcore;
+            return false;
         }
     }
 

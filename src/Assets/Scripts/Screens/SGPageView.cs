@@ -32,8 +32,7 @@ public class SGPageView : GameElement
             {
                 image.opacity = op;
             }
-            Color col = m_text.renderer.material.color;
-            Color withOpacity = col;
+            Color withOpacity = m_text.renderer.material.color;
             withOpacity.a = op;
             m_text.renderer.material.color = withOpacity;
         }

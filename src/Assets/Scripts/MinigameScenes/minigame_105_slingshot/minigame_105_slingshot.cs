@@ -510,8 +510,7 @@ public class minigame_105_slingshot : MinigameScene
 	/// <param name="fullDistance">Полное расстояние между двух точке</param>
 	protected virtual float DistanceByTime(float foolTime, float currentMoment, float fullDistance) {
         try {
-            float res = fullDistance * (Mathf.Sin((currentMoment * Mathf.PI / foolTime) + Mathf.PI / 2f) + 1f) / 2f;
-            return res;
+            return fullDistance * (Mathf.Sin((currentMoment * Mathf.PI / foolTime) + Mathf.PI / 2f) + 1f) / 2f;
         } catch( System.DivideByZeroException ex ) {
             Debug.LogError(ex.Message);
             return 0f;

@@ -412,8 +412,7 @@ public class MainMenuScreen : Screen
 		{
 			if(dialog.result)
 			{
-				Button exitButton = m_exitButton;
-				exitButton.ignoreMouse = true;
+				m_exitButton.ignoreMouse = true;
 				Application.Quit();
 			}
 		}, Localization.GetString("want_to_exit"));		

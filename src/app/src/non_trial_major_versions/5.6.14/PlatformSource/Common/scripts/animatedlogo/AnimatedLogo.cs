@@ -40,19 +40,18 @@ public class AnimatedLogo
 	private static CompositionSequence CreateCompositionLogo()
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
-		float num = 4f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 4f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float z = -1f;
 		compositionElement = AnimatedLogo.CreateCompositionanimation_sandman();
 		compositionElement.name = "animation_sandman_3";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
         compositionElement.hotSpot = new Vector2(512f, 384f);
 		compositionElement.pos = new Vector2(512f, 384f);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
@@ -61,8 +60,8 @@ public class AnimatedLogo
 		compositionElement = AnimatedLogo.CreateCompositionanimation_dreamscapes();
 		compositionElement.name = "animation_Dreamscapes_2";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
         compositionElement.hotSpot = new Vector2(512f, 384f);
 		compositionElement.pos = new Vector2(512f, 384f);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
@@ -71,8 +70,8 @@ public class AnimatedLogo
 		compositionElement = AnimatedLogo.CreateCompositionanimation_dreamcatcher();
         compositionElement.name = "animation_lovets_1";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
         compositionElement.hotSpot = new Vector2(512f, 384f);
 		compositionElement.pos = new Vector2(512f, 384f);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
@@ -86,19 +85,18 @@ public class AnimatedLogo
 	private static CompositionSequence CreateCompositionanimation_dreamcatcher()
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
-		float num = 1f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 1f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float z = -1f;
         compositionElement = CompositionElement.Create("animated_logo/texture/lovets_[00-19]");
         compositionElement.name = "lovets_00_19_2";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 20;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 20f;
@@ -116,8 +114,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/rope");
 		compositionElement.name = "rope_1";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
         compositionElement.hotSpot = new Vector2(8f, 31.5f);
 		compositionElement.Resize();
 		compositionElement.pos = new Vector2(314.75f, 383.25f);
@@ -131,19 +129,18 @@ public class AnimatedLogo
 	public static CompositionSequence CreateCompositionanimation_sandman()
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
-		float num = 4f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 4f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float z = -1f;
         compositionElement = CompositionElement.Create("animated_logo/texture/sandman", new Vector2(318f, 63f));
         compositionElement.name = "sandman_3";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.hotSpot = new Vector2(159f, 31.5f);
 		compositionElement.Resize();
 		compositionElement.pos = new Vector2(552f, 335.5f);
@@ -153,8 +150,8 @@ public class AnimatedLogo
         compositionElement = CompositionElement.Create("animated_logo/texture/sandman");
         compositionElement.name = "sandman_2";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.renderer.sharedMaterial.shader = Shader.Find("evnodor/Sprites/Additive");
 		compositionElement.hotSpot = new Vector2(159f, 31.5f);
 		compositionElement.Resize();
@@ -171,8 +168,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/radial_glow");
         compositionElement.name = "radial_glow_1";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.renderer.sharedMaterial.shader = Shader.Find("evnodor/Sprites/Additive");
 		compositionElement.hotSpot = new Vector2(48.5f, 49.5f);
 		compositionElement.Resize();
@@ -199,7 +196,7 @@ public class AnimatedLogo
 		compositionElement.name = data.layerName;
 		compositionElement.transform.parent = data.parent;
 		compositionElement.z = elZ;
-		elZ -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		elZ -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -218,14 +215,13 @@ public class AnimatedLogo
 	public static CompositionSequence CreateCompositionanimation_dreamscapes()
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
-		float num = 4f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 4f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float z = -1f;
 		compositionElement = AnimatedLogo.CreateSandLongSeq(new AnimatedLogo.SandSeqData
 		{
 			textureName = "sand_long_[00-95]",
@@ -238,7 +234,7 @@ public class AnimatedLogo
 			FrameHeight = 146,
 			originalTextureWidth = 828,
 			originalTextureHeight = 876
-		}, ref num2);
+		}, ref z);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
 		animator.SetLifeTime(0f, 4f);
 		animator.Play();
@@ -254,7 +250,7 @@ public class AnimatedLogo
 			FrameHeight = 129,
 			originalTextureWidth = 1044,
 			originalTextureHeight = 1032
-		}, ref num2);
+		}, ref z);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
 		animator.SetLifeTime(0f, 4f);
 		animator.Play();
@@ -270,7 +266,7 @@ public class AnimatedLogo
 			FrameHeight = 129,
 			originalTextureWidth = 1044,
 			originalTextureHeight = 1032
-		}, ref num2);
+		}, ref z);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
 		animator.SetLifeTime(0f, 4f);
 		animator.Play();
@@ -286,7 +282,7 @@ public class AnimatedLogo
 			FrameHeight = 129,
 			originalTextureWidth = 1044,
 			originalTextureHeight = 1032
-		}, ref num2);
+		}, ref z);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
 		animator.SetLifeTime(0f, 4f);
 		animator.Play();
@@ -302,15 +298,15 @@ public class AnimatedLogo
 			FrameHeight = 129,
 			originalTextureWidth = 1044,
 			originalTextureHeight = 1032
-		}, ref num2);
+		}, ref z);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
 		animator.SetLifeTime(0f, 4f);
 		animator.Play();
 		compositionElement = CompositionElement.Create("animated_logo/texture/dreamscapes");
         compositionElement.name = "dreamscapes_2";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.hotSpot = new Vector2(285.5f, 64f);
 		compositionElement.Resize();
 		compositionElement.pos = new Vector2(528.5f, 416f);
@@ -320,8 +316,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/dreamscapes");
         compositionElement.name = "dreamscapes_1";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.renderer.sharedMaterial.shader = Shader.Find("evnodor/Sprites/Additive");
 		compositionElement.hotSpot = new Vector2(285.5f, 64f);
 		compositionElement.Resize();
@@ -342,19 +338,18 @@ public class AnimatedLogo
 	public static CompositionSequence CreateCompositionLogoRU()
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
-		float num = 4f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 4f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float z = -1f;
 		compositionElement = AnimatedLogo.CreateCompositionanimation_dreamscapesRU();
         compositionElement.name = "animation_Dreamscapes_5";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
         compositionElement.hotSpot = new Vector2(512f, 384f);
 		compositionElement.pos = new Vector2(545f, 349f);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
@@ -363,8 +358,8 @@ public class AnimatedLogo
 		compositionElement = AnimatedLogo.CreateCompositionanimation_dreamcatcher();
 		compositionElement.name = "animation_lovets_4";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
         compositionElement.hotSpot = new Vector2(512f, 384f);
 		compositionElement.pos = new Vector2(511f, 396f);
 		animator = compositionElement.gameObject.GetComponent<Animator>();
@@ -378,19 +373,18 @@ public class AnimatedLogo
 	public static CompositionSequence CreateCompositionanimation_dreamscapesRU()
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
-		float num = 4f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 4f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float z = -1f;
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_long_[00-95]");
         compositionElement.name = "sand_long_00_95_9";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -406,8 +400,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_wide_[00-95]");
         compositionElement.name = "sand_wide_00_95_8";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -423,8 +417,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_wide_[00-95]");
         compositionElement.name = "sand_wide_00_95_7";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -441,8 +435,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_wide_[00-95]");
         compositionElement.name = "sand_wide_00_95_6";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -459,8 +453,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_wide_[00-95]");
         compositionElement.name = "sand_wide_00_95_5";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -477,8 +471,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_wide_[00-95]");
         compositionElement.name = "sand_wide_00_95_4";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -495,8 +489,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/sand_wide_[00-95]");
         compositionElement.name = "sand_wide_00_95_3";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.framesCount = 96;
 		compositionElement.autoPlayType = ChangeType.StartToEndCycled;
 		compositionElement.FPS = 24f;
@@ -513,8 +507,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/dreamscapes_ru");
         compositionElement.name = "dreamscapes_2";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.hotSpot = new Vector2(394.5f, 190.5f);
 		compositionElement.Resize();
 		compositionElement.pos = new Vector2(528.5f, 416f);
@@ -524,8 +518,8 @@ public class AnimatedLogo
 		compositionElement = CompositionElement.Create("animated_logo/texture/dreamscapes_ru");
         compositionElement.name = "dreamscapes_1";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= (float)(compositionElement.GetObjects<CompositionElement>(true).Count + 1);
+		compositionElement.z = z;
+		z -= compositionElement.GetObjects<CompositionElement>(true).Count + 1;
 		compositionElement.renderer.sharedMaterial.shader = Shader.Find("evnodor/Sprites/Additive");
 		compositionElement.hotSpot = new Vector2(394.5f, 190.5f);
 		compositionElement.Resize();
