@@ -88,8 +88,8 @@ public class Scene_02_storage_room : QuestScene
 
   private void RandomAnimationRats1()
   {
-    int num = Randomizer.Int(5, 15);
-    AddTimer((float) num, (Timer t) =>
+    int delay = Randomizer.Int(5, 15);
+    AddTimer(delay, (Timer t) =>
     {
       m_animationRats1.Play();
       PlaySound("02/mouses");
@@ -99,8 +99,8 @@ public class Scene_02_storage_room : QuestScene
 
   private void RandomAnimationRats2()
   {
-    int num = Randomizer.Int(5, 15);
-    AddTimer((float) num, (Timer t) =>
+    int delay = Randomizer.Int(5, 15);
+    AddTimer(delay, (Timer t) =>
     {
       m_animationRats2.Play();
       PlaySound("02/mouses");
@@ -160,7 +160,7 @@ public class Scene_02_storage_room : QuestScene
 
   private void AddTutorial()
   {
-    if (!(bool) GameState.Get("tutorial_closed", (object) true))
+    if (!(bool) GameState.Get("tutorial_closed", true))
     {
       Tutorial.CreateTutorial(this);
       PrepareInfoForTutorial();
@@ -177,7 +177,7 @@ public class Scene_02_storage_room : QuestScene
         });
         Tutorial.ShowSecondArrow(new Vector2(589f, 133f), 221f);
         Tutorial.ShowCurrentStep();
-        m_portalBack.userInfo["cursorShowed"] = (object) true;
+        m_portalBack.userInfo["cursorShowed"] = true;
         Sprite sp = TouchScreenHint.CopyCursor(App.cursors[m_portalBack.cursor], new Vector3(m_portalBack.transform.position.x, m_portalBack.transform.position.y, m_portalBack.transform.position.z - 110f), m_portalBack.transform);
         sp.ignoreMouse = true;
         sp.opacity = 1f;
@@ -229,7 +229,7 @@ public class Scene_02_storage_room : QuestScene
 
   public override void OnBecameTop()
   {
-    if (!(bool) GameState.Get("tutorial_closed", (object) true))
+    if (!(bool) GameState.Get("tutorial_closed", true))
     {
       Tutorial.CreateTutorial(this);
       if (Tutorial.GetCurrentStep() > 5 && Tutorial.GetCurrentStep() < 9)
@@ -242,7 +242,7 @@ public class Scene_02_storage_room : QuestScene
 
   public override void OnResignTop()
   {
-    if (!(bool) GameState.Get("tutorial_closed", (object) true))
+    if (!(bool) GameState.Get("tutorial_closed", true))
     {
       Tutorial.FadeOutTutorial();
       if (Tutorial.GetCurrentStep() == 6)
@@ -253,7 +253,7 @@ public class Scene_02_storage_room : QuestScene
 
   public override void OnLeave()
   {
-    if (!(bool) GameState.Get("tutorial_closed", (object) true))
+    if (!(bool) GameState.Get("tutorial_closed", true))
       Tutorial.HideTutorial();
     base.OnLeave();
   }

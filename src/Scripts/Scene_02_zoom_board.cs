@@ -34,14 +34,14 @@ public class Scene_02_zoom_board : ZoomScene
   {
     base.Start();
     AddTutorial();
-    AddFindToolTask("02_hammer", m_layerHammer.gameObject, m_zoneTakeHammer, (Action<Task>) (task =>
+    AddFindToolTask("02_hammer", m_layerHammer.gameObject, m_zoneTakeHammer, task =>
     {
       m_zoneTakeHammer.Hide();
       if (task.complete)
         return;
       GameState.Set("02_take_hammer", true);
-    }));
-    AddApplyToolTask("02_sponge", m_zoneApplySponge, (Action<Task>) (task =>
+    });
+    AddApplyToolTask("02_sponge", m_zoneApplySponge, task =>
     {
       m_zoneApplySponge.Hide();
       if (!task.complete)
@@ -55,13 +55,13 @@ public class Scene_02_zoom_board : ZoomScene
         m_animationApplySponge.Rewind();
         m_animationApplySponge.Rewind(true);
       }
-    }), false);
+    }, false);
     RecalcTasksFlag();
   }
 
   private void AddTutorial()
   {
-    if ((bool) GameState.Get("tutorial_closed", (object) true))
+    if ((bool) GameState.Get("tutorial_closed", true))
       return;
     Tutorial.CreateTutorial(this);
     PrepareInfoForTutorial();
@@ -94,20 +94,20 @@ public class Scene_02_zoom_board : ZoomScene
   private Texture GetToolHelpTexture(string toolName)
   {
     UnityEngine.Object original = Resources.Load("tools_help/" + App.GetHelpTextureName(toolName));
-    if ((bool) original)
+    if (original)
     {
-      GameObject gameObject1 = new GameObject("temp");
-      gameObject1.transform.position = new Vector3(0.0f, 0.0f, 1000f);
-      GameObject gameObject2 = (GameObject) UnityEngine.Object.Instantiate(original);
-      gameObject2.transform.parent = gameObject1.transform;
-      gameObject2.transform.localPosition = new Vector3(512f, 384f, -100f);
-      foreach (TextMesh componentsInChild in gameObject2.GetComponentsInChildren<TextMesh>())
-        componentsInChild.renderer.sharedMaterial = componentsInChild.font.material;
-      SerializedSprite component = gameObject2.GetComponent<SerializedSprite>();
-      GameObject gameObject3 = new GameObject("temp_camera");
-      gameObject3.transform.parent = gameObject1.transform;
-      gameObject3.transform.localPosition = new Vector3((float) (App.ScreenWidth / 2), (float) (App.ScreenHeight / 2), -500f);
-      Camera camera = gameObject3.AddComponent<Camera>();
+      GameObject tempRoot = new GameObject("temp");
+      tempRoot.transform.position = new Vector3(0.0f, 0.0f, 1000f);
+      GameObject helpObject = (GameObject) UnityEngine.Object.Instantiate(original);
+      helpObject.transform.parent = tempRoot.transform;
+      helpObject.transform.localPosition = new Vector3(512f, 384f, -100f);
+      foreach (TextMesh textMesh in helpObject.GetComponentsInChildren<TextMesh>())
+        textMesh.renderer.sharedMaterial = textMesh.font.material;
+      SerializedSprite component = helpObject.GetComponent<SerializedSprite>();
+      GameObject cameraObject = new GameObject("temp_camera");
+      cameraObject.transform.parent = tempRoot.transform;
+      cameraObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -500f);
+      Camera camera = cameraObject.AddComponent<Camera>();
       camera.orthographic = true;
       camera.orthographicSize = component.height / 2f;
       camera.far = 5000f;
@@ -118,11 +118,11 @@ public class Scene_02_zoom_board : ZoomScene
       RenderTexture renderTexture = new RenderTexture((int) component.width, (int) component.height, 32, RenderTextureFormat.ARGB32);
       camera.targetTexture = renderTexture;
       camera.Render();
-      UnityEngine.Object.Destroy((UnityEngine.Object) gameObject1);
-      return (Texture) renderTexture;
+      UnityEngine.Object.Destroy(tempRoot);
+      return renderTexture;
     }
     Texture helpTexture = App.GetHelpTexture(toolName);
-    if ((UnityEngine.Object) helpTexture == (UnityEngine.Object) null)
+    if (helpTexture == null)
       helpTexture = Resources.Load("tools_help/texture/gag2") as Texture;
     return helpTexture;
   }
@@ -131,7 +131,7 @@ public class Scene_02_zoom_board : ZoomScene
   {
     Tutorial.AddTutorialStep(9, "02_tools", "02_tools_click", new Vector2(670f, 450f), new Vector2(425f, 265f), 225f, m_zoneTakeHammer);
     Tutorial.AddTutorialStep(10, "02_tool_help", "02_tool_help_click", new Vector2(555f, 285f), new Vector2(285f, 110f), 225f, null);
-    m_zoneTakeHammer.onMouseClick += (Action<MouseResponder>) (a =>
+    m_zoneTakeHammer.onMouseClick += a =>
     {
       if (Tutorial.GetCurrentStep() != 9)
         return;
@@ -140,12 +140,12 @@ public class Scene_02_zoom_board : ZoomScene
       Tutorial.ShowSecondArrow(new Vector2(867f, 106f), 326f, new Vector3?(new Vector3(1.8f, 1f, 1f)));
       Tutorial.CurrentStepDone(9);
       Tutorial.ShowCurrentStep();
-    });
+    };
   }
 
   public override void OnBecameTop()
   {
-    if (!(bool) GameState.Get("tutorial_closed", (object) true))
+    if (!(bool) GameState.Get("tutorial_closed", true))
     {
       Tutorial.CreateTutorial(this);
       if (Tutorial.GetCurrentStep() == 9 || Tutorial.GetCurrentStep() == 10)
@@ -156,7 +156,7 @@ public class Scene_02_zoom_board : ZoomScene
 
   public override void OnResignTop()
   {
-    if (!(bool) GameState.Get("tutorial_closed", (object) true))
+    if (!(bool) GameState.Get("tutorial_closed", true))
       Tutorial.FadeOutTutorial();
     base.OnResignTop();
   }

@@ -28,7 +28,7 @@ public class Scene_02_zoom_hourglass : ZoomScene
   public override void Start()
   {
     base.Start();
-    AddApplyToolTask("02_hammer", m_zoneApplyHammer, (System.Action<Task>) (task =>
+    AddApplyToolTask("02_hammer", m_zoneApplyHammer, task =>
     {
       m_zoneApplyHammer.Hide();
       if (!task.complete)
@@ -37,7 +37,7 @@ public class Scene_02_zoom_hourglass : ZoomScene
         CheckApplyHammer();
         PlaySound("02/zoom_broke_hourglass");
         m_animationGlassBraking.ShowAndPlay();
-        m_animationGlassBraking.onFinish = (System.Action<CompositionSequence>) (a => m_zoneTakeFuse.Show());
+        m_animationGlassBraking.onFinish = a => m_zoneTakeFuse.Show();
       }
       else
       {
@@ -45,8 +45,8 @@ public class Scene_02_zoom_hourglass : ZoomScene
         m_animationGlassBraking.Rewind(true);
         m_zoneTakeFuse.Show();
       }
-    }), true);
-    AddFindToolTask("02_fuse_blue", m_layerFuse.gameObject, m_zoneTakeFuse, (System.Action<Task>) (task =>
+    }, true);
+    AddFindToolTask("02_fuse_blue", m_layerFuse.gameObject, m_zoneTakeFuse, task =>
     {
       if (Tools.Have("01_fuse_yellow") && Tools.Have("02_fuse_blue") && Tools.Have("02_fuse_red"))
       {
@@ -58,7 +58,7 @@ public class Scene_02_zoom_hourglass : ZoomScene
         Disable();
       else
         DisableAt(1.5f);
-    }));
+    });
     RecalcTasksFlag();
   }
 

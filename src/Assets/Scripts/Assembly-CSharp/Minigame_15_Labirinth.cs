@@ -58,14 +58,14 @@ public class Minigame_15_Labirinth
         if (componentsInChild.name != "BoxPart1" && componentsInChild.name != "BoxPart2")
           componentsInChild.Hide();
       }
-      this.AddTimer(0.6f, (System.Action<Timer>) (t =>
+      this.AddTimer(0.6f, t =>
       {
         foreach (Sprite componentsInChild in this.GetObjects<Sprite>(true))
         {
           if (componentsInChild.name != "Octopus1" && componentsInChild.name != "Octopus2" && componentsInChild.name != "Blocks2" && componentsInChild.name != "Blocks1" && componentsInChild.name != "Blocks3")
             componentsInChild.Show();
         }
-      }));
+      });
     }
     else
     {
@@ -78,18 +78,18 @@ public class Minigame_15_Labirinth
     this.m_PhysicsGraviti = Physics.gravity;
     Physics.gravity = new Vector3(0.0f, -700f, 0.0f);
     Physics.IgnoreLayerCollision(0, 0, false);
-    this.deadCetre.onMouseEnter += (System.Action<MouseResponder>) (a =>
+    this.deadCetre.onMouseEnter += a =>
     {
       this.isDeadCenter = true;
       this.oldAngle = 0.0f;
       this.ttAngle = 0.0f;
       this.ang = 0.0f;
-      if ((double) this.inertAngle > 8.0 && (double) this.inertAngle > 0.0)
+      if (this.inertAngle > 8f && this.inertAngle > 0f)
         this.inertAngle = 8f;
-      else if ((double) this.inertAngle < -8.0 && (double) this.inertAngle < 0.0)
+      else if (this.inertAngle < -8f && this.inertAngle < 0f)
         this.inertAngle = -8f;
-    });
-    this.deadCetre.onMouseLeave += (System.Action<MouseResponder>) (a =>
+    };
+    this.deadCetre.onMouseLeave += a =>
     {
       if (!this.isDeadCenter)
         return;
@@ -97,7 +97,7 @@ public class Minigame_15_Labirinth
       this.oldAngle = 0.0f;
       this.ttAngle = 0.0f;
       this.ang = 0.0f;
-    });
+    };
   }
 
   public override void Start()
@@ -111,16 +111,16 @@ public class Minigame_15_Labirinth
     GenericPanel<MinigamePanel>.Hide();
     foreach (Rigidbody componentsInChild in this.GetObjects<Rigidbody>(true))
       componentsInChild.isKinematic = true;
-    this.ShowTipOnClick((GameElement) this.m_zone_apply_octopus, "15_empty_octopus");
-    this.AddApplyToolTask("14_octopus", (GameElement) this.m_zone_apply_octopus, (System.Action<Task>) (task =>
+    this.ShowTipOnClick(this.m_zone_apply_octopus, "15_empty_octopus");
+    this.AddApplyToolTask("14_octopus", this.m_zone_apply_octopus, task =>
     {
       this.m_activate = true;
       this.m_zone_apply_octopus.Hide();
-      this.AddTimer(1f, (System.Action<Timer>) (t =>
+      this.AddTimer(1f, t =>
       {
         mg15_labirinth_block.m_canPlaySound = true;
-        Debug.Log((object) "CanPlay");
-      }));
+        Debug.Log("CanPlay");
+      });
       this.readyToPlay = true;
       GenericPanel<InventoryPanel>.Hide();
       GenericPanel<MinigamePanel>.Show();
@@ -143,7 +143,7 @@ public class Minigame_15_Labirinth
         this.m_BoxPart[0].Hide();
         this.m_BoxPart[1].Hide();
       }
-    }), false);
+    }, false);
   }
 
   public void Reset()
@@ -161,22 +161,22 @@ public class Minigame_15_Labirinth
     base.DoUpdate(timeDelta);
     if (Input.GetMouseButtonDown(0) && this.AlphaCast(this.m_region_rotation.collider) && !this.isDeadCenter && (!this.AlphaCast(this.m_BoxPart[0].collider) && !this.AlphaCast(this.m_BoxPart[1].collider) || !this.m_BoxPart[0].visible && !this.m_BoxPart[1].visible))
     {
-      this.dragPos = (Vector2) this.wheel.transform.position;
+      this.dragPos = this.wheel.transform.position;
       this.axis = new Vector2(App.mousePosition.x, App.mousePosition.y) - this.dragPos;
       this.oldAngle = Vector2.Angle(this.axis, new Vector2(0.0f, 1f));
-      this.oldAngle += (App.mousePosition.x > (double) this.dragPos.x ? 1f : -1f) * this.wheel.transform.eulerAngles.z;
-      if (App.mousePosition.x > (double) this.dragPos.x)
+      this.oldAngle += (App.mousePosition.x > this.dragPos.x ? 1f : -1f) * this.wheel.transform.eulerAngles.z;
+      if (App.mousePosition.x > this.dragPos.x)
         this.oldAngle *= -1f;
-      if ((double) this.oldAngle > 360.0)
+      if (this.oldAngle > 360f)
         this.oldAngle -= 360f;
       this.isDrag = true;
     }
     if (Input.GetMouseButton(0) && !this.isDeadCenter && this.isDrag)
     {
-      this.dragPos = (Vector2) this.wheel.transform.position;
+      this.dragPos = this.wheel.transform.position;
       this.axis = new Vector2(App.mousePosition.x, App.mousePosition.y) - this.dragPos;
       this.ang = Vector2.Angle(this.axis, new Vector2(0.0f, 1f));
-      if (App.mousePosition.x > (double) this.dragPos.x)
+      if (App.mousePosition.x > this.dragPos.x)
         this.ang *= -1f;
       this.ang -= this.oldAngle;
       this.inertAngle = this.ang - this.ttAngle;
@@ -191,18 +191,18 @@ public class Minigame_15_Labirinth
       this.wheel.transform.eulerAngles = new Vector3(0.0f, 0.0f, this.wheel.transform.eulerAngles.z + this.inertAngle);
       foreach (Sprite wheel in this.m_wheels)
         wheel.transform.eulerAngles = new Vector3(0.0f, 0.0f, wheel.transform.eulerAngles.z - this.inertAngle);
-      if ((double) this.inertAngle > 20.0 && (double) this.inertAngle > 0.0)
+      if (this.inertAngle > 20f && this.inertAngle > 0f)
         this.inertAngle = 20f;
-      else if ((double) this.inertAngle < -20.0 && (double) this.inertAngle < 0.0)
+      else if (this.inertAngle < -20f && this.inertAngle < 0f)
         this.inertAngle = -20f;
       this.inertAngle -= this.inertAngle / 10f;
     }
-    if ((double) Mathf.Abs(this.m_tmpAngl - this.ang) < 0.100000001490116 && (double) Mathf.Abs(this.inertAngle) < 0.100000001490116)
+    if (Mathf.Abs(this.m_tmpAngl - this.ang) < 0.1f && Mathf.Abs(this.inertAngle) < 0.1f)
     {
       if (this.m_soundPlayed)
       {
         this.m_timer += timeDelta;
-        if ((double) this.m_timer >= (double) this.m_interval)
+        if (this.m_timer >= this.m_interval)
         {
           this.StopSound("15/mg/move_circle");
           this.m_soundPlayed = false;
@@ -214,14 +214,14 @@ public class Minigame_15_Labirinth
     {
       this.PlaySound("15/mg/move_circle", true);
       this.m_soundPlayed = true;
-      Debug.Log((object) "aaaaaaaaaaaaa");
+      Debug.Log("aaaaaaaaaaaaa");
     }
-    if ((double) Mathf.Abs(this.ball.transform.localPosition.x - this.m_oldBallPos.x) < 0.100000001490116 && (double) Mathf.Abs(this.ball.transform.localPosition.y - this.m_oldBallPos.y) < 0.100000001490116)
+    if (Mathf.Abs(this.ball.transform.localPosition.x - this.m_oldBallPos.x) < 0.1f && Mathf.Abs(this.ball.transform.localPosition.y - this.m_oldBallPos.y) < 0.1f)
     {
       if (this.m_ballSoundPlayed)
       {
         this.m_timerBall += timeDelta;
-        if ((double) this.m_timerBall >= (double) this.m_intervalBall)
+        if (this.m_timerBall >= this.m_intervalBall)
         {
           this.StopSound("15/mg/ball_move");
           this.m_ballSoundPlayed = false;
@@ -245,7 +245,7 @@ public class Minigame_15_Labirinth
     this.m_start_hiding = true;
     this.ball.gameObject.AddComponent<OpacityChanger>().Change(0.0f, 0.0f, 0.5f, ChangeType.StartToEnd).onFinish += (Action) (() =>
     {
-      Debug.Log((object) "Win!!!");
+      Debug.Log("Win!!!");
       this.OnComplete();
     });
   }

@@ -23,8 +23,8 @@ public class Scene_14_zoom_mast
   public override void Awake()
   {
     base.Awake();
-    this.ShowTipOnClick((GameElement) this.m_zoneTipMast, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
-    this.ShowTipOnClick((GameElement) this.m_zoneApplyGasolineSaw, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
+    this.ShowTipOnClick(this.m_zoneTipMast, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
+    this.ShowTipOnClick(this.m_zoneApplyGasolineSaw, "14_zoom_mast_click_mast", "14_zoom_mast_click_mast1");
     this.m_animationApplyGasolineSaw.Stop();
     this.m_animationApplyGasolineSaw.Hide();
     this.m_zoneApplyGasolineSaw.Hide();
@@ -38,7 +38,7 @@ public class Scene_14_zoom_mast
       this.ShowTip("14_cut_mast");
       GameState.Set("14_mast_cuting", true);
     }
-    this.AddFindToolTask("14_octopus#1", this.m_octopus[0].gameObject, this.m_zoneTakeOctopus, (System.Action<Task>) (task =>
+    this.AddFindToolTask("14_octopus#1", this.m_octopus[0].gameObject, this.m_zoneTakeOctopus, task =>
     {
       this.m_octopus[1].Hide();
       this.m_zoneTipMast.Hide();
@@ -46,8 +46,8 @@ public class Scene_14_zoom_mast
       if (task.complete)
         return;
       GameState.Set("14_take_octopus_part", true);
-    }));
-    this.AddApplyToolTask("15_gasoline_saw", (GameElement) this.m_zoneApplyGasolineSaw, (System.Action<Task>) (task =>
+    });
+    this.AddApplyToolTask("15_gasoline_saw", this.m_zoneApplyGasolineSaw, task =>
     {
       this.m_zoneApplyGasolineSaw.Hide();
       this.m_layerMastPart1.Hide();
@@ -59,8 +59,8 @@ public class Scene_14_zoom_mast
       GameState.Set("14_mast_fall", true);
       this.m_animationApplyGasolineSaw.Show();
       this.m_animationApplyGasolineSaw.Play();
-      this.m_animationApplyGasolineSaw.onFinish = (System.Action<CompositionSequence>) (a => this.Disable());
-    }), false);
+      this.m_animationApplyGasolineSaw.onFinish = a => this.Disable();
+    }, false);
     this.RecalcTasksFlag();
   }
 }

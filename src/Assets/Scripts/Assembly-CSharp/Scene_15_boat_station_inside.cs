@@ -56,7 +56,7 @@ public class Scene_15_boat_station_inside
   {
     base.Awake();
     this.m_returnLocationID = "14_boat_station";
-    this.RegisterClosesApplyTool("15_button", (MouseResponder) this.m_zoneZoomControlPanel);
+    this.RegisterClosesApplyTool("15_button", this.m_zoneZoomControlPanel);
     AudioSystem.PlayInternoise("15/main");
     this.CreateZoomLink(this.m_zoneZoomBoat, "15_zoom_boat");
     this.CreateZoomLink(this.m_zoneZoomTable, "15_zoom_table");
@@ -86,14 +86,14 @@ public class Scene_15_boat_station_inside
       this.ShowTip("15_boat_station_inside");
     }
     this.ValidateLayer();
-    this.AddTriggerTask(this.m_zoneThresholdWithBenny, (System.Action<Task>) (task =>
+    this.AddTriggerTask(this.m_zoneThresholdWithBenny, task =>
     {
       this.m_zoneThresholdWithBenny.Hide();
       if (!task.complete)
       {
         GameState.Set("15_benny_done", true);
         this.m_movieFade.ShowAndFadeIn();
-        this.AddTimer(0.3f, (System.Action<Timer>) (t =>
+        this.AddTimer(0.3f, t =>
         {
           this.PlaySound("15/benny", false);
           this.PlayMovie("15_benny", 7.41f).onFinish = (System.Action) (() =>
@@ -103,7 +103,7 @@ public class Scene_15_boat_station_inside
             this.ShowTip("15_zoom_threshold");
             this.m_zoneZoomThreshold.Show();
           });
-        }));
+        });
       }
       else
       {
@@ -111,7 +111,7 @@ public class Scene_15_boat_station_inside
           return;
         this.m_zoneZoomThreshold.Show();
       }
-    }), Cursor.Type.Zoom);
+    }, Cursor.Type.Zoom);
     this.RandomAnimationRat1();
     this.m_animationRat2.onFinish += new System.Action<CompositionSequence>(this.RandomAnimationRats);
     this.RandomAnimationRats(this.m_animationRat2);
@@ -120,16 +120,16 @@ public class Scene_15_boat_station_inside
   private void RandomAnimationRat1()
   {
     int time = Randomizer.Int(20, 30);
-    this.AddTimer((float) time, (System.Action<Timer>) (t =>
+    this.AddTimer(time, t =>
     {
       this.m_animationRat1.Show();
       this.m_animationRat1.Play();
-      this.m_animationRat1.onFinish = (System.Action<CompositionSequence>) (a =>
+      this.m_animationRat1.onFinish = a =>
       {
         this.m_animationRat1.Hide();
         this.RandomAnimationRat1();
-      });
-    }));
+      };
+    });
   }
 
   private void RandomAnimationRats(CompositionSequence seq) => seq.PlayAt(Randomizer.Float(20f, 30f));
@@ -157,7 +157,7 @@ public class Scene_15_boat_station_inside
         this.ZoomOut(this.m_animationBoatDown.duration);
         this.PlaySound("15/boat_down", false);
         this.m_animationBoatDown.Play();
-        this.m_animationBoatDown.onFinish = (System.Action<CompositionSequence>) (a => this.m_zoneZoomBoat.Show());
+        this.m_animationBoatDown.onFinish = a => this.m_zoneZoomBoat.Show();
       }
       else
       {
@@ -179,11 +179,11 @@ public class Scene_15_boat_station_inside
       this.StopSound("15/mg/lamp_on");
       this.PlaySound("15/gate_open", false);
       this.m_animationGateOpening.Play();
-      this.m_animationGateOpening.onFinish = (System.Action<CompositionSequence>) (a =>
+      this.m_animationGateOpening.onFinish = a =>
       {
         PublisherLib.instance.ActivateRating(this.name);
         this.m_zoneThresholdWithBenny.Show();
-      });
+      };
     }
     else
     {

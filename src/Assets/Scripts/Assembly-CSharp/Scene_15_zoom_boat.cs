@@ -28,13 +28,13 @@ public class Scene_15_zoom_boat
     base.Start();
     int eyeNum = 34;
     Beholder.AddBeholderEye(this.name, 34, this.m_zoneEyeHide, this.m_eyeHide, this.m_eyeCome, this.m_zoneEyeIdle, this.m_eyeIdle);
-    this.m_zoneEyeIdle.onMouseClick += (System.Action<MouseResponder>) (a =>
+    this.m_zoneEyeIdle.onMouseClick += a =>
     {
       if (!GameState.Has("13_find_gasoline_saw"))
         return;
       this.DisableAt(1.5f);
-    });
-    this.AddFindToolTask("15_gasoline_saw", this.m_layerGasolineSaw.gameObject, this.m_zoneTakeGasolineSaw, (System.Action<Task>) (task =>
+    };
+    this.AddFindToolTask("15_gasoline_saw", this.m_layerGasolineSaw.gameObject, this.m_zoneTakeGasolineSaw, task =>
     {
       if (task.complete)
         return;
@@ -42,6 +42,6 @@ public class Scene_15_zoom_boat
       if (!GameState.Has("find_beholder_" + eyeNum))
         return;
       this.DisableAt(1.5f);
-    }));
+    });
   }
 }

@@ -32,16 +32,16 @@ public class Scene_15_zoom_control_panel
   public override void Start()
   {
     base.Start();
-    this.ShowTipOnClick((GameElement) this.m_zoneApplyButton, "15_zoom_control_panel_empty_button", "15_zoom_control_panel_empty_button1");
-    this.AddFindToolTask("15_paper_cat", this.m_layerCat.gameObject, this.m_zoneTakeCat, (System.Action<Task>) (task =>
+    this.ShowTipOnClick(this.m_zoneApplyButton, "15_zoom_control_panel_empty_button", "15_zoom_control_panel_empty_button1");
+    this.AddFindToolTask("15_paper_cat", this.m_layerCat.gameObject, this.m_zoneTakeCat, task =>
     {
       this.m_zoneTakeCat.Hide();
       this.m_zoneApplyButton.Show();
       if (task.complete)
         return;
       GameState.Set("15_take_paper_cat", true);
-    }));
-    this.AddApplyToolTask("15_button", (GameElement) this.m_zoneApplyButton, (System.Action<Task>) (task =>
+    });
+    this.AddApplyToolTask("15_button", this.m_zoneApplyButton, task =>
     {
       this.m_zoneApplyButton.Hide();
       this.m_zonePushButton.Show();
@@ -50,8 +50,8 @@ public class Scene_15_zoom_control_panel
         return;
       this.PlaySound("15/insert_button", false);
       GameState.Set("15_show_button", true);
-    }), false);
-    this.AddTriggerTask(this.m_zonePushButton, (System.Action<Task>) (task =>
+    }, false);
+    this.AddTriggerTask(this.m_zonePushButton, task =>
     {
       this.m_zonePushButton.Hide();
       this.m_layerButtonDown.FadeOutAndHide();
@@ -62,7 +62,7 @@ public class Scene_15_zoom_control_panel
       this.PlaySound("15/press_button", false);
       GameState.Set("15_boat_down", true);
       this.DisableAt(1f);
-    }), Cursor.Type.HandAnimated);
+    }, Cursor.Type.HandAnimated);
     this.RecalcTasksFlag();
   }
 }

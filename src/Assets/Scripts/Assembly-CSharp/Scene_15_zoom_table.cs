@@ -21,16 +21,16 @@ public class Scene_15_zoom_table
   public override void Start()
   {
     base.Start();
-    this.AddFindToolTask("15_lens", this.m_layerLens.gameObject, this.m_zoneTakeLens, (System.Action<Task>) (task =>
+    this.AddFindToolTask("15_lens", this.m_layerLens.gameObject, this.m_zoneTakeLens, task =>
     {
       this.m_zoneTakePartOfOctopus.Show();
-    }));
-    this.AddFindToolTask("14_octopus#2", this.m_layerPartOfOctopus.gameObject, this.m_zoneTakePartOfOctopus, (System.Action<Task>) (task =>
+    });
+    this.AddFindToolTask("14_octopus#2", this.m_layerPartOfOctopus.gameObject, this.m_zoneTakePartOfOctopus, task =>
     {
       if (task.complete)
         this.Disable();
       else
         this.DisableAt(1.5f);
-    }));
+    });
   }
 }

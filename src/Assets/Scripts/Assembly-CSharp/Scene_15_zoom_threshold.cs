@@ -28,13 +28,13 @@ public class Scene_15_zoom_threshold
     base.Start();
     int eyeNum = 35;
     Beholder.AddBeholderEye(this.name, 35, this.m_zoneEyeHide, this.m_eyeHide, this.m_eyeCome, this.m_zoneEyeIdle, this.m_eyeIdle);
-    this.m_zoneEyeIdle.onMouseClick += (System.Action<MouseResponder>) (a =>
+    this.m_zoneEyeIdle.onMouseClick += a =>
     {
       if (!GameState.Has("13_find_button"))
         return;
       this.DisableAt(1.5f);
-    });
-    this.AddFindToolTask("15_button", this.m_layerButton.gameObject, this.m_zoneTakeButton, (System.Action<Task>) (task =>
+    };
+    this.AddFindToolTask("15_button", this.m_layerButton.gameObject, this.m_zoneTakeButton, task =>
     {
       if (task.complete)
         return;
@@ -42,6 +42,6 @@ public class Scene_15_zoom_threshold
       if (!GameState.Has("find_beholder_" + eyeNum))
         return;
       this.DisableAt(1.5f);
-    }));
+    });
   }
 }

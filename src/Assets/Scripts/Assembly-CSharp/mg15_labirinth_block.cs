@@ -19,7 +19,7 @@ public class mg15_labirinth_block
     eulerAngles.x *= 0.0f;
     eulerAngles.y *= 0.0f;
     this.gameObject.transform.eulerAngles = eulerAngles;
-    if ((double) Mathf.Abs(this.m_oldPos.x - this.transform.localPosition.x) > 0.800000011920929 || (double) Mathf.Abs(this.m_oldPos.y - this.transform.localPosition.y) > 0.800000011920929)
+    if (Mathf.Abs(this.m_oldPos.x - this.transform.localPosition.x) > 0.8f || Mathf.Abs(this.m_oldPos.y - this.transform.localPosition.y) > 0.8f)
     {
       if (!this.m_soundPlayed && mg15_labirinth_block.m_canPlaySound)
       {
@@ -30,14 +30,14 @@ public class mg15_labirinth_block
     else if (this.m_soundPlayed && mg15_labirinth_block.m_canPlaySound)
     {
       this.m_timer += timeDelta;
-      if ((double) this.m_timer >= (double) this.m_interval)
+      if (this.m_timer >= this.m_interval)
       {
         this.m_sceneHandle.StopSound("15/mg/plate_move");
         this.m_soundPlayed = false;
         this.m_timer = 0.0f;
       }
     }
-    this.m_oldPos = (Vector2) this.transform.localPosition;
+    this.m_oldPos = this.transform.localPosition;
   }
 
   public override void OnFreeze()
