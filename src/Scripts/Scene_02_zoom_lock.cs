@@ -127,13 +127,13 @@ public class Scene_02_zoom_lock : ZoomScene
       PlaySound("02/ring_rotate");
       m.GetComponent<MG02_Lock_Wheel>().RotationDown();
     }
-    int num = 0;
+    int wheelsInPlace = 0;
     foreach (MG02_Lock_Wheel lockWheel in Wheels)
     {
       if (lockWheel.GetComponent<MG02_Lock_Wheel>().isWinPos())
-        ++num;
+        ++wheelsInPlace;
     }
-    if (num != 3 || m_startOpening)
+    if (wheelsInPlace != 3 || m_startOpening)
       return;
     m_startOpening = true;
     AddTimer(1f, t =>

@@ -153,29 +153,29 @@ public class Scene_105_zoom_alarm_clock : ZoomScene
 
 	private float GetAngle(Vector2 pos)
 	{
-		float num = Mathf.Atan(Mathf.Abs((pos.x - m_centerPos.x) / (pos.y - m_centerPos.y))) * 57.29578f;
+		float angle = Mathf.Atan(Mathf.Abs((pos.x - m_centerPos.x) / (pos.y - m_centerPos.y))) * 57.29578f;
 		if (pos.x <= m_centerPos.x)
 		{
 			if (pos.y <= m_centerPos.y)
 			{
-				num = 180f - num;
+				angle = 180f - angle;
 			}
 		}
 		else if (pos.y <= m_centerPos.y)
 		{
-			num += 180f;
+			angle += 180f;
 		}
 		else
 		{
-			num = 360f - num;
+			angle = 360f - angle;
 		}
-		return num;
+		return angle;
 	}
 
 	private float GetClockAngle(float angle)
 	{
-		float num = angle - angle % 6f;
-		num += ((angle % 6f <= 3f) ? 0 : 6);
-		return num;
+		float snapped = angle - angle % 6f;
+		snapped += ((angle % 6f <= 3f) ? 0 : 6);
+		return snapped;
 	}
 }

@@ -274,7 +274,7 @@ public class MainMenuScreen : Screen
 	private void AlignPlayerName()
 	{
 		m_playerName.characterSize = 9;
-		Quaternion quarea = m_playerName.transform.rotation;
+		Quaternion savedRotation = m_playerName.transform.rotation;
 		
 		m_playerName.transform.rotation = Quaternion.identity;
 		
@@ -283,7 +283,7 @@ public class MainMenuScreen : Screen
 			m_playerName.characterSize *= 180f / m_playerName.renderer.bounds.size.x;
 		}
 		
-		m_playerName.transform.rotation = quarea;
+		m_playerName.transform.rotation = savedRotation;
 	}
 
 	// --------------------------------------------------------
