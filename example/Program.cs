@@ -26,11 +26,7 @@ public static class Program
             {
                 Execute(line);
             }
-            catch (ArgumentException e)
-            {
-                System.Console.WriteLine(e.Message);
-            }
-            catch (FormatException e)
+            catch (Exception e) when (e is ArgumentException || e is FormatException)
             {
                 System.Console.WriteLine(e.Message);
             }

@@ -141,9 +141,7 @@ public class minigame_07_advertising : MinigameScene
 			item.RunAction(Actions.Sequence.Create(Actions.Nop.Create (1f), Actions.MoveBy.Create(1f, new Vector3(0f, -600f, 0f))));
 		}
 		ShowBennySleep ();
-		if (!GameState.Has ("07_mg_adv_facecomplit")) {
-			GameState.Set ("07_mg_adv_facecomplit", true);
-		}
+		GameState.Set ("07_mg_adv_facecomplit", true);
 	}
 
 	public override void OnDestroy ()
