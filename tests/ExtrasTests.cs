@@ -36,6 +36,24 @@ public class ExtrasTests
         Game.Do("move m_layerPanelLeft", "seconds 1", "click m_layersBenny_11", "click m_zonesBenny_11");
 
         Assert.True(GameState.Has("part_in_right_pos_11"));
+
+        // Each placed part saves the panel's place: of three parts, the last is placed from the end and the first after
+        // rewinding; the screen opened again shows the one left, and it is placed too.
+        for (int i = 0; i < 14; i++)
+        {
+            GameState.Remove("find_achievements_part_" + i);
+            GameState.Remove("part_in_right_pos_" + i);
+        }
+        GameState.Remove("achievements_main_index");
+        foreach (int i in new[] { 0, 1, 2 })
+            GameState.Set("find_achievements_part_" + i, true);
+        Game.Load("achievements_screen");
+        Game.Do("move m_layerPanelLeft", "seconds 1", "click m_buttonUp", "seconds 1", "click m_layersBenny_2", "click m_zonesBenny_2",
+            "click m_buttonDown", "seconds 1", "click m_layersBenny_0", "click m_zonesBenny_0");
+        Game.Load("achievements_screen");
+        Game.Do("move m_layerPanelLeft", "seconds 1", "click m_layersBenny_1", "click m_zonesBenny_1");
+
+        Assert.True(new[] { 0, 1, 2 }.All(i => GameState.Has("part_in_right_pos_" + i)));
     }
 
     [Fact]

@@ -215,10 +215,10 @@ public class Scene_23_zoom_hollow : ZoomScene
                 animTermite.onFinish = a =>
                 {
                     animTermite.Hide();
+                    zoneTake.Hide();
 
                     if (!GameState.Has("23_get_termites_tool"))
                     {
-                        zoneTake.Hide();
                         PlayRandomAnimationTermites(animTermite, zoneTake);
                     }
                 };

@@ -121,8 +121,8 @@ public class AchievementsScreen : Screen
                                 if (m_mainIndex != 0 && m_mainIndex == m_findParts.Count - 1)
                                 {
                                     m_mainIndex--;
-                                    GameState.Set("achievements_main_index", (float)m_mainIndex);
                                 }
+                                GameState.Set("achievements_main_index", (float)m_mainIndex);
                                 m_findParts.Remove(index);
                                 ValidateInPanelLayers();
                                 return true;
