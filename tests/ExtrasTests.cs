@@ -39,11 +39,8 @@ public class ExtrasTests
 
         // Each placed part saves the panel's place: of three parts, the last is placed from the end and the first after
         // rewinding; the screen opened again shows the one left, and it is placed too.
-        for (int i = 0; i < 14; i++)
-        {
-            GameState.Remove("find_achievements_part_" + i);
-            GameState.Remove("part_in_right_pos_" + i);
-        }
+        foreach (string state in AchievementsScreen.GetStateNames())
+            GameState.Remove(state);
         GameState.Remove("achievements_main_index");
         foreach (int i in new[] { 0, 1, 2 })
             GameState.Set("find_achievements_part_" + i, true);
